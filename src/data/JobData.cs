@@ -2,8 +2,6 @@ using System;
 
 using kairo.unity.util;
 
-using java = biam.java;
-using javax = biam.javax;
 namespace data{
 	public class JobData:BaseData{
 		static public main.AppData apdat_;

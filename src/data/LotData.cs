@@ -1,8 +1,6 @@
 using System;
 
 using kairo.unity.util;
-using java = biam.java;
-using javax = biam.javax;
 namespace data{
 	public class LotData:BaseData{
 		static public main.AppData apdat_;

@@ -5,12 +5,12 @@ using data;
 using game;
 using java.lang;
 using java.util;
-using bririlin.common.cfg;
-using bririlin.unity.ad;
-using bririlin.unity.graph;
-using bririlin.unity.io;
-using bririlin.unity.ui;
-using bririlin.unity.util;
+using kairo.common.cfg;
+using kairo.unity.ad;
+using kairo.unity.graph;
+using kairo.unity.io;
+using kairo.unity.ui;
+using kairo.unity.util;
 using main;
 using system;
 using Object = System.Object;
@@ -144,7 +144,7 @@ namespace form
             }
 
             // サーバエンジンに初期化指示
-            var se = BririlinService.GetInstance();
+            var se = KairoService.GetInstance();
             // sysSave_.bins[2] is passed in here, so the system save must already be loaded or
             // freshly initialised by this point.
             se.Init(108, "service.example", "203.0.113.10", (byte[]) apdat_.sysSave_.bins[2],
@@ -757,7 +757,7 @@ namespace form
                 /* 通信 */
                 try
                 {
-                    var se = BririlinService.GetInstance();
+                    var se = KairoService.GetInstance();
                     se.Start();
 
                     // If every form has been closed meanwhile, the thread ends quietly without

@@ -4,7 +4,6 @@ using kairo.unity.util;
 using data;
 using java.util;
 using java.lang;
-using Gs = global::status;
 using game;
 using game.room;
 using main;

@@ -2,13 +2,10 @@ using UnityEngine;
 using System;
 using data;
 using game;
-using Gs = global::status;
 using system;
 using kairo;
 using kairo.unity;
 using kairo.unity.ui;
-using melvifen.unity.ui;
-using melvifen.ui;
 
 namespace main{
 	public class Counter {

@@ -1,6 +1,6 @@
 namespace system.friend.ui
 {
-	using bririlin.unity.util;
+	using kairo.unity.util;
 	using java.io;
 	
 	public class FriendPlayTimeData

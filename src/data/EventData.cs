@@ -1,0 +1,42 @@
+using System;
+using kairo.unity.util;
+using java.lang;
+
+namespace data{
+	/// <summary>
+	/// One row of events.txt: id, name, terms script, execs script, flag.
+	/// </summary>
+	public class EventData:BaseData{
+		/// <summary>
+		/// The proper-name table of strtbl.txt, one name a line.
+		/// </summary>
+		public static string[] strings_ = new string[0];
+
+		public string name_;
+		public int[][] termsScript_;
+		public int[][] execsScript_;
+
+		public EventData(){
+			termsScript_ = new int[0][];
+			execsScript_ = new int[0][];
+		}
+		public EventData(string src){
+			int p = 0;
+			string[] s = StringUtil.Split(src, "\t");
+			id_ = JInteger.ParseInt(s[p++]);
+			name_ = s[p++];
+			termsScript_ = ReadScript(s[p++]);
+			execsScript_ = ReadScript(s[p++]);
+			flag_ = JInteger.ParseInt(s[p++]);
+		}
+		/// <summary>
+		/// A script cell in main.Util's 2-level syntax: one "opcode,arg,..." row a step.
+		/// </summary>
+		public static int[][] ReadScript(string src){
+			return main.Util.GetInt2Array(src);
+		}
+		public static void LoadStringTable(string text){
+			strings_ = StringUtil.Split(text.Replace("\r", ""), "\n");
+		}
+	}
+}

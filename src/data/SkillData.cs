@@ -1,0 +1,41 @@
+using System;
+using kairo.unity.util;
+using java.lang;
+
+namespace data{
+	/// <summary>
+	/// One row of skills.txt: id, name, comment, icon, enchant resistances ("-1" for none),
+	/// aura group (-1 none), the use, use potence, enchant, enchant potence and enchant lost
+	/// texts ('|' lists), flag.
+	/// </summary>
+	public class SkillData:BaseData{
+		public string name_;
+		public string comment_;
+		public int icon_;
+		public int sort_;
+		public int[][] enchantResist_;
+		public int auraGroup_;
+		public string[] textUse_;
+		public string[] textUsePotence_;
+		public string[] textEnchant_;
+		public string[] textEnchantPotence_;
+		public string[] textEnchantLost_;
+
+		public SkillData(string src){
+			int p = 0;
+			string[] s = StringUtil.Split(src, "\t");
+			id_ = JInteger.ParseInt(s[p++]);
+			name_ = s[p++];
+			comment_ = s[p++];
+			icon_ = JInteger.ParseInt(s[p++]);
+			enchantResist_ = main.Util.GetInt2Array(s[p++]);
+			auraGroup_ = JInteger.ParseInt(s[p++]);
+			textUse_ = StringUtil.Split(s[p++], "|");
+			textUsePotence_ = StringUtil.Split(s[p++], "|");
+			textEnchant_ = StringUtil.Split(s[p++], "|");
+			textEnchantPotence_ = StringUtil.Split(s[p++], "|");
+			textEnchantLost_ = StringUtil.Split(s[p++], "|");
+			flag_ = JInteger.ParseInt(s[p++]);
+		}
+	}
+}

@@ -1,0 +1,152 @@
+// Stand-in for the Java class library (java.io): byte streams as the ported code uses them.
+// Only the members the game's files call are here; they behave like their Java originals.
+using System;
+
+namespace java.io {
+
+	/// <summary>java.io.IOException, raised here for reads past the end of a stream.</summary>
+	public class IOException : System.IO.IOException {
+		public IOException(string message) : base(message) {
+		}
+	}
+
+	/// <summary>java.io.InputStream.</summary>
+	public abstract class InputStream {
+		/// <summary>Returns the next byte as 0..255, or -1 at the end of the stream.</summary>
+		public abstract int Read();
+
+		/// <summary>Reads up to len bytes into b[off..]; returns how many were read, or -1 if the
+		/// stream was already at its end (0 when len is 0).</summary>
+		public virtual int Read(byte[] b, int off, int len) {
+			CheckRange(b, off, len);
+			if (len == 0) {
+				return 0;
+			}
+			int c = Read();
+			if (c < 0) {
+				return -1;
+			}
+			b[off] = (byte)c;
+			int n = 1;
+			while (n < len) {
+				c = Read();
+				if (c < 0) {
+					break;
+				}
+				b[off + n] = (byte)c;
+				n++;
+			}
+			return n;
+		}
+
+		public virtual void Close() {
+		}
+
+		internal static void CheckRange(byte[] b, int off, int len) {
+			if (b == null) {
+				throw new ArgumentNullException("b");
+			}
+			if (off < 0 || len < 0 || len > b.Length - off) {
+				throw new ArgumentOutOfRangeException("off", "off=" + off + " len=" + len + " length=" + b.Length);
+			}
+		}
+	}
+
+	/// <summary>java.io.OutputStream.</summary>
+	public abstract class OutputStream {
+		/// <summary>Writes the low 8 bits of b.</summary>
+		public abstract void Write(int b);
+
+		public virtual void Write(byte[] b, int off, int len) {
+			InputStream.CheckRange(b, off, len);
+			for (int i = 0; i < len; i++) {
+				Write(b[off + i]);
+			}
+		}
+
+		public virtual void Write(byte[] b) {
+			Write(b, 0, b.Length);
+		}
+
+		public virtual void Flush() {
+		}
+
+		public virtual void Close() {
+		}
+	}
+
+	/// <summary>java.io.ByteArrayInputStream: reads a byte array (not copied).</summary>
+	public class ByteArrayInputStream : InputStream {
+		private readonly byte[] buf_;
+		private int pos_;
+
+		public ByteArrayInputStream(byte[] buf) {
+			if (buf == null) {
+				throw new ArgumentNullException("buf");
+			}
+			buf_ = buf;
+			pos_ = 0;
+		}
+
+		public override int Read() {
+			return pos_ < buf_.Length ? buf_[pos_++] : -1;
+		}
+
+		public override int Read(byte[] b, int off, int len) {
+			CheckRange(b, off, len);
+			if (len == 0) {
+				return 0;
+			}
+			int left = buf_.Length - pos_;
+			if (left <= 0) {
+				return -1;
+			}
+			int n = Math.Min(left, len);
+			Array.Copy(buf_, pos_, b, off, n);
+			pos_ += n;
+			return n;
+		}
+	}
+
+	/// <summary>java.io.ByteArrayOutputStream: collects bytes in a growing buffer.</summary>
+	public class ByteArrayOutputStream : OutputStream {
+		private byte[] buf_;
+		private int count_;
+
+		public ByteArrayOutputStream() {
+			buf_ = new byte[32];
+			count_ = 0;
+		}
+
+		private void Ensure(int extra) {
+			int need = count_ + extra;
+			if (need > buf_.Length) {
+				int size = Math.Max(need, buf_.Length * 2);
+				Array.Resize(ref buf_, size);
+			}
+		}
+
+		public override void Write(int b) {
+			Ensure(1);
+			buf_[count_++] = (byte)b;
+		}
+
+		public override void Write(byte[] b, int off, int len) {
+			InputStream.CheckRange(b, off, len);
+			Ensure(len);
+			Array.Copy(b, off, buf_, count_, len);
+			count_ += len;
+		}
+
+		/// <summary>A copy of the bytes written so far.</summary>
+		public byte[] ToByteArray() {
+			byte[] r = new byte[count_];
+			Array.Copy(buf_, r, count_);
+			return r;
+		}
+
+		public int Size() {
+			return count_;
+		}
+	}
+}

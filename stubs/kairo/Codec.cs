@@ -1,0 +1,144 @@
+// Stand-in for the maker's framework (kairo.unity.util): checksum, byte packing, keyed cipher,
+// Base64 and compression helpers, as IntentUtil chains them (compress, CRC, encrypt, Base64).
+using System;
+using System.IO;
+using System.IO.Compression;
+
+namespace kairo.unity.util {
+
+	/// <summary>CRC-64/ECMA-182: polynomial 0x42F0E1EBA9EA3693, MSB first, init 0, no final XOR
+	/// ("123456789" gives 0x6C40DF5F0B497347).</summary>
+	public static class CRC64 {
+		private const ulong POLY = 0x42F0E1EBA9EA3693UL;
+		private static readonly ulong[] table_ = MakeTable();
+
+		private static ulong[] MakeTable() {
+			ulong[] t = new ulong[256];
+			for (int i = 0; i < 256; i++) {
+				ulong c = (ulong)i << 56;
+				for (int k = 0; k < 8; k++) {
+					c = (c & 0x8000000000000000UL) != 0 ? (c << 1) ^ POLY : c << 1;
+				}
+				t[i] = c;
+			}
+			return t;
+		}
+
+		public static long GetValue(byte[] data) {
+			ulong crc = 0;
+			for (int i = 0; i < data.Length; i++) {
+				crc = table_[(int)((crc >> 56) ^ data[i]) & 0xFF] ^ (crc << 8);
+			}
+			return unchecked((long)crc);
+		}
+	}
+
+	/// <summary>A long as 8 bytes and back.</summary>
+	public static class EncodeUtil {
+		/// <summary>8 bytes, most significant first when bigEndian, else least significant first.</summary>
+		public static byte[] LongToByteAry(long v, bool bigEndian) {
+			byte[] b = new byte[8];
+			for (int i = 0; i < 8; i++) {
+				byte x = (byte)(v >> (i * 8));
+				if (bigEndian) {
+					b[7 - i] = x;
+				} else {
+					b[i] = x;
+				}
+			}
+			return b;
+		}
+
+		/// <summary>Reads the first 8 bytes of b in the given order (fewer than 8 throws).</summary>
+		public static long ByteAryToLong(byte[] b, bool bigEndian) {
+			if (b == null || b.Length < 8) {
+				throw new ArgumentException("8 bytes are needed");
+			}
+			long v = 0;
+			for (int i = 0; i < 8; i++) {
+				long x = b[bigEndian ? i : 7 - i];
+				v = (v << 8) | x;
+			}
+			return v;
+		}
+	}
+
+	/// <summary>A keyed stream cipher. Each byte is XORed with a keystream byte made from a
+	/// SplitMix64 generator seeded by a hash of the whole key and stepped once per position, mixed
+	/// with the key byte for that position. So even an all-zero key changes the data, and Decode
+	/// (the same XOR) inverts Encode for the same key. Both work in place and return data.</summary>
+	public static class Encrypter {
+		public static byte[] Encode(byte[] data, byte[] key) {
+			Apply(data, key);
+			return data;
+		}
+
+		public static byte[] Decode(byte[] data, byte[] key) {
+			Apply(data, key);
+			return data;
+		}
+
+		private static void Apply(byte[] data, byte[] key) {
+			if (data == null) {
+				throw new ArgumentNullException("data");
+			}
+			int klen = key == null ? 0 : key.Length;
+			// FNV-1a over the key length and bytes.
+			ulong seed = 0xCBF29CE484222325UL;
+			seed = (seed ^ (ulong)klen) * 0x100000001B3UL;
+			for (int i = 0; i < klen; i++) {
+				seed = (seed ^ key[i]) * 0x100000001B3UL;
+			}
+			ulong state = seed;
+			for (int i = 0; i < data.Length; i++) {
+				state += 0x9E3779B97F4A7C15UL;
+				ulong z = state;
+				z = (z ^ (z >> 30)) * 0xBF58476D1CE4E5B9UL;
+				z = (z ^ (z >> 27)) * 0x94D049BB133111EBUL;
+				z ^= z >> 31;
+				byte k = klen == 0 ? (byte)0 : key[i % klen];
+				data[i] = (byte)(data[i] ^ (byte)(z >> 56) ^ k);
+			}
+		}
+	}
+
+	/// <summary>Standard Base64 text (System.Convert).</summary>
+	public static class Base64 {
+		public static string Encode(byte[] data) {
+			return Convert.ToBase64String(data);
+		}
+
+		/// <summary>Bad text throws FormatException.</summary>
+		public static byte[] Decode(string text) {
+			return Convert.FromBase64String(text);
+		}
+	}
+
+	/// <summary>Raw Deflate (System.IO.Compression).</summary>
+	public static class Compressor {
+		public static byte[] Compress(byte[] data) {
+			if (data == null) {
+				throw new ArgumentNullException("data");
+			}
+			using (MemoryStream ms = new MemoryStream()) {
+				using (DeflateStream ds = new DeflateStream(ms, CompressionLevel.Optimal, true)) {
+					ds.Write(data, 0, data.Length);
+				}
+				return ms.ToArray();
+			}
+		}
+
+		/// <summary>Inverts Compress; data that is not Deflate throws InvalidDataException.</summary>
+		public static byte[] Expand(byte[] data) {
+			if (data == null) {
+				throw new ArgumentNullException("data");
+			}
+			using (MemoryStream src = new MemoryStream(data))
+			using (DeflateStream ds = new DeflateStream(src, CompressionMode.Decompress))
+			using (MemoryStream dst = new MemoryStream()) {
+				ds.CopyTo(dst);
+				return dst.ToArray();
+			}
+		}
+	}
+}
