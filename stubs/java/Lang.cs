@@ -167,4 +167,54 @@ namespace java.lang {
 			return MathF.Abs(v);
 		}
 	}
+
+
+	/// <summary>Java-style array allocation.</summary>
+	public static class JTool {
+		/// <summary>Allocates the jagged array type T the way Java's new X[d0][d1]... does: every
+		/// level named in dims is allocated, deeper levels stay null. MakeArray&lt;int[][][]&gt;(n, 0)
+		/// gives n empty int[0][] rows; MakeArray&lt;string[][]&gt;(n, 16) gives n rows of 16 nulls.</summary>
+		public static T MakeArray<T>(params int[] dims) {
+			if (dims == null || dims.Length == 0) {
+				throw new ArgumentException("at least one dimension is needed");
+			}
+			Type t = typeof(T);
+			Type e = t;
+			for (int i = 0; i < dims.Length; i++) {
+				if (!e.IsArray || e.GetArrayRank() != 1) {
+					throw new ArgumentException(t + " has fewer than " + dims.Length + " jagged levels");
+				}
+				e = e.GetElementType();
+			}
+			return (T)(object)Make(t, dims, 0);
+		}
+
+		private static Array Make(Type arrayType, int[] dims, int level) {
+			Type elem = arrayType.GetElementType();
+			Array a = Array.CreateInstance(elem, dims[level]);
+			if (level + 1 < dims.Length) {
+				for (int i = 0; i < a.Length; i++) {
+					a.SetValue(Make(elem, dims, level + 1), i);
+				}
+			}
+			return a;
+		}
+	}
+
+	/// <summary>String helpers with Java semantics.</summary>
+	public static class StringEx {
+		/// <summary>The length of s; 0 for null.</summary>
+		public static int Length(string s) {
+			return s == null ? 0 : s.Length;
+		}
+
+		/// <summary>Java's substring(begin, end): the chars begin..end-1. Throws
+		/// ArgumentOutOfRangeException unless 0 &lt;= begin &lt;= end &lt;= length.</summary>
+		public static string SubstringJ(this string s, int begin, int end) {
+			if (begin < 0 || end > s.Length || begin > end) {
+				throw new ArgumentOutOfRangeException("begin", "begin " + begin + ", end " + end + ", length " + s.Length);
+			}
+			return s.Substring(begin, end - begin);
+		}
+	}
 }
