@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using kairo.unity.ui;
+using form;
+
+namespace main{
+	/// <summary>
+	/// The program: it creates the shared data and the forms, starts the boot, and runs one
+	/// frame at a time for the host, which gives it the keys held and prints what it draws.
+	/// </summary>
+	public class Application:IApplication{
+		AppData apdat_;
+		FormManager formMan_;
+		Thread frameThread_;
+		Queue<Action> uiActions_ = new Queue<Action>();
+
+		public Application(){
+			IApplication.SetCurrentApp(this);
+			apdat_ = new AppData();
+			apdat_.frmTitle_ = new TitleForm();
+			formMan_ = FormManager.GetInstance();
+			formMan_.ChangeCurrentForm(new BootForm());
+		}
+		/// <summary>
+		/// Runs one frame with the given keys held and returns the text drawn in it.
+		/// </summary>
+		public string Frame(int keys){
+			frameThread_ = Thread.CurrentThread;
+			Canvas.GetInstance().SetKeypadState(keys);
+			while(true){
+				Action action;
+				lock(uiActions_){
+					if(uiActions_.Count == 0){
+						break;
+					}
+					action = uiActions_.Dequeue();
+				}
+				action();
+			}
+			formMan_.Update();
+			Graphics g = new Graphics();
+			formMan_.Draw(g);
+			return g.GetText();
+		}
+		public bool IsRunning(){
+			return formMan_.GetFormsNum() > 0;
+		}
+		/// <summary>
+		/// Runs action on the frame thread; with wait, returns once it has run.
+		/// </summary>
+		public void RunOnUiThread(Action action, bool wait){
+			if(Thread.CurrentThread == frameThread_){
+				action();
+				return;
+			}
+			ManualResetEventSlim done = new ManualResetEventSlim(false);
+			lock(uiActions_){
+				uiActions_.Enqueue(() => { try{ action(); }finally{ done.Set(); } });
+			}
+			if(wait){
+				done.Wait();
+			}
+		}
+	}
+}
