@@ -1,0 +1,24 @@
+using System;
+using kairo.unity.util;
+using java.lang;
+
+namespace data{
+	/// <summary>
+	/// One row of decorations.txt: id, name, flag.
+	/// </summary>
+	public class DecorationData:BaseData{
+		public string name_;
+		public int sort_;
+
+		public DecorationData(string src){
+			Load(src);
+		}
+		public void Load(string src){
+			int p = 0;
+			string[] s = StringUtil.Split(src, "\t");
+			id_ = JInteger.ParseInt(s[p++]);
+			name_ = s[p++];
+			flag_ = JInteger.ParseInt(s[p++]);
+		}
+	}
+}

@@ -1,0 +1,32 @@
+using System;
+using kairo.unity.util;
+using java.lang;
+
+namespace data{
+	/// <summary>
+	/// One row of quests.txt: id, name, stage (stages.txt row), boss rows (as MapEventData's
+	/// enemies), prize text, explain, flag.
+	/// </summary>
+	public class QuestData:BaseData{
+		public string name_;
+		public int stage_;
+		public int[][] boss_;
+		public string prizeText_;
+		public string explain_;
+
+		public QuestData(string src){
+			Load(src);
+		}
+		public void Load(string src){
+			int p = 0;
+			string[] s = StringUtil.Split(src, "\t");
+			id_ = JInteger.ParseInt(s[p++]);
+			name_ = s[p++];
+			stage_ = JInteger.ParseInt(s[p++]);
+			boss_ = main.Util.GetInt2Array(s[p++]);
+			prizeText_ = s[p++];
+			explain_ = s[p++];
+			flag_ = JInteger.ParseInt(s[p++]);
+		}
+	}
+}

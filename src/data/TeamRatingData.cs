@@ -1,0 +1,23 @@
+using System;
+using kairo.unity.util;
+using java.lang;
+
+namespace data{
+	/// <summary>
+	/// One row of team_ratings.txt (the id is the row index): name, flag.
+	/// </summary>
+	public class TeamRatingData:BaseData{
+		public string name_;
+
+		public TeamRatingData(int index, string src){
+			id_ = index;
+			Load(src);
+		}
+		public void Load(string src){
+			int p = 0;
+			string[] s = StringUtil.Split(src, "\t");
+			name_ = s[p++];
+			flag_ = JInteger.ParseInt(s[p++]);
+		}
+	}
+}

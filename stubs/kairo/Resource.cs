@@ -1,0 +1,325 @@
+// Stand-in for the maker's framework resource packs (kairo.unity.ui): ResourceManager, Seb (a
+// sprite bank) and Sound, over blank placeholder files. Nothing is drawn or played.
+//
+// Placeholder format (UTF-8 text, one "key value..." a line; blank lines are skipped):
+//   seb N        N blank sprite banks
+//   img N        N blank images
+//   sound N      N sounds
+//   frames F     frames per bank (default 4)
+//   sprites S    sprites per frame (default 4)
+//   size W H     sprite width and height (default 16 16); images are W x H too
+// At least one seb, img or sound line is needed. An empty file, an unknown key, a key given twice
+// or a bad number throws java.io.IOException ("broken placeholder ...").
+//
+// Sprite k of frame f is int[8] { x, y, ox, oy, w, h, ax, ay } = { k*W, f*H, 0, 0, W, H, -W/2, -H }:
+// its place on the sheet, its offset in the frame, its size and its anchor (bottom centre). The
+// bounding rect of a frame or bank is { -W/2, -H, W, H }.
+//
+// A jar (Load(JarInflater)) holds "seb.inf" and an image list ("img.inf", else "work_img.inf"),
+// each line "<number> <file name>"; there are as many banks (images) as the largest number + 1.
+// A listed bank is named after its file, the others are named "".
+using System;
+using System.Collections.Generic;
+using System.Text;
+using kairo.unity.io;
+using kairo.unity.util;
+
+namespace kairo.unity.ui {
+
+	public class ResourceManager {
+		public const int DEFAULT_FRAMES = 4;
+		public const int DEFAULT_SPRITES = 4;
+		public const int DEFAULT_SIZE = 16;
+
+		/// <summary>Caps that keep a broken count from exhausting memory.</summary>
+		private const int MAX_COUNT = 65536;
+		private const int MAX_CELLS = 4096;
+
+		private static readonly UTF8Encoding utf8_ = new UTF8Encoding(false, true);
+
+		public Seb[] seb = new Seb[0];
+		public Image[] img = new Image[0];
+		public Sound[] sound = new Sound[0];
+
+		private int recordNameBits_;
+
+		public ResourceManager() {
+		}
+
+		/// <summary>The form used before loading a jar; the base path and the six loaders (all
+		/// null in the game) are not used here.</summary>
+		public ResourceManager(string basePath, object l1, object l2, object l3, object l4, object l5, object l6) {
+		}
+
+		/// <summary>How record names map to resources; kept only. Returns this.</summary>
+		public ResourceManager SetRecordNameBits(int bits) {
+			recordNameBits_ = bits;
+			return this;
+		}
+
+		/// <summary>Loads a placeholder (see the file's header).</summary>
+		public void Load(byte[] data) {
+			Load(data, "(" + (data == null ? 0 : data.Length) + " bytes)");
+		}
+
+		/// <summary>Loads the placeholder file &lt;res root&gt;/&lt;file&gt;.</summary>
+		public void Load(string file) {
+			string relative = Storage.CheckName(file);
+			Load(Storage.ReadRes(relative), Storage.ResPath(relative));
+		}
+
+		/// <summary>Makes the blank banks and images a jar's lists name (see the file's header).</summary>
+		public void Load(JarInflater jar) {
+			string imgList = jar.Exist("img.inf") ? "img.inf" : "work_img.inf";
+			bool hasSeb = jar.Exist("seb.inf");
+			bool hasImg = jar.Exist(imgList);
+			if (!hasSeb && !hasImg) {
+				throw new java.io.IOException("jar has no seb.inf, img.inf or work_img.inf");
+			}
+			string[] sebNames = hasSeb ? ReadList(jar, "seb.inf") : new string[0];
+			string[] imgNames = hasImg ? ReadList(jar, imgList) : new string[0];
+			Seb[] sebs = new Seb[sebNames.Length];
+			for (int i = 0; i < sebs.Length; i++) {
+				sebs[i] = new Seb(sebNames[i] ?? "", DEFAULT_FRAMES, DEFAULT_SPRITES, DEFAULT_SIZE, DEFAULT_SIZE);
+			}
+			Image[] imgs = new Image[imgNames.Length];
+			for (int i = 0; i < imgs.Length; i++) {
+				imgs[i] = new Image(DEFAULT_SIZE, DEFAULT_SIZE);
+			}
+			seb = sebs;
+			img = imgs;
+			sound = new Sound[0];
+		}
+
+		/// <summary>Stops the sounds and lets go of everything loaded.</summary>
+		public void Dispose() {
+			Sound[] sounds = sound;
+			if (sounds != null) {
+				foreach (Sound s in sounds) {
+					if (s != null) {
+						s.Stop();
+					}
+				}
+			}
+			seb = new Seb[0];
+			img = new Image[0];
+			sound = new Sound[0];
+		}
+
+		/// <summary>Draws frame 0 of bank id at (x, y): nothing is drawn.</summary>
+		public void DrawSeb(Graphics g, int x, int y, int id) {
+		}
+
+		public void DrawSeb(Graphics g, int x, int y, int id, int frame) {
+		}
+
+		public void DrawSebAnchor(Graphics g, int x, int y, int id, int frame, int anchor) {
+		}
+
+		private void Load(byte[] data, string source) {
+			if (data == null || data.Length == 0) {
+				throw Broken(source, "empty");
+			}
+			string text;
+			try {
+				text = utf8_.GetString(data);
+			}
+			catch (DecoderFallbackException) {
+				throw Broken(source, "not UTF-8 text");
+			}
+			Dictionary<string, int[]> keys = new Dictionary<string, int[]>(StringComparer.Ordinal);
+			foreach (string raw in text.Split('\n')) {
+				string line = raw.Trim();
+				if (line.Length == 0) {
+					continue;
+				}
+				string[] parts = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+				string key = parts[0];
+				int want = key == "size" ? 2 : 1;
+				if (key != "seb" && key != "img" && key != "sound" && key != "frames" && key != "sprites" && key != "size") {
+					throw Broken(source, "unknown line \"" + line + "\"");
+				}
+				if (keys.ContainsKey(key)) {
+					throw Broken(source, key + " given twice");
+				}
+				if (parts.Length != want + 1) {
+					throw Broken(source, "bad line \"" + line + "\"");
+				}
+				int[] values = new int[want];
+				for (int i = 0; i < want; i++) {
+					int v;
+					if (!int.TryParse(parts[i + 1], System.Globalization.NumberStyles.None, null, out v) || v > MAX_COUNT) {
+						throw Broken(source, "bad number in \"" + line + "\"");
+					}
+					values[i] = v;
+				}
+				keys[key] = values;
+			}
+			if (!keys.ContainsKey("seb") && !keys.ContainsKey("img") && !keys.ContainsKey("sound")) {
+				throw Broken(source, "no seb, img or sound line");
+			}
+			int frames = Get(keys, "frames", 0, DEFAULT_FRAMES);
+			int sprites = Get(keys, "sprites", 0, DEFAULT_SPRITES);
+			int w = Get(keys, "size", 0, DEFAULT_SIZE);
+			int h = Get(keys, "size", 1, DEFAULT_SIZE);
+			if (frames < 1 || sprites < 1 || w < 1 || h < 1 || frames * sprites > MAX_CELLS) {
+				throw Broken(source, "frames, sprites and size must be at least 1 (frames x sprites at most " + MAX_CELLS + ")");
+			}
+			Seb[] sebs = new Seb[Get(keys, "seb", 0, 0)];
+			for (int i = 0; i < sebs.Length; i++) {
+				sebs[i] = new Seb("", frames, sprites, w, h);
+			}
+			Image[] imgs = new Image[Get(keys, "img", 0, 0)];
+			for (int i = 0; i < imgs.Length; i++) {
+				imgs[i] = new Image(w, h);
+			}
+			Sound[] sounds = new Sound[Get(keys, "sound", 0, 0)];
+			for (int i = 0; i < sounds.Length; i++) {
+				sounds[i] = new Sound();
+			}
+			seb = sebs;
+			img = imgs;
+			sound = sounds;
+		}
+
+		private static int Get(Dictionary<string, int[]> keys, string key, int i, int def) {
+			int[] v;
+			return keys.TryGetValue(key, out v) ? v[i] : def;
+		}
+
+		private static java.io.IOException Broken(string source, string why) {
+			return new java.io.IOException("broken placeholder " + source + ": " + why);
+		}
+
+		/// <summary>An .inf list as an array indexed by number (null where no line has it).</summary>
+		private static string[] ReadList(JarInflater jar, string file) {
+			string[] lines = StringUtil.LoadStringArray(jar, file, true);
+			int[] nums = new int[lines.Length];
+			string[] names = new string[lines.Length];
+			int max = -1;
+			for (int i = 0; i < lines.Length; i++) {
+				string line = lines[i].Trim();
+				int sp = line.IndexOfAny(new char[] { ' ', '\t' });
+				if (sp <= 0 || !int.TryParse(line.Substring(0, sp), System.Globalization.NumberStyles.None, null, out nums[i])
+						|| nums[i] >= MAX_COUNT) {
+					throw new java.io.IOException("broken list " + file + ": \"" + lines[i] + "\"");
+				}
+				names[i] = line.Substring(sp + 1).Trim();
+				max = Math.Max(max, nums[i]);
+			}
+			string[] list = new string[max + 1];
+			for (int i = 0; i < lines.Length; i++) {
+				list[nums[i]] = names[i];
+			}
+			return list;
+		}
+	}
+
+	/// <summary>A blank sprite bank: frames of sprites (see the file's header).</summary>
+	public class Seb {
+		private readonly string name_;
+		private readonly int[][][] frames_;
+
+		internal Seb(string name, int frames, int sprites, int w, int h) {
+			name_ = name;
+			frames_ = new int[frames][][];
+			for (int f = 0; f < frames; f++) {
+				frames_[f] = new int[sprites][];
+				for (int k = 0; k < sprites; k++) {
+					frames_[f][k] = new int[] { k * w, f * h, 0, 0, w, h, -(w / 2), -h };
+				}
+			}
+		}
+
+		/// <summary>Sprite idx of frame (the bank's own array: copy it before changing it).</summary>
+		public int[] GetSprite(int frame, int idx) {
+			return frames_[frame][idx];
+		}
+
+		public int[][] GetSprites(int frame) {
+			return frames_[frame];
+		}
+
+		/// <summary>The file the bank came from, "" for a placeholder bank.</summary>
+		public string GetName() {
+			return name_;
+		}
+
+		public int GetMaxFrame() {
+			return frames_.Length;
+		}
+
+		/// <summary>{ x, y, w, h } around every sprite of every frame.</summary>
+		public int[] GetBoundingRect() {
+			int[] r = null;
+			for (int f = 0; f < frames_.Length; f++) {
+				r = Union(r, frames_[f]);
+			}
+			return r ?? new int[4];
+		}
+
+		/// <summary>{ x, y, w, h } around the sprites of frame.</summary>
+		public short[] GetBoundingRect(int frame) {
+			int[] r = Union(null, frames_[frame]) ?? new int[4];
+			return new short[] { (short)r[0], (short)r[1], (short)r[2], (short)r[3] };
+		}
+
+		private static int[] Union(int[] r, int[][] sprites) {
+			foreach (int[] s in sprites) {
+				int l = s[6];
+				int t = s[7];
+				int rt = l + s[4];
+				int b = t + s[5];
+				if (r != null) {
+					l = Math.Min(l, r[0]);
+					t = Math.Min(t, r[1]);
+					rt = Math.Max(rt, r[0] + r[2]);
+					b = Math.Max(b, r[1] + r[3]);
+				}
+				r = new int[] { l, t, rt - l, b - t };
+			}
+			return r;
+		}
+	}
+
+	/// <summary>A sound: state only, no audio. A sound set to loop forever (SetLoop(-1)) plays
+	/// until Stop; any other has no length here and is over as soon as Play returns.</summary>
+	public class Sound {
+		private readonly object lock_ = new object();
+		private int type_ = 1;
+		private int loop_;
+		private bool playing_;
+
+		/// <summary>0 = music, 1 = effect.</summary>
+		public void SetSoundType(int type) {
+			lock (lock_) {
+				type_ = type;
+			}
+		}
+
+		/// <summary>Times to repeat; -1 = forever.</summary>
+		public void SetLoop(int loop) {
+			lock (lock_) {
+				loop_ = loop;
+			}
+		}
+
+		public void Play() {
+			lock (lock_) {
+				playing_ = loop_ == -1;
+			}
+		}
+
+		public void Stop() {
+			lock (lock_) {
+				playing_ = false;
+			}
+		}
+
+		public bool IsPlaying() {
+			lock (lock_) {
+				return playing_;
+			}
+		}
+	}
+}
