@@ -13,7 +13,7 @@ static class Program{
 	};
 	// A key is pressed once the screen has stayed the same this many frames, as a player would
 	// wait to read it; after input ends the program stops once the screen is still that long.
-	const int SETTLE = 15;
+	const int SETTLE = 30;
 	const int IDLE = 90;
 
 	static int Main(){

@@ -518,7 +518,7 @@ namespace form
             // above. frame_ is reset so the dot animation restarts with each state.
             int[] soft = softLabels_[state];
             String center = 2 == soft.Length || soft[2] == -1 ? null : AppData.softLabels_[soft[2]];
-            String def = 3 == soft.Length || soft[3] == -1 ? null : AppData.softLabels_[soft[3]];
+            String def = 3 >= soft.Length || soft[3] == -1 ? null : AppData.softLabels_[soft[3]];
             SetSoftLabel(AppData.softLabels_[soft[0]], AppData.softLabels_[soft[1]], center, def);
             state_ = state;
             frame_ = 0;

@@ -50,7 +50,7 @@ namespace system.lineup {
 			if (!closed_ && Canvas.GetInstance().CheckKeyPulse(Canvas.KEY_SELECT)) {
 				closed_ = true;
 			}
-			return true;
+			return !closed_;
 		}
 
 		public override void Draw(Graphics g) {
