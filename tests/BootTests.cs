@@ -42,7 +42,7 @@ public class BootTests{
 	}
 	static SecureProperty SavedSystem(){
 		SecureProperty sp = new SecureProperty(AppData.defSaveP_, AppData.defSaveI_, AppData.defSaveL_, AppData.defSaveS_, AppData.defSaveB_);
-		sp.Load(RecordStore.ReadRecord(0, 0));
+		sp.Load(RecordStore.ReadRecord(0, 1));
 		return sp;
 	}
 

@@ -94,12 +94,12 @@ namespace main{
 		StringBuilder errorLog_ = new StringBuilder();
 
 		/// <summary>
-		/// Loads the system save from record 0 of store 0; false when there is none or it is
-		/// unreadable.
+		/// Loads the system save, the first record of store 0 (the debug import writes the same
+		/// record); false when there is none or it is unreadable.
 		/// </summary>
 		public bool LoadSystem(){
 			try{
-				sysSave_.Load(RecordStore.ReadRecord(0, 0));
+				sysSave_.Load(RecordStore.ReadRecord(0, 1));
 				return true;
 			}catch(Exception){
 				return false;
@@ -109,7 +109,7 @@ namespace main{
 			sysSave_ = new SecureProperty(defSaveP_, defSaveI_, defSaveL_, defSaveS_, defSaveB_);
 		}
 		public void SaveSystem(){
-			RecordStore.WriteRecord(0, 0, sysSave_.Save());
+			RecordStore.WriteRecord(0, 1, sysSave_.Save());
 		}
 		public void AddErrorLog(string text){
 			errorLog_.Append(text);
