@@ -10,6 +10,7 @@ namespace data{
 		public const int TYPE_BATTLE= 2;
 		public const int TYPE_EVENT= 3;
 		public const int TYPE_CHECKPOINT = 4;
+		public const int TYPE_RANDOM_FIGHTER = 5;
 
 		public const int FLAG_FORCE_FIND = 1;
 		public const int FLAG_FORCE_SUCCESS = 2;

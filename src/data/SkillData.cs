@@ -20,6 +20,17 @@ namespace data{
 		public string[] textEnchant_;
 		public string[] textEnchantPotence_;
 		public string[] textEnchantLost_;
+		// What the field reads of a skill; no column gives them yet, so each holds its "none".
+		public int turn_ = 3;
+		public int[][] effects_ = new int[0][];
+		public int[] fuels_ = new int[0];
+		public int target_ = -1;
+		public bool cardSelect_;
+		public int statusBoxType_ = -1;
+		public int statusBoxEffect_ = -1;
+		public int enchantSeApply_ = -1, enchantStatusBoxApply_ = -1, enchantEffectApply_ = -1;
+		public int enchantSeGive_ = -1, enchantStatusBoxGive_ = -1, enchantEffectGive_ = -1;
+		public int movementPer_ = -1;
 
 		public SkillData(string src){
 			int p = 0;
@@ -36,6 +47,12 @@ namespace data{
 			textEnchantPotence_ = StringUtil.Split(s[p++], "|");
 			textEnchantLost_ = StringUtil.Split(s[p++], "|");
 			flag_ = JInteger.ParseInt(s[p++]);
+		}
+		/// <summary>
+		/// A skill that stays laid on (it lasts some turns).
+		/// </summary>
+		public bool IsEnchant(){
+			return turn_ != 0;
 		}
 	}
 }

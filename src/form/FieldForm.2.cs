@@ -952,7 +952,7 @@ namespace form {
 			result_ = result;
 			resultFrame_ = 0;
 			resultFireworks_ = new java.util.Vector();
-			ChangeState(EventData.STATE_RESULT);
+			ChangeState(STATE_RESULT);
 
 			if (result == RESULT_WIN) {
 				// クエストクリアスクリプト

@@ -44,6 +44,7 @@ namespace form{
 				pushed_.Add(form);
 			}
 		}
+		public bool RemoveAllForms(){
 			List<FormBase> forms;
 			lock(this){
 				forms = new List<FormBase>(forms_);

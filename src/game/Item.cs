@@ -25,6 +25,21 @@ namespace game{
 		public string GetName(){
 			return data_.name_;
 		}
+		/// <summary>
+		/// The data's category; 5 is money.
+		/// </summary>
+		public int GetCategoryId(){
+			return data_.category_;
+		}
+		/// <summary>
+		/// A count with the item's unit, e.g. "3个".
+		/// </summary>
+		public string GetNumText(int n){
+			return n + data_.unit_;
+		}
+		public void AddStock(int n){
+			stock_ += n;
+		}
 		public void Serialize(OutputStream os){
 			StreamUtil.WriteInt(os, data_.id_);
 			StreamUtil.WriteInt(os, id_);

@@ -12,7 +12,6 @@ namespace game
 	using Character = data.Character;
 	using ItemData = data.ItemData;
 	using SkillData = data.SkillData;
-	using Fighter = game.Fighter;
 	using Effect = game.field.Effect;
 	using FieldUnit = game.field.FieldUnit;
 	using Viewport = game.field.Viewport;

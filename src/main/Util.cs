@@ -60,6 +60,16 @@ namespace main{
 			}
 			return src.Split(sep);
 		}
+		/// <summary>
+		/// There and back: from to to over the first half of frames, back over the second (a band).
+		/// </summary>
+		public static int Easing2(int from, int to, int frames, int t, int type){
+			int half = frames / 2;
+			if(t < half){
+				return kairo.unity.graph.Graph.Easing(from, to, half, t, type);
+			}
+			return kairo.unity.graph.Graph.Easing(to, from, frames - half, t - half, -type);
+		}
 		public static int Random(int n){
 			lock(random_){
 				return random_.Next(n);

@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using java.util;
+using kairo.unity.ui;
+using kairo.unity.util;
+using data;
+using game;
+using game.field;
+
+namespace main{
+	/// <summary>
+	/// AppData's field members: the field and its forms, the party's group, sound requests, the
+	/// events run, and the drawing helpers with the depth-sorted object lists.
+	/// </summary>
+	public partial class AppData{
+		public const int FUKIDASHI_HELP = 0;
+		public const int FUKIDASHI_GOAL = 1;
+		public const int FUKIDASHI_SB_AURA = 2;
+		public const int ZSORT_LIST_NUM = 4;
+		public const int RECOVERY_COST = 10;
+		public const int PICK_MEDAL_COST = 5;
+		public static int[][] DIRECT1 = new int[][]{new int[]{0, -1}, new int[]{1, 0}, new int[]{0, 1}, new int[]{-1, 0}};
+
+		public form.FieldForm frmField_;
+		public form.BattleForm frmBattle_;
+		public Field field_;
+		public FieldGroup myGroup_;
+		public OtherTeam challengeContact_;
+		public Image imgOffScreen_;
+		public Vector objects_ = new Vector();
+		public List<int> doneEvents_ = new List<int>();
+		public int medal_;
+		public float auraGauge_;
+		public int se_ = -1;
+		public int bgm_ = -1;
+		// The graphics of the frame being drawn, for pieces that draw without one passed.
+		public Graphics g_;
+		List<int[]>[] zsort_ = new List<int[]>[ZSORT_LIST_NUM];
+
+		/// <summary>
+		/// The field of a quest's stage becomes the current field.
+		/// </summary>
+		public Field MakeField(QuestData quest){
+			field_ = new Field(stageData_[quest.stage_], new Quest(quest));
+			return field_;
+		}
+		public void PlaySe(int id){
+			se_ = id;
+		}
+		/// <summary>
+		/// -1 stops the music.
+		/// </summary>
+		public void PlayBgm(int id){
+			bgm_ = id;
+		}
+		public static long GetTimeMillis(){
+			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+		}
+		public bool CheckAlreadyEvent(int id){
+			return doneEvents_.Contains(id);
+		}
+		public void ExecEvent(int id){
+			ExecEvent(id, "");
+		}
+		/// <summary>
+		/// Runs an event once: its text, filled from the tab-separated args, goes to the field's
+		/// messages, and its exec script runs.
+		/// </summary>
+		public void ExecEvent(int id, string args){
+			if(!doneEvents_.Contains(id)){
+				doneEvents_.Add(id);
+			}
+			EventData ed = eventData_ != null && id < eventData_.Length ? eventData_[id] : null;
+			if(ed == null){
+				return;
+			}
+			if(frmField_ != null && ed.name_ != null && ed.name_.Length > 0){
+				frmField_.AddScriptMessage(StringUtil.Replace(ed.name_, args));
+			}
+			ExecuteScript(ed.execsScript_, true, ed.name_, null);
+		}
+		public void DelEnchant(Fighter f, int skillId){
+			for(int i = f.enchants_.Size() - 1;i >= 0;i --){
+				Fighter.Enchant e = (Fighter.Enchant)f.enchants_.ElementAt(i);
+				if(e.skillId_ == skillId){
+					f.DelEnchant(e);
+				}
+			}
+		}
+		public void DelEnchant(Fighter f, Fighter.Enchant e){
+			f.DelEnchant(e);
+		}
+		public void AddStockParts(Parts parts){
+			parts_.AddElement(parts);
+		}
+		public void AddAuraGauge(float add){
+			auraGauge_ = Math.Max(0, Math.Min(auraGauge_ + add, 1));
+		}
+		/// <summary>
+		/// A random item of the stage's drops; the count is num.
+		/// </summary>
+		public DataPack MakeRandomItem(int kind, int num, int attribute, bool rare, StageData stage){
+			Vector drops = stage.fieldDropItems_;
+			DataPack d = new DataPack((DataPack)drops.ElementAt(Util.Random(drops.Size())));
+			d.opt_ = new int[]{num, 0, 0, 0, 1};
+			return d;
+		}
+		public int GetPickMedalCost(StageData stage, int terms){
+			return PICK_MEDAL_COST * Math.Max(terms, 1);
+		}
+		public int GetRecoveryCost(){
+			return RECOVERY_COST;
+		}
+		public int GetMedal(){
+			return medal_;
+		}
+
+		// Depth-sorted objects: {kind, id, depth, sprite, frame, x, y, ... , scaleX, scaleY, rot,
+		// -, -, alpha, -}. Kind 7 and the others draw from resField_.
+		public void ClearZSortObjects(int list){
+			zsort_[list] = new List<int[]>();
+		}
+		public void InsertGameObject(int list, int kind, int id, int depth, int sprite, int frame, int x, int y){
+			InsertGameObject(list, kind, id, depth, sprite, frame, x, y, 0, 0, 100, 100, 0, 0, 0, 255, 0);
+		}
+		public void InsertGameObject(int list, int kind, int id, int depth, int sprite, int frame, int x, int y, int a, int b, int scaleX, int scaleY, float rot, int c, int d, int alpha, int e){
+			if(zsort_[list] == null){
+				ClearZSortObjects(list);
+			}
+			zsort_[list].Add(new int[]{kind, id, depth, sprite, frame, x, y, a, b, scaleX, scaleY, (int)rot, c, d, alpha, e});
+		}
+		public void Zsort(int list){
+			// OrderBy is stable: equal depths keep their insert order.
+			zsort_[list] = zsort_[list].OrderBy(o => o[2]).ToList();
+		}
+		public void DrawZSortObjects(Graphics g, int list, bool clear){
+			if(zsort_[list] == null){
+				return;
+			}
+			foreach(int[] o in zsort_[list]){
+				if(o[14] > 0){
+					resField_.DrawSeb(g, o[5], o[6], o[3], o[4]);
+				}
+			}
+			if(clear){
+				ClearZSortObjects(list);
+			}
+		}
+		public int GetZSortObjectsNum(int list){
+			return zsort_[list] == null ? 0 : zsort_[list].Count;
+		}
+		/// <summary>
+		/// Draws the effect records queued in objects_ ({effect, -, fighter, x, y, h, ..., depth});
+		/// each plays its frames once.
+		/// </summary>
+		public void DrawEffect3D(object view, int ofsX, int ofsY){
+			for(int i = objects_.Size() - 1;i >= 0;i --){
+				int[] eff = (int[])objects_.ElementAt(i);
+				resField_.DrawSeb(g_, ofsX + eff[3], ofsY + eff[4] - eff[5], 40, eff[1] + 1);
+				if(++eff[1] >= 10){
+					objects_.RemoveElementAt(i);
+				}
+			}
+		}
+		public Effect AddEffectObject(Viewport v, Fighter f, int effectId, int x, int y, int h, int depth, int n){
+			Effect e = new Effect();
+			e.id_ = effectId;
+			e.x_ = x + (v != null ? v.x_ : 0);
+			e.y_ = y + (v != null ? v.y_ : 0);
+			e.h_ = h;
+			e.depth_ = depth;
+			e.length_ = n * 5;
+			return e;
+		}
+		public Effect AddEffectKirakira(Viewport v, Fighter f, int x, int y, int n, int depth){
+			return AddEffectObject(v, f, 1, x, y, 0, depth, n);
+		}
+		public Effect AddEffectMiss2(Viewport v, Fighter f, int x, int y, int type, int depth){
+			return AddEffectObject(v, f, 2, x, y, 0, depth, 4);
+		}
+
+		public void DrawSeb(Graphics g, int x, int y, Seb seb, Image img, int frame, int num, int den){
+			// The gauge shows num/den of the sprite's width.
+			int[] r = seb.GetBoundingRect();
+			g.ClipRect(x, y, r[2] * num / den, r[3], true);
+			g.DrawImage(img, x, y, r[0], r[1], r[2], r[3]);
+			g.PopClip();
+		}
+		public void DrawNumImage(Graphics g, int font, string pre, int v, string post, int x, int y, int space, int anchor){
+			g.DrawString(pre + v + post, x, y, anchor);
+		}
+		public void DrawNumImage(Graphics g, int font, int v, int x, int y, int space, int anchor){
+			DrawNumImage(g, font, "", v, "", x, y, space, anchor);
+		}
+		public void DrawHuman(Graphics g, int x, int y, int motion, int frame, Character chara, int a, int b, int c){
+			DrawHuman(g, x, y, motion, frame, chara == null ? -1 : chara.id_, a, b, c);
+		}
+		public void DrawHuman(Graphics g, int x, int y, int motion, int frame, int charaId, int a, int b, int c){
+			if(charaId >= 0 && resBody_ != null){
+				resBody_.DrawSeb(g, x, y, motion, frame);
+			}
+		}
+		public void DrawResident(Graphics g, int x, int y, int motion, int frame, Character chara){
+			if(chara != null && resResident_ != null){
+				resResident_.DrawSeb(g, x, y, motion, frame);
+			}
+		}
+		/// <summary>
+		/// The durability row: the value against the airplane's limit.
+		/// </summary>
+		public void DrawDurabilityGauge(Graphics g, int x, int y, int w, int v, Airplane plane, bool bar, int anchor){
+			g.DrawString(v + "/" + plane.GetDurabilityMax(bar), x, y, anchor);
+		}
+		public void DrawEnchantMiniIcon(Graphics g, int x, int y, Fighter.Enchant e){
+			resCom_.DrawSeb(g, x, y, 70, e.GetSkill().icon_);
+		}
+		public void DrawTargetFrame(Graphics g, int x, int y, int w, int h, bool blink, int frame, bool corner){
+			resField_.DrawSeb(g, x, y, 12, frame);
+			resField_.DrawSeb(g, x + w, y + h, 12, frame);
+		}
+		public void DrawFukidashi(Graphics g, int x, int y, int no, int time, bool tail){
+			resField_.DrawSeb(g, x, y, 30 + no, time);
+		}
+		public void DrawFukidashiWindow2(Graphics g, int x, int y, int w, bool tail, int baseX, string text, bool center){
+			g.DrawString(text, x + w / 2, y, 17);
+		}
+	}
+}
