@@ -18,6 +18,7 @@ namespace main{
 		public const int FUKIDASHI_GOAL = 1;
 		public const int FUKIDASHI_SB_AURA = 2;
 		public const int ZSORT_LIST_NUM = 4;
+		public const int PARTY_MAX = 4;
 		public const int RECOVERY_COST = 10;
 		public const int PICK_MEDAL_COST = 5;
 		public static int[][] DIRECT1 = new int[][]{new int[]{0, -1}, new int[]{1, 0}, new int[]{0, 1}, new int[]{-1, 0}};
@@ -38,6 +39,42 @@ namespace main{
 		public Graphics g_;
 		List<int[]>[] zsort_ = new List<int[]>[ZSORT_LIST_NUM];
 
+		/// <summary>
+		/// A new game's party: the shipped characters in order, each on the next shipped airplane
+		/// (its status and durability, a full tank), at most PARTY_MAX; then the first quest's field.
+		/// </summary>
+		public void NewGameField(){
+			Vector planes = new Vector();
+			foreach(AirplaneData ad in airplaneData_){
+				if(ad != null){
+					planes.AddElement(ad);
+				}
+			}
+			Vector units = new Vector();
+			foreach(Character c in characters_){
+				if(c == null || units.Size() >= PARTY_MAX || units.Size() >= planes.Size()){
+					continue;
+				}
+				AirplaneData ad = (AirplaneData)planes.ElementAt(units.Size());
+				Airplane plane = new Airplane(ad);
+				airplanes_.AddElement(plane);
+				if(members_.IndexOf(c) == -1){
+					members_.AddElement(c);
+				}
+				units.AddElement(new FieldUnit(new Fighter(units.Size(), c, plane, ad.status_[0], ad.status_[1], ad.status_[2])));
+			}
+			FieldUnit[] list = new FieldUnit[units.Size()];
+			for(int i = 0;i < list.Length;i ++){
+				list[i] = (FieldUnit)units.ElementAt(i);
+			}
+			myGroup_ = new FieldGroup(list);
+			foreach(QuestData q in questData_){
+				if(q != null){
+					MakeField(q);
+					break;
+				}
+			}
+		}
 		/// <summary>
 		/// The field of a quest's stage becomes the current field.
 		/// </summary>

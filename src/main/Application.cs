@@ -19,6 +19,8 @@ namespace main{
 			IApplication.SetCurrentApp(this);
 			apdat_ = new AppData();
 			apdat_.frmTitle_ = new TitleForm();
+			apdat_.frmField_ = new FieldForm();
+			apdat_.frmBattle_ = new BattleForm();
 			formMan_ = FormManager.GetInstance();
 			formMan_.ChangeCurrentForm(new BootForm());
 		}
