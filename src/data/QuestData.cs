@@ -13,6 +13,11 @@ namespace data{
 		public int[][] boss_;
 		public string prizeText_;
 		public string explain_;
+		// What the field reads: the client (-1 none) and the adventure and goal scripts; no column
+		// gives them yet.
+		public int chara_ = -1;
+		public int[][] advEventScript_ = new int[0][];
+		public int[][] goalScript_ = new int[0][];
 
 		public QuestData(string src){
 			Load(src);

@@ -172,7 +172,7 @@ public partial class FieldForm : MyFormBase {
 	/// Takes the field AppData holds: the party's group with its status boxes, the command box, the
 	/// unit on the start and the camera on it, then queues the opening.
 	/// </summary>
-	public override void Init() {
+	public override bool Init() {
 		field_ = apdat_.field_;
 		script_ = new Vector();
 		eventBackupScript_ = new Vector();
@@ -219,16 +219,18 @@ public partial class FieldForm : MyFormBase {
 			AddScriptMessage(field_.quest_.data_.name_);
 		}
 		AddScriptLanding();
+		return true;
 	}
 
 	/// <summary>
 	/// Back from a battle: the rest of the queue goes on.
 	/// </summary>
-	public override void Resume() {
+	public override bool Resume() {
 		encountUp_ = false;
 		for(int i = 0; i < statusBoxes_.Length; i++) {
 			statusBoxes_[i].Skip();
 		}
+		return true;
 	}
 
 	public override bool Update() {

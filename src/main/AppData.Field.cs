@@ -217,11 +217,11 @@ namespace main{
 			return AddEffectObject(v, f, 2, x, y, 0, depth, 4);
 		}
 
-		public void DrawSeb(Graphics g, int x, int y, Seb seb, Image img, int frame, int num, int den){
+		public void DrawSeb(Graphics g, int x, int y, Seb seb, Image[] img, int frame, int num, int den){
 			// The gauge shows num/den of the sprite's width.
 			int[] r = seb.GetBoundingRect();
 			g.ClipRect(x, y, r[2] * num / den, r[3], true);
-			g.DrawImage(img, x, y, r[0], r[1], r[2], r[3]);
+			g.DrawImage(img.Length > 0 ? img[0] : null, x, y, r[0], r[1], r[2], r[3]);
 			g.PopClip();
 		}
 		public void DrawNumImage(Graphics g, int font, string pre, int v, string post, int x, int y, int space, int anchor){

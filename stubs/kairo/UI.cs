@@ -193,6 +193,12 @@ namespace kairo.unity.form {
 		public virtual bool Finish() {
 			return true;
 		}
+
+		// Touch hooks the forms override: no main window check, no touch value, touches pass on.
+		public virtual bool CheckMainWindow() { return true; }
+		public virtual int GetTouchValue(int type, int index) { return int.MinValue; }
+		public virtual void SetTouchValue(int type, int value) {}
+		public virtual bool OnTouchEvent(kairo.unity.surface.TouchEvent e) { return true; }
 	}
 }
 
