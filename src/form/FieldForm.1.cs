@@ -205,6 +205,7 @@ public partial class FieldForm : MyFormBase {
 			}
 		}
 		cmdBox_ = new CommandBox();
+		ResetRaderChips();
 		int[] c = Field.GetCellCenter(field_.start_.xi_, field_.start_.yi_);
 		unitX_ = c[0];
 		unitY_ = c[1];
