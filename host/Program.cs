@@ -1,6 +1,6 @@
 // The host: it does the engine's part and no more. It runs the game's frames at about 30 a
-// second, reads one key name a line from standard input, and prints the screen's text each
-// time it changes.
+// second, reads one key name (or a drag, "drag x y dx dy") a line from standard input, and
+// prints the screen's text each time it changes.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -44,7 +44,11 @@ static class Program{
 						if(key == "q"){
 							break;
 						}
-						if(KEYS.ContainsKey(key)){
+						string[] drag = key.Split(' ');
+						if(drag.Length == 5 && drag[0] == "drag"){
+							app.Touch(int.Parse(drag[1]), int.Parse(drag[2]), int.Parse(drag[3]), int.Parse(drag[4]));
+							still = 0;
+						}else if(KEYS.ContainsKey(key)){
 							keys = KEYS[key];
 							held = 1;
 							still = 0;

@@ -5,7 +5,7 @@ using java.lang;
 namespace data{
 	/// <summary>
 	/// One row of quests.txt: id, name, stage (stages.txt row), boss rows (as MapEventData's
-	/// enemies), prize text, explain, flag.
+	/// enemies), prize text, explain, flag, and the goal script (optional).
 	/// </summary>
 	public class QuestData:BaseData{
 		public string name_;
@@ -13,8 +13,8 @@ namespace data{
 		public int[][] boss_;
 		public string prizeText_;
 		public string explain_;
-		// What the field reads: the client (-1 none) and the adventure and goal scripts; no column
-		// gives them yet.
+		// What the field reads: the client (-1 none) and the adventure and goal scripts; only the
+		// goal script has a column.
 		public int chara_ = -1;
 		public int[][] advEventScript_ = new int[0][];
 		public int[][] goalScript_ = new int[0][];
@@ -32,6 +32,9 @@ namespace data{
 			prizeText_ = s[p++];
 			explain_ = s[p++];
 			flag_ = JInteger.ParseInt(s[p++]);
+			if(s.Length > p){
+				goalScript_ = EventData.ReadScript(s[p++]);
+			}
 		}
 	}
 }

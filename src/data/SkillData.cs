@@ -6,7 +6,9 @@ namespace data{
 	/// <summary>
 	/// One row of skills.txt: id, name, comment, icon, enchant resistances ("-1" for none),
 	/// aura group (-1 none), the use, use potence, enchant, enchant potence and enchant lost
-	/// texts ('|' lists), flag.
+	/// texts ('|' lists), flag; then, for a skill the field uses, its turns as an enchant (0 not
+	/// one), effect rows {kind, value...} (kinds 0..2 a status, 17 an enchant given {17, skill,
+	/// level, turn percent}, others passed on), FP cost and target (-1 the user, else the party).
 	/// </summary>
 	public class SkillData:BaseData{
 		public string name_;
@@ -20,7 +22,7 @@ namespace data{
 		public string[] textEnchant_;
 		public string[] textEnchantPotence_;
 		public string[] textEnchantLost_;
-		// What the field reads of a skill; no column gives them yet, so each holds its "none".
+		// What the field reads of a skill; a row without the field columns keeps these "none".
 		public int turn_ = 3;
 		public int[][] effects_ = new int[0][];
 		public int[] fuels_ = new int[0];
@@ -47,6 +49,13 @@ namespace data{
 			textEnchantPotence_ = StringUtil.Split(s[p++], "|");
 			textEnchantLost_ = StringUtil.Split(s[p++], "|");
 			flag_ = JInteger.ParseInt(s[p++]);
+			if(s.Length < p + 4){
+				return;
+			}
+			turn_ = JInteger.ParseInt(s[p++]);
+			effects_ = main.Util.GetInt2Array(s[p++]);
+			fuels_ = main.Util.GetIntArray(s[p++]);
+			target_ = JInteger.ParseInt(s[p++]);
 		}
 		/// <summary>
 		/// A skill that stays laid on (it lasts some turns).

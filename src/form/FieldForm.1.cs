@@ -69,6 +69,20 @@ public partial class FieldForm : MyFormBase {
 	public const int VIEW_H = 400 - StatusBox.HEIGHT - CMDBOX_HEIGHT;
 	// Frames a notice banner stays up.
 	public const int NOTICE_FRAMES = 45;
+	// Frames a settled dice stays in view before its result is taken.
+	public const int DICE_SHOW_FRAMES = 20;
+	// Milliseconds the target gauge spends on each of its slots.
+	public const int TARGET_SLOT_MS = 50;
+	// Frames the radar's warning stays up after it restarts.
+	public const int RADAR_NOTICE_FRAMES = 60;
+	// What each cell moved adds to the encounter gauge.
+	public const int ENCOUNT_PER_CELL = 100;
+	// The tag UpdateDice gives the paid lock-pick dialog.
+	public const int PICK_DIALOG_TAG = 8005;
+	// The event mode the unlock (dice state 5) ends in.
+	public const int EVTMODE_JUDGE_SUCCESS = 4;
+	// Keys in AppData.DIRECT1's order.
+	static readonly int[] DIRECT_KEYS = new int[]{Canvas.KEY_UP, Canvas.KEY_RIGHT, Canvas.KEY_DOWN, Canvas.KEY_LEFT};
 
 	/// <summary>
 	/// The field's background image.
@@ -224,10 +238,27 @@ public partial class FieldForm : MyFormBase {
 	}
 
 	/// <summary>
-	/// Back from a battle: the rest of the queue goes on.
+	/// Back from a battle (the encounter count goes up and the gauge starts again) or from the
+	/// lock-pick dialog (a yes with the medals pays them and opens the lock); the queue goes on.
 	/// </summary>
 	public override bool Resume() {
+		if(encountUp_) {
+			encountNum_++;
+			encountGauge_ = 0;
+		}
 		encountUp_ = false;
+		if(dialog_ != null && dialog_.tag_ == PICK_DIALOG_TAG) {
+			if(dialog_.yes_ && apdat_.GetMedal() >= dialog_.price_) {
+				apdat_.medal_ -= dialog_.price_;
+				Counter.CountUp(Counter.Type.Picking);
+				diceState_ = 5;
+				diceFrame_ = 0;
+			}
+			else if(dialog_.yes_) {
+				AddScriptMessage("青空币不足");
+			}
+			dialog_ = null;
+		}
 		for(int i = 0; i < statusBoxes_.Length; i++) {
 			statusBoxes_[i].Skip();
 		}
@@ -237,22 +268,37 @@ public partial class FieldForm : MyFormBase {
 	public override bool Update() {
 		loopCounter_++;
 		frame_++;
+		raderNoticeFrame_++;
 		bool push = canvas_.CheckKeyPulse(Canvas.KEY_SELECT);
 		if(noticeText_ != null && ++noticeFrame_ >= NOTICE_FRAMES) {
 			noticeText_ = null;
 		}
 		fukidashiVisibleFrame_ = CheckFukidashiVisible() ? fukidashiVisibleFrame_ + 1 : 0;
-		if(state_ == STATE_EVENT && eventMode_ == 0 && script_.Size() == 0) {
-			// The event's own steps are the next issue's; the saved queue goes on.
-			script_ = eventBackupScript_;
-			eventBackupScript_ = new Vector();
-			ChangeState(STATE_COMMAND);
-		}
 		ExecFieldScript();
 		if(formMan_.GetForm(0) != this) {
 			return true;
 		}
 		cmdBox_.Update(push);
+		if(push) {
+			OnKeyDown(Canvas.KEY_SELECT);
+		}
+		if(state_ == STATE_COMMAND && IsCmdBoxEnable()) {
+			UpdateCommand();
+		}
+		else if(state_ == STATE_UNIT_MOVED && script_.Size() == 0) {
+			UpdateRoute();
+		}
+		else if(state_ == STATE_EVENT) {
+			UpdateEvent(push);
+		}
+		else if(state_ == STATE_IDLE && script_.Size() == 0) {
+			// A move and its event are done: back to the command state.
+			AddScriptLanding();
+		}
+		else if(state_ == STATE_RESULT && push) {
+			formMan_.ChangeCurrentForm(apdat_.frmTitle_);
+			return true;
+		}
 		if(eventMode_ == EVTMODE_DICE || eventMode_ == EVTMODE_DICE_ROLLING) {
 			UpdateDice();
 		}
@@ -269,6 +315,297 @@ public partial class FieldForm : MyFormBase {
 		return true;
 	}
 
+	/// <summary>
+	/// The command state: a card chosen starts the move selection; the second soft key offers the
+	/// unit's field skills, one chosen is used, cancel goes back to the cards.
+	/// </summary>
+	void UpdateCommand() {
+		object chosen = cmdBox_.Select(canvas_);
+		if(cmdBox_.mode_ == CommandBox.MODE_COMMAND) {
+			if(chosen != null) {
+				MoveSelectMode((Card)chosen, null);
+			}
+			else if(canvas_.CheckKeyPulse(Canvas.KEY_SOFT2)) {
+				cmdBox_.skills_ = GetFieldSkills(unit_.fighter_);
+				if(cmdBox_.skills_.Length > 0) {
+					cmdBox_.SetMode(CommandBox.MODE_SKILL, true);
+				}
+			}
+		}
+		else if(cmdBox_.mode_ == CommandBox.MODE_SKILL) {
+			if(chosen != null) {
+				SkillData skill = (SkillData)chosen;
+				cmdBox_.skill_ = skill;
+				BattleTarget target = null;
+				if(skill.target_ != -1) {
+					target = new BattleTarget();
+					foreach(FieldUnit u in myGroup_.units_) {
+						if(u != null && u.IsExistFront()) {
+							target.units_.AddElement(u);
+						}
+					}
+				}
+				ExecuteSkill(unit_, skill, null, target);
+			}
+			else if(canvas_.CheckKeyPulse(Canvas.KEY_SOFT1)) {
+				cmdBox_.SetMode(CommandBox.MODE_COMMAND, true);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The pilot's skills that have a field cost (ExecuteSkill reads fuels_[0]).
+	/// </summary>
+	SkillData[] GetFieldSkills(Fighter f) {
+		List<SkillData> list = new List<SkillData>();
+		foreach(SkillData sd in apdat_.skillData_) {
+			if(sd != null && sd.fuels_.Length > 0 && f.pilot_ != null
+					&& sd.id_ < f.pilot_.skillLevel_.Length && f.pilot_.skillLevel_[sd.id_] > 0) {
+				list.Add(sd);
+			}
+		}
+		return list.ToArray();
+	}
+
+	/// <summary>
+	/// The move selection: a direction key walks the cursor one chip along the routes MakeRoute
+	/// found (the opposite of the last step walks back), confirm takes a whole route, cancel goes
+	/// back to the command state.
+	/// </summary>
+	void UpdateRoute() {
+		for(int d = 0; d < DIRECT_KEYS.Length; d++) {
+			if(canvas_.CheckKeyPulse(DIRECT_KEYS[d])) {
+				StepCursor(d);
+			}
+		}
+		if(canvas_.CheckKeyPulse(Canvas.KEY_SELECT)) {
+			DecideRoute();
+		}
+		else if(canvas_.CheckKeyPulse(Canvas.KEY_SOFT1)) {
+			SetUnitPosition(moveBeginPosition_[0], moveBeginPosition_[1]);
+			unitDir_ = moveBeginPosition_[4];
+			moveRoute_.RemoveAllElements();
+			card_ = null;
+			cmdBox_.SetVisible(true);
+			ChangeState(STATE_COMMAND);
+		}
+	}
+
+	void StepCursor(int d) {
+		int n = moveRoute_.Size();
+		if(n > 0 && ((JInteger)moveRoute_.LastElement()).IntValue() == (d + 2) % 4) {
+			moveRoute_.RemoveElementAt(n - 1);
+		}
+		else {
+			int[] cell = Field.GetCellLocation(unitX_, unitY_);
+			if(field_.GetMapChip(cell[0] + AppData.DIRECT1[d][0], cell[1] + AppData.DIRECT1[d][1]) == null) {
+				return;
+			}
+			moveRoute_.AddElement(new JInteger(d));
+			if(!IsRoute(GetWalk(), false)) {
+				moveRoute_.RemoveElementAt(n);
+				return;
+			}
+		}
+		List<FieldChip> walk = GetWalk();
+		FieldChip mc = walk[walk.Count - 1];
+		int[] c = Field.GetCellCenter(mc.xi_, mc.yi_);
+		SetUnitPosition(c[0], c[1]);
+	}
+
+	/// <summary>
+	/// The chips from where the move began along moveRoute_.
+	/// </summary>
+	List<FieldChip> GetWalk() {
+		List<FieldChip> walk = new List<FieldChip>();
+		int xi = moveBeginPosition_[2];
+		int yi = moveBeginPosition_[3];
+		walk.Add(field_.mapchips_[yi][xi]);
+		for(int i = 0; i < moveRoute_.Size(); i++) {
+			int d = ((JInteger)moveRoute_.ElementAt(i)).IntValue();
+			xi += AppData.DIRECT1[d][0];
+			yi += AppData.DIRECT1[d][1];
+			walk.Add(field_.mapchips_[yi][xi]);
+		}
+		return walk;
+	}
+
+	/// <summary>
+	/// Whether walk begins some route of routeMap_ (whole: is one that ends where walk ends).
+	/// </summary>
+	bool IsRoute(List<FieldChip> walk, bool whole) {
+		FieldChip last = walk[walk.Count - 1];
+		foreach(List<FieldChip[]>[] row in routeMap_) {
+			foreach(List<FieldChip[]> routes in row) {
+				if(routes == null || (whole && routes != routeMap_[last.yi_][last.xi_])) {
+					continue;
+				}
+				foreach(FieldChip[] r in routes) {
+					if(r.Length < walk.Count || (whole && r.Length != walk.Count)) {
+						continue;
+					}
+					int i = 0;
+					while(i < walk.Count && r[i] == walk[i]) {
+						i++;
+					}
+					if(i == walk.Count) {
+						return true;
+					}
+				}
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The unit goes back to where it began and moves along the route chip by chip (script 0),
+	/// pays the move's fuel (32), raises the encounter gauge (29), enters the event of the chip
+	/// reached (1) and then passes the turn (41), so a turn limit's result is the last thing run.
+	/// </summary>
+	void DecideRoute() {
+		List<FieldChip> walk = GetWalk();
+		if(!IsRoute(walk, true)) {
+			return;
+		}
+		SetUnitPosition(moveBeginPosition_[0], moveBeginPosition_[1]);
+		unitDir_ = moveBeginPosition_[4];
+		ChangeState(STATE_IDLE);
+		AddScriptCommandBox(0, 1, 1);
+		int cells = 0;
+		for(int i = 1; i < walk.Count; i++) {
+			int[] c = Field.GetCellCenter(walk[i].xi_, walk[i].yi_);
+			AddScriptMove(c[0], c[1], -1);
+			if(walk[i].IsCell()) {
+				cells++;
+			}
+		}
+		AddScriptConsumeFuelMove();
+		AddScriptEncountGaugeUp(cells * ENCOUNT_PER_CELL);
+		AddScriptEvent();
+		AddScriptPassgeTurn();
+	}
+
+	/// <summary>
+	/// An event entered (script 1): its steps are queued on the emptied queue; the dice and the
+	/// target gauge lead from one mode to the next (a settled dice shows until the confirm key or
+	/// DICE_SHOW_FRAMES); once the queue is empty the saved one goes on.
+	/// </summary>
+	void UpdateEvent(bool push) {
+		if(eventMode_ == 0) {
+			if(eventState_ == 0) {
+				eventState_ = 1;
+				StartEvent();
+			}
+			else if(script_.Size() == 0) {
+				ChangeEventMode(0);
+				script_ = eventBackupScript_;
+				eventBackupScript_ = new Vector();
+				ChangeState(STATE_IDLE);
+			}
+		}
+		else if(eventMode_ == EVTMODE_DICE && diceState_ == 3 && (push || diceFrame_ >= DICE_SHOW_FRAMES)) {
+			AddScriptMessage(apdat_.randomEventData_[eventDiceTable_[diceNumber_][0]].comments_[0]);
+			ChangeEventMode(EVTMODE_TARGET);
+		}
+		else if(eventMode_ == EVTMODE_TARGET) {
+			if(eventState_ == 0 && script_.Size() == 0) {
+				eventTargetOnKeyTime_ = -1;
+				eventState_ = 1;
+			}
+			else if(eventState_ == 1 && eventTargetOnKeyTime_ != -1) {
+				HitTargets();
+			}
+		}
+		else if(eventMode_ == EVTMODE_DICE_ROLLING && diceState_ == 3 && (push || diceFrame_ >= DICE_SHOW_FRAMES)) {
+			EndJudge(diceNumber_ + 1 >= judgeDiceTerms_);
+		}
+		else if(eventMode_ == EVTMODE_JUDGE_SUCCESS) {
+			EndJudge(true);
+		}
+	}
+
+	void StartEvent() {
+		int id = eventChip_.GetEventId();
+		if(id == 4 || id == 5 || id == 6) {
+			AddScriptEventMode(EVTMODE_DICE);
+		}
+		else if(id == 8) {
+			AddScriptPickItem();
+			AddScriptEraseEvent();
+		}
+		else if(id == FieldChip.EVENT_GOAL) {
+			AddScriptGoal();
+		}
+		else if(id == FieldChip.EVENT_FIGHT && eventChip_.group_ != null) {
+			AddScriptBattle(eventChip_, null);
+			AddScriptMapEventState(MapEventData.STATE_FINISH);
+		}
+		else if(id >= 100) {
+			MapEventData ev = apdat_.mapEventData_[id - 100];
+			if(ev.type_ == MapEventData.TYPE_CASKET) {
+				judgeDiceTerms_ = ev.dice_;
+				judgeDicePicking_ = 0;
+				judgeDiceForceSuccess_ = ev.Check(MapEventData.FLAG_FORCE_SUCCESS);
+				AddScriptMessage(ev.GetCaption());
+				AddScriptEventMode(EVTMODE_DICE_ROLLING);
+				return;
+			}
+			if(ev.IsBattle()) {
+				AddScriptBattle(eventChip_, null);
+			}
+			if(ev.type_ == MapEventData.TYPE_CHECKPOINT) {
+				AddScriptCheckPoint(ev);
+				return;
+			}
+			if(!ev.IsBattle()) {
+				if(ev.type_ == MapEventData.TYPE_CHARA) {
+					AddScriptMessage(ev.GetCaption());
+					AddScriptMessagePush();
+				}
+				AddScriptChipScript(eventChip_, ev.execsScript_);
+			}
+			AddScriptMapEventState(MapEventData.STATE_FINISH);
+		}
+	}
+
+	/// <summary>
+	/// The key's time picks the gauge slot, whose value is how many front units the row hits.
+	/// </summary>
+	void HitTargets() {
+		int slot = (int)((eventTargetOnKeyTime_ - eventTargetBeginTime_) / TARGET_SLOT_MS) % eventTargetGauge_.Length;
+		eventTarget_ = eventTargetGauge_[slot];
+		int[] row = eventDiceTable_[diceNumber_];
+		int n = 0;
+		for(int i = 0; i < myGroup_.unitList_.Size() && n < eventTarget_; i++) {
+			FieldUnit u = (FieldUnit)myGroup_.unitList_.ElementAt(i);
+			if(u.IsExistFront()) {
+				AddScriptRandomEventUnit(u, row[0], row[1]);
+				n++;
+			}
+		}
+		eventTargetOnKeyTime_ = -1;
+		ChangeEventMode(0);
+		eventState_ = 1;
+	}
+
+	/// <summary>
+	/// A casket's judge: success gives its item and finishes it, failure runs its failure script.
+	/// </summary>
+	void EndJudge(bool success) {
+		MapEventData ev = apdat_.mapEventData_[eventChip_.GetEventId() - 100];
+		succeedEvent_ = success;
+		if(success) {
+			AddScriptGetItem(apdat_.UnpackElements(ev.item_), ev.itemNum_, eventChip_);
+			AddScriptMapEventState(MapEventData.STATE_FINISH);
+		}
+		else {
+			AddScriptMessage("开锁失败了…");
+			AddScriptChipScript(eventChip_, ev.failureScript_);
+		}
+		ChangeEventMode(0);
+		eventState_ = 1;
+	}
+
 	public override void Draw(Graphics g) {
 		apdat_.g_ = g;
 		DrawField(g, 0, 0);
@@ -282,8 +619,24 @@ public partial class FieldForm : MyFormBase {
 			g.DrawString(noticeText_, VIEW_W / 2, VIEW_Y + 20, 17);
 		}
 		if(eventMode_ == EVTMODE_DICE || eventMode_ == EVTMODE_DICE_ROLLING) {
-			g.DrawString("骰子 " + (diceNumber_ + 1), VIEW_W / 2, VIEW_Y + VIEW_H / 2, 17);
+			// The face changes every frame until the throw, so only the prompt shows then.
+			string dice = diceState_ == 0 ? "按确定键掷骰子" : "骰子 " + (diceNumber_ + 1);
+			if(eventMode_ == EVTMODE_DICE_ROLLING) {
+				dice += "（" + judgeDiceTerms_ + "以上成功）";
+			}
+			g.DrawString(dice, VIEW_W / 2, VIEW_Y + VIEW_H / 2, 17);
 		}
+		if(eventMode_ == EVTMODE_TARGET && eventState_ == 1) {
+			g.DrawString("按确定键决定目标", VIEW_W / 2, VIEW_Y + VIEW_H / 2, 17);
+		}
+		if(raderNoticeNum_ > 0 && raderNoticeFrame_ < RADAR_NOTICE_FRAMES) {
+			g.DrawString("雷达反应 " + raderNoticeNum_, VIEW_W - 4, VIEW_Y + 4, 24);
+		}
+		if(state_ == STATE_RESULT) {
+			g.DrawString(result_ == RESULT_WIN ? "任务完成" : "任务失败", VIEW_W / 2, VIEW_Y + VIEW_H / 2, 17);
+		}
+		// The field under the boxes is the camera's drag area.
+		surface.GameView.AddTouch(g, SCR_BATTLE, VIEW_X, VIEW_Y, VIEW_W, VIEW_H, 0, null);
 	}
 }
 

@@ -19,6 +19,8 @@ namespace game{
 		public const int STATUS_NUM = 3;
 		public const int ENCHANT_TABLE_NUM = 4;
 		public const int FUEL_MAX = 100;
+		// The result row kind FieldForm.ExecuteSkill reads as an enchant to give.
+		public const int ENCHANT_ROW = 17;
 
 		public int id_;
 		public string name_;
@@ -92,7 +94,13 @@ namespace game{
 		public void AddStatus(int stat, int v){
 			status_[stat] = AppData.Clamp(status_[stat] + v, statusLimit_[stat][0], statusLimit_[stat][1]);
 		}
+		/// <summary>
+		/// What HP cannot hold comes off the airplane's durability.
+		/// </summary>
 		public void SubStatus(int stat, int v){
+			if(stat == 0 && airplane_ != null && v > status_[0]){
+				airplane_.durability_ = Math.Max(airplane_.durability_ - (v - status_[0]), 0);
+			}
 			AddStatus(stat, -v);
 		}
 		/// <summary>
@@ -174,18 +182,37 @@ namespace game{
 			return ExecuteSkill(from, skill, level, useAuraLevel, tick, item);
 		}
 		/// <summary>
-		/// Applies the skill's status rows {status, value} and returns them as {kind, value}
-		/// results (kind = status).
+		/// Applies the skill's rows (SkillData.effects_): a status row {stat, value} changes the
+		/// status by value times the level, an enchant row {17, skill, ...} stays when the enchant
+		/// can be laid (the field lays it), any other row is passed on. The result holds what took
+		/// effect as {kind, value...}: empty is a miss, null a fighter already shot down.
 		/// </summary>
 		public int[][] ExecuteSkill(FieldUnit from, SkillData skill, int level, int auraLevel, bool tick, ItemData item){
-			int[][] rows = skill.effects_;
-			int[][] ret = new int[rows.Length][];
-			for(int i = 0;i < rows.Length;i ++){
-				int v = rows[i][1] * Math.Max(level, 1);
-				AddStatus(rows[i][0], v);
-				ret[i] = new int[]{rows[i][0], v};
+			if(IsShootDown()){
+				return null;
 			}
-			return ret;
+			Vector ret = new Vector();
+			foreach(int[] row in skill.effects_){
+				if(row[0] < STATUS_NUM){
+					int before = status_[row[0]];
+					int v = row[1] * Math.Max(level, 1);
+					if(v < 0){
+						SubStatus(row[0], -v);
+					}else{
+						AddStatus(row[0], v);
+					}
+					if(status_[row[0]] != before){
+						ret.AddElement(new int[]{row[0], status_[row[0]] - before});
+					}
+				}else if(row[0] != ENCHANT_ROW || CheckEnchantPossible(row[1], null)){
+					ret.AddElement(row);
+				}
+			}
+			int[][] a = new int[ret.Size()][];
+			for(int i = 0;i < a.Length;i ++){
+				a[i] = (int[])ret.ElementAt(i);
+			}
+			return a;
 		}
 		/// <summary>
 		/// Once a turn FP comes back by one.
@@ -193,8 +220,11 @@ namespace game{
 		public void AutoHeal(){
 			AddStatus(1, 1);
 		}
+		/// <summary>
+		/// Fuel is FP: the field's fuel events read status 1 as it falls.
+		/// </summary>
 		public void SubFuel(int v){
-			fuel_ = AppData.ClampMin(fuel_ - v, 0);
+			SubStatus(1, v);
 		}
 		public int GetFuelConsumeMove(){
 			return 1;

@@ -10,6 +10,9 @@ namespace main{
 	/// frame at a time for the host, which gives it the keys held and prints what it draws.
 	/// </summary>
 	public class Application:IApplication{
+		// The type of the touch event a drag gives.
+		public const int TOUCH_DRAG = 1;
+
 		AppData apdat_;
 		FormManager formMan_;
 		Thread frameThread_;
@@ -41,9 +44,23 @@ namespace main{
 				action();
 			}
 			formMan_.Update();
+			surface.GameView.ClearTouches();
 			Graphics g = new Graphics();
 			formMan_.Draw(g);
 			return g.GetText();
+		}
+		/// <summary>
+		/// A drag from (x, y) by (dx, dy): the front form gets it on the topmost touch area drawn
+		/// there, with the move packed as the value (dx in the low 16 bits, dy in the high).
+		/// </summary>
+		public void Touch(int x, int y, int dx, int dy){
+			surface.GameView.Touch[] touches = surface.GameView.GetTouches();
+			for(int i = touches.Length - 1;i >= 0;i --){
+				if(touches[i].Contains(x, y)){
+					formMan_.GetForm(0).OnTouchEvent(new kairo.unity.surface.TouchEvent(TOUCH_DRAG, touches[i].id, (dx & 0xffff) | (dy << 16)));
+					return;
+				}
+			}
 		}
 		public bool IsRunning(){
 			return formMan_.GetFormsNum() > 0;

@@ -9,7 +9,8 @@ namespace game.field{
 	/// <summary>
 	/// The command box under the field: message lines fed through its own step queue (a line,
 	/// a clear, a wait for the confirm key, a wait of frames, a mode, the visibility, a card).
-	/// Mode 2 is the command mode, 6 the skill mode.
+	/// Mode 2 is the command mode, offering the move cards, 6 the skill mode, offering skills_;
+	/// left and right move the cursor over what the mode offers.
 	/// </summary>
 	public class CommandBox{
 		public const int SCR_MESSAGE = 0;
@@ -21,11 +22,17 @@ namespace game.field{
 		public const int SCR_CARD = 6;
 		public const int LINE_MAX = 3;
 		public const int WAIT_DEFAULT = 20;
+		public const int MODE_COMMAND = 2;
+		public const int MODE_SKILL = 6;
 
 		public int mode_;
 		public SkillData skill_;
 		public Card card_;
 		public Vector lines_ = new Vector();
+		// The hand: one card of each move distance.
+		public Card[] cards_ = new Card[]{new Card(1), new Card(2), new Card(3)};
+		public SkillData[] skills_ = new SkillData[0];
+		public int cursor_;
 		Vector script_ = new Vector();
 		bool active_ = true;
 		bool visible_;
@@ -67,6 +74,7 @@ namespace game.field{
 			mode_ = mode;
 			if(init){
 				skill_ = null;
+				cursor_ = 0;
 			}
 		}
 		public void SetActive(bool active){
@@ -114,9 +122,47 @@ namespace game.field{
 				script_.RemoveElementAt(0);
 			}
 		}
+		/// <summary>
+		/// Left and right move the cursor over the cards (mode 2) or skills (mode 6); the confirm
+		/// key returns the one under it, else null.
+		/// </summary>
+		public object Select(Canvas canvas){
+			object[] offer = GetOffer();
+			if(offer.Length == 0){
+				return null;
+			}
+			if(canvas.CheckKeyPulse(Canvas.KEY_LEFT)){
+				cursor_ = (cursor_ + offer.Length - 1) % offer.Length;
+			}
+			if(canvas.CheckKeyPulse(Canvas.KEY_RIGHT)){
+				cursor_ = (cursor_ + 1) % offer.Length;
+			}
+			if(canvas.CheckKeyPulse(Canvas.KEY_SELECT)){
+				return offer[cursor_ % offer.Length];
+			}
+			return null;
+		}
+		object[] GetOffer(){
+			if(mode_ == MODE_COMMAND){
+				return cards_;
+			}
+			if(mode_ == MODE_SKILL){
+				return skills_;
+			}
+			return new object[0];
+		}
 		public void Draw(Graphics g, int x, int y){
 			if(!visible_){
 				return;
+			}
+			object[] offer = GetOffer();
+			string row = mode_ == MODE_COMMAND ? "移动卡" : "技能";
+			for(int i = 0;i < offer.Length;i ++){
+				string name = offer[i] is Card ? "" + ((Card)offer[i]).value_ : ((SkillData)offer[i]).name_;
+				row += i == cursor_ ? " [" + name + "]" : " " + name;
+			}
+			if(offer.Length > 0){
+				g.DrawString(row, x + 8, y + 4 + LINE_MAX * 14, 20);
 			}
 			for(int i = 0;i < lines_.Size();i ++){
 				g.DrawString((string)lines_.ElementAt(i), x + 8, y + 4 + i * 14, 20);
