@@ -18,12 +18,12 @@ public class FieldTests {
 	// A 3x2 field: cells and a way, start (0,0), goal (2,1), dice chips 4/5/6, a drop, a fight.
 	const string STAGE = "Bay\t1\t\t0\t1,2,1/1,1,1\t1,0,4/2,0,8/0,1,7/1,1,5/2,1,2\t0,0\t9\t0,30,5,1\t0\t-1\t100001\t1,1";
 
-	static AppData NewField() {
+	internal static AppData NewField(string stage = STAGE) {
 		AppData a = TestData.NewApp();
 		// StatusBox keeps the AppData it first saw in a static field.
 		typeof(StatusBox).GetField("apdat_", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Public).SetValue(null, a);
 		a.creatureData_ = new CreatureData[]{ new CreatureData(0, "Bat\tex\t\t0") };
-		a.stageData_ = new StageData[]{ new StageData(0, STAGE) };
+		a.stageData_ = new StageData[]{ new StageData(0, stage) };
 		a.questData_ = new QuestData[]{ new QuestData("0\tFirst\t0\t\tprize\tex\t0") };
 		a.eventData_ = new EventData[471];
 		a.eventData_[469] = new EventData{ id_ = 469, name_ = "<0> is <1>", execsScript_ = new int[0][] };
@@ -39,10 +39,10 @@ public class FieldTests {
 		r.Load(Encoding.UTF8.GetBytes("seb 200\nimg 1"));
 		return r;
 	}
-	static T Get<T>(object o, string name) {
+	internal static T Get<T>(object o, string name) {
 		return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 	}
-	static string Frames(int n) {
+	internal static string Frames(int n) {
 		string text = "";
 		for(int i = 0; i < n; i++) {
 			FormManager.GetInstance().Update();
