@@ -140,6 +140,18 @@ public class PlayTests {
 	}
 
 	[Fact]
+	public void AccidentDamagePastTheHpTakesTheAirplaneDown() {
+		AppData a = Play();
+		FieldForm f = a.frmField_;
+		a.randomEventData_ = new RandomEventData[]{ Random(0, -1, RandomEventData.FLAG_DAMAGE) };
+		Fighter aki = a.myGroup_.units_[1].fighter_;
+		f.AddScriptRandomEventUnit(a.myGroup_.units_[1], 0, 200);
+		Assert.Contains("坠落", Frames(40));
+		Assert.Equal(0, aki.airplane_.durability_);
+		Assert.Equal(Fighter.STATE_FALL, aki.state_);
+	}
+
+	[Fact]
 	public void EventDiceTablesFollowTheStageAttributeAndTheListedEvents() {
 		AppData a = Play();
 		FieldForm f = a.frmField_;
