@@ -21,6 +21,7 @@ public class BootTests{
 		StringWriter printed = new StringWriter();
 		Console.SetOut(printed);
 		try{
+			TestData.Attach(null);
 			Application app = new Application();
 			StringBuilder screens = new StringBuilder();
 			int keys = 0;

@@ -20,8 +20,6 @@ public class FieldTests {
 
 	static AppData NewField() {
 		AppData a = TestData.NewApp();
-		// StatusBox keeps the AppData it first saw in a static field.
-		typeof(StatusBox).GetField("apdat_", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Public).SetValue(null, a);
 		a.creatureData_ = new CreatureData[]{ new CreatureData(0, "Bat\tex\t\t0") };
 		a.stageData_ = new StageData[]{ new StageData(0, STAGE) };
 		a.questData_ = new QuestData[]{ new QuestData("0\tFirst\t0\t\tprize\tex\t0") };

@@ -15,18 +15,7 @@ static class TestData {
 	/// </summary>
 	public static AppData NewApp() {
 		AppData a = new AppData();
-		JobData.apdat_ = a;
-		LotData.apdat_ = a;
-		MapEventData.apdat_ = a;
-		PartsCategoryData.apdat_ = a;
-		PhotoBonusData.apdat_ = a;
-		RandomEventData.apdat_ = a;
-		ReinforceGroupData.apdat_ = a;
-		ResidentTalkData.apdat_ = a;
-		SpecialEffectData.apdat_ = a;
-		TownData.apdat_ = a;
-		WappenData.apdat_ = a;
-		typeof(TrainingData).GetField("apdat_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, a);
+		Attach(a);
 		a.itemData_ = new ItemData[]{ new ItemData{ id_ = 0, name_ = "Fuel" }, new ItemData{ id_ = 1, name_ = "Bolt" } };
 		a.items_ = new Item[]{ new Item(a.itemData_[0]){ id_ = 0 }, new Item(a.itemData_[1]){ id_ = 1 } };
 		a.itemIndexTable_ = new int[][]{ new int[]{0}, new int[]{1} };
@@ -39,6 +28,25 @@ static class TestData {
 		a.areaData_ = new AreaData[]{ new AreaData("0\tCoast\t0\t0\tex\t0") };
 		a.stageData_ = new StageData[]{ new StageData(0, "Stage1\t1\t\t0") };
 		return a;
+	}
+
+	/// <summary>
+	/// Points every data class's cached AppData at a (null: the next one they are made with).
+	/// </summary>
+	public static void Attach(AppData a) {
+		JobData.apdat_ = a;
+		LotData.apdat_ = a;
+		MapEventData.apdat_ = a;
+		PartsCategoryData.apdat_ = a;
+		PhotoBonusData.apdat_ = a;
+		RandomEventData.apdat_ = a;
+		ReinforceGroupData.apdat_ = a;
+		ResidentTalkData.apdat_ = a;
+		SpecialEffectData.apdat_ = a;
+		TownData.apdat_ = a;
+		WappenData.apdat_ = a;
+		typeof(TrainingData).GetField("apdat_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, a);
+		typeof(StatusBox).GetField("apdat_", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Public).SetValue(null, a);
 	}
 
 	/// <summary>

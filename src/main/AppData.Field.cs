@@ -40,8 +40,8 @@ namespace main{
 		List<int[]>[] zsort_ = new List<int[]>[ZSORT_LIST_NUM];
 
 		/// <summary>
-		/// A new game's party: the shipped characters in order, each on the next shipped airplane
-		/// (its status and durability, a full tank), at most PARTY_MAX; then the first quest's field.
+		/// A new game's party: the shipped pilots (characters that are not residents) in order,
+		/// each on the next shipped airplane, at most PARTY_MAX; then the first quest's field.
 		/// </summary>
 		public void NewGameField(){
 			Vector planes = new Vector();
@@ -52,22 +52,31 @@ namespace main{
 			}
 			Vector units = new Vector();
 			foreach(Character c in characters_){
-				if(c == null || units.Size() >= PARTY_MAX || units.Size() >= planes.Size()){
+				if(c == null || c.talk_ != -1 || units.Size() >= PARTY_MAX || units.Size() >= planes.Size()){
 					continue;
 				}
-				AirplaneData ad = (AirplaneData)planes.ElementAt(units.Size());
-				Airplane plane = new Airplane(ad);
+				Airplane plane = new Airplane((AirplaneData)planes.ElementAt(units.Size()));
 				airplanes_.AddElement(plane);
 				if(members_.IndexOf(c) == -1){
 					members_.AddElement(c);
 				}
-				units.AddElement(new FieldUnit(new Fighter(units.Size(), c, plane, ad.status_[0], ad.status_[1], ad.status_[2])));
+				units.AddElement(MakeUnit(units.Size(), c, plane));
 			}
 			FieldUnit[] list = new FieldUnit[units.Size()];
 			for(int i = 0;i < list.Length;i ++){
 				list[i] = (FieldUnit)units.ElementAt(i);
 			}
 			myGroup_ = new FieldGroup(list);
+			MakeFirstField();
+		}
+		/// <summary>
+		/// A pilot on an airplane, with the airplane's status and a full tank.
+		/// </summary>
+		FieldUnit MakeUnit(int id, Character pilot, Airplane plane){
+			int[] status = plane.GetData().status_;
+			return new FieldUnit(new Fighter(id, pilot, plane, status[0], status[1], status[2]));
+		}
+		void MakeFirstField(){
 			foreach(QuestData q in questData_){
 				if(q != null){
 					MakeField(q);
