@@ -10,6 +10,8 @@ using form;
 using main;
 
 public class BootTests{
+	internal static Application app_;
+
 	/// <summary>
 	/// Starts the program on saveDir and runs its frames, confirming the notice when it shows,
 	/// until the title is in front or no form is left; returns everything drawn and printed.
@@ -22,7 +24,7 @@ public class BootTests{
 		Console.SetOut(printed);
 		try{
 			TestData.Attach(null);
-			Application app = new Application();
+			Application app = app_ = new Application();
 			StringBuilder screens = new StringBuilder();
 			int keys = 0;
 			for(int i = 0;i < 600 && app.IsRunning() && !(FormManager.GetInstance().GetForm(0) is TitleForm);i ++){
@@ -59,6 +61,27 @@ public class BootTests{
 		Assert.NotNull(AppData.GetInstance().eventData_[552]);
 		Assert.Equal(0, Http.GetErrorCode());
 		Assert.DoesNotContain("按确定键继续", Boot(dir));
+	}
+
+	[Fact]
+	public void TitleConfirmStartsANewGameOnTheField(){
+		Boot(NewDir());
+		app_.Frame(Canvas.KEY_SELECT);
+		Assert.IsType<FieldForm>(FormManager.GetInstance().GetForm(0));
+		string shown = "";
+		for(int i = 0;i < 100;i ++){
+			shown += app_.Frame(0);
+		}
+		AppData apdat = AppData.GetInstance();
+		Assert.Contains(apdat.questData_[0].name_, shown);
+		// The shipped pilots, each on a shipped airplane with a full tank.
+		game.field.FieldUnit[] units = apdat.myGroup_.units_;
+		Assert.Equal(3, units.Length);
+		foreach(game.field.FieldUnit u in units){
+			Assert.Equal(-1, u.fighter_.pilot_.talk_);
+			Assert.Equal(u.fighter_.airplane_.GetData().status_[1], u.fighter_.status_[1]);
+			Assert.Contains(u.fighter_.pilot_.omit_, shown);
+		}
 	}
 
 	[Fact]
