@@ -202,8 +202,8 @@ public class DataTests {
 
 		// 552 gives plane data 1 (type 5) before an item; 553 a plane of data 0 (type 2).
 		app_.eventData_ = new EventData[554];
-		app_.eventData_[552] = new EventData(TestData.Row(552, "Gold", "", "10,0,1/34,500001/34,100001", 0));
-		app_.eventData_[553] = new EventData(TestData.Row(553, "Platinum", "", "34,200000", 0));
+		app_.eventData_[552] = new EventData(TestData.Row(552, "Gold", -1, "", "10,0,1/34,500001/34,100001", 0));
+		app_.eventData_[553] = new EventData(TestData.Row(553, "Platinum", -1, "", "34,200000", 0));
 		gold.NewGame();
 		platinum.NewGame();
 		Assert.Same(app_.airplaneData_[1], gold.plane_);

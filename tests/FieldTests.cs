@@ -24,7 +24,8 @@ public class FieldTests {
 		a.stageData_ = new StageData[]{ new StageData(0, stage) };
 		a.questData_ = new QuestData[]{ new QuestData("0\tFirst\t0\t\tprize\tex\t0") };
 		a.eventData_ = new EventData[471];
-		a.eventData_[469] = new EventData{ id_ = 469, name_ = "<0> is <1>", execsScript_ = new int[0][] };
+		a.eventData_[469] = new EventData{ id_ = 469, msg_ = 0, execsScript_ = new int[0][] };
+		a.eventMsgs_ = new string[]{ "<0> is <1>" };
 		a.resField_ = Res(); a.resCom_ = Res();
 		a.frmField_ = new FieldForm();
 		a.frmBattle_ = new BattleForm();

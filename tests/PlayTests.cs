@@ -94,8 +94,9 @@ public class PlayTests {
 	public void FuelEventsFireOnceEachAsFpFalls() {
 		AppData a = Play();
 		FieldForm f = a.frmField_;
-		a.eventData_[146] = new EventData{ id_ = 146, name_ = "low <0>", execsScript_ = new int[0][] };
-		a.eventData_[147] = new EventData{ id_ = 147, name_ = "out <0>", execsScript_ = new int[0][] };
+		a.eventData_[146] = new EventData{ id_ = 146, msg_ = 0, execsScript_ = new int[0][] };
+		a.eventData_[147] = new EventData{ id_ = 147, msg_ = 1, execsScript_ = new int[0][] };
+		a.eventMsgs_ = new string[]{ "low <0>", "out <0>" };
 		Fighter ken = a.myGroup_.units_[0].fighter_;
 		ken.status_[1] = 12;
 		Move(1, Canvas.KEY_DOWN);

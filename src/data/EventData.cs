@@ -4,7 +4,8 @@ using java.lang;
 
 namespace data{
 	/// <summary>
-	/// One row of events.txt: id, name, terms script, execs script, flag.
+	/// One row of events.txt: id, name, message (an index into AppData.eventMsgs_, -1 for
+	/// none), terms script, execs script, flag.
 	/// </summary>
 	public class EventData:BaseData{
 		/// <summary>
@@ -13,6 +14,7 @@ namespace data{
 		public static string[] strings_ = new string[0];
 
 		public string name_;
+		public int msg_ = -1;
 		public int[][] termsScript_;
 		public int[][] execsScript_;
 
@@ -25,6 +27,7 @@ namespace data{
 			string[] s = StringUtil.Split(src, "\t");
 			id_ = JInteger.ParseInt(s[p++]);
 			name_ = s[p++];
+			msg_ = JInteger.ParseInt(s[p++]);
 			termsScript_ = ReadScript(s[p++]);
 			execsScript_ = ReadScript(s[p++]);
 			flag_ = JInteger.ParseInt(s[p++]);

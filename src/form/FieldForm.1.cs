@@ -296,6 +296,8 @@ public partial class FieldForm : MyFormBase {
 			AddScriptLanding();
 		}
 		else if(state_ == STATE_RESULT && push) {
+			// The field has ended: its terms are checked and the game saved.
+			apdat_.EndField();
 			formMan_.ChangeCurrentForm(apdat_.frmTitle_);
 			return true;
 		}

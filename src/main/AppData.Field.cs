@@ -110,8 +110,8 @@ namespace main{
 			ExecEvent(id, "");
 		}
 		/// <summary>
-		/// Runs an event once: its text, filled from the tab-separated args, goes to the field's
-		/// messages, and its exec script runs.
+		/// Runs an event once: its message, filled from the tab-separated args, goes to the
+		/// field's messages, and its exec script runs.
 		/// </summary>
 		public void ExecEvent(int id, string args){
 			if(!doneEvents_.Contains(id)){
@@ -121,8 +121,8 @@ namespace main{
 			if(ed == null){
 				return;
 			}
-			if(frmField_ != null && ed.name_ != null && ed.name_.Length > 0){
-				frmField_.AddScriptMessage(StringUtil.Replace(ed.name_, args));
+			if(frmField_ != null && ed.msg_ != -1){
+				frmField_.AddScriptMessage(StringUtil.Replace(eventMsgs_[ed.msg_], args));
 			}
 			ExecuteScript(ed.execsScript_, true, ed.name_, null);
 		}
