@@ -27,6 +27,15 @@ static class TestData {
 		a.floorData_ = new FloorData[]{ new FloorData("0\tDock\tex\t0") };
 		a.areaData_ = new AreaData[]{ new AreaData("0\tCoast\t0\t0\tex\t0") };
 		a.stageData_ = new StageData[]{ new StageData(0, "Stage1\t1\t\t0") };
+		a.jobData_ = new JobData[0]; a.lotData_ = new LotData[0]; a.mapEventData_ = new MapEventData[0];
+		a.photoBonusData_ = new PhotoBonusData[0]; a.randomEventData_ = new RandomEventData[0];
+		a.residentTalkData_ = new ResidentTalkData[0]; a.specialEffectData_ = new SpecialEffectData[0];
+		a.townData_ = new TownData[0]; a.trainingData_ = new TrainingData[0]; a.wappenData_ = new WappenData[0];
+		a.creatureData_ = new CreatureData[0]; a.partsCategoryData_ = new PartsCategoryData[0];
+		a.reinforceGroupData_ = new ReinforceGroupData[0];
+		// A field's end saves the game: the saves go to a folder of the test's own.
+		Environment.SetEnvironmentVariable("GAME_SAVE_DIR", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "test" + Guid.NewGuid().ToString("N")));
+		kairo.unity.io.RecordStore.CreateRecordStore();
 		return a;
 	}
 
