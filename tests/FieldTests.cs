@@ -58,7 +58,7 @@ public class FieldTests {
 		Assert.Same(a.frmField_, FormManager.GetInstance().GetForm(0));
 		Assert.Equal(2, a.myGroup_.units_.Length);
 		Assert.Equal(80, a.myGroup_.units_[0].fighter_.airplane_.durability_);
-		Assert.Equal(Fighter.FUEL_MAX, a.myGroup_.units_[0].fighter_.fuel_);
+		Assert.Equal(50, a.myGroup_.units_[0].fighter_.GetStatus(1));
 		string text = Frames(120);
 		Assert.Equal(1, Get<int>(a.frmField_, "state_"));
 		Assert.Equal(2, Get<CommandBox>(a.frmField_, "cmdBox_").mode_);

@@ -69,9 +69,6 @@ namespace form{
 		public void SetTargetFps(int fps){
 			targetFps_ = fps;
 		}
-		public int GetTargetFps(){
-			return targetFps_;
-		}
 		public void Update(){
 			FormBase[] pushed;
 			lock(this){

@@ -18,7 +18,6 @@ namespace game{
 		public const int STATE_ABSENCE = 7;
 		public const int STATUS_NUM = 3;
 		public const int ENCHANT_TABLE_NUM = 4;
-		public const int FUEL_MAX = 100;
 		// The result row kind FieldForm.ExecuteSkill reads as an enchant to give.
 		public const int ENCHANT_ROW = 17;
 
@@ -31,7 +30,6 @@ namespace game{
 		public Character pilot_;
 		public FieldUnit unit_;
 		public bool escort_;
-		public int fuel_;
 		public Vector enchants_ = new Vector();
 		public Vector[] enchantTable_ = new Vector[ENCHANT_TABLE_NUM];
 		public int enchantTableFrame_;
@@ -78,12 +76,11 @@ namespace game{
 			}
 		}
 		/// <summary>
-		/// A pilot on an airplane; the name and the stealth come from the pilot.
+		/// A pilot on an airplane.
 		/// </summary>
 		public Fighter(int id, Character pilot, Airplane airplane, int hp, int fp, int stealth):this(id, pilot.name_, hp, fp, stealth){
 			pilot_ = pilot;
 			airplane_ = airplane;
-			fuel_ = FUEL_MAX;
 		}
 		public int[] GetStatusLimit(int stat){
 			return statusLimit_[stat];

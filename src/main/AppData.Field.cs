@@ -193,9 +193,6 @@ namespace main{
 				ClearZSortObjects(list);
 			}
 		}
-		public int GetZSortObjectsNum(int list){
-			return zsort_[list] == null ? 0 : zsort_[list].Count;
-		}
 		/// <summary>
 		/// Draws the effect records queued in objects_ ({effect, -, fighter, x, y, h, ..., depth});
 		/// each plays its frames once.

@@ -1,6 +1,6 @@
 // Stand-in for the maker's framework renderer (kairo.unity.ui): Graphics, Font, Image, Matrix,
 // TextLayout and Offscreen. Nothing is drawn. Graphics keeps the strings drawn since it was made
-// (or since ClearText) so the host can print the screen's text, and it tracks its origin, colour,
+// so the host can print the screen's text, and it tracks its origin, colour,
 // clip, render mode and matrix so that the push/pop pairs the game makes stay balanced. Images are
 // blank and only know their size. Only the members the game's files call are here.
 using System;
@@ -30,18 +30,11 @@ namespace kairo.unity.ui {
 		public Graphics() {
 		}
 
-		/// <summary>The strings drawn since construction or the last ClearText, one per line in
+		/// <summary>The strings drawn since construction, one per line in
 		/// draw order ("" when none).</summary>
 		public string GetText() {
 			lock (lock_) {
 				return string.Join("\n", text_);
-			}
-		}
-
-		/// <summary>Forgets the collected text (the host calls it at the start of a frame).</summary>
-		public void ClearText() {
-			lock (lock_) {
-				text_.Clear();
 			}
 		}
 
@@ -255,55 +248,18 @@ namespace kairo.unity.ui {
 		}
 	}
 
-	/// <summary>Text layout; holds the pictographs (sprites that stand in text for a tag).</summary>
+	/// <summary>Text layout: a pictograph is a sprite that stands in text for a tag; nothing is
+	/// drawn, so only its transform is kept.</summary>
 	public class TextLayout {
-		private static readonly Dictionary<string, Pictograph> pictographs_ = new Dictionary<string, Pictograph>();
-
-		/// <summary>A registered pictograph: its tag, sprite bank and a settable transform
-		/// (null = none).</summary>
 		public class Pictograph {
-			private readonly string tag_;
-			private readonly Seb seb_;
-
 			public Matrix Transform { get; set; }
-
-			internal Pictograph(string tag, Seb seb) {
-				tag_ = tag;
-				seb_ = seb;
-			}
-
-			public string GetTag() {
-				return tag_;
-			}
-
-			public Seb GetSeb() {
-				return seb_;
-			}
 		}
 
 		public TextLayout() {
 		}
 
-		/// <summary>Registers seb under tag (a later call with the same tag replaces it) and
-		/// returns the pictograph. The five layout values (offsets and alignment) are not used,
-		/// since nothing is drawn.</summary>
 		public static Pictograph AddPictograph(string tag, Seb seb, int p0, int p1, int p2, int p3, int p4) {
-			if (tag == null) {
-				throw new ArgumentNullException("tag");
-			}
-			Pictograph p = new Pictograph(tag, seb);
-			lock (pictographs_) {
-				pictographs_[tag] = p;
-			}
-			return p;
-		}
-
-		/// <summary>The pictograph registered under tag, or null.</summary>
-		public static Pictograph GetPictograph(string tag) {
-			lock (pictographs_) {
-				Pictograph p;
-				return tag != null && pictographs_.TryGetValue(tag, out p) ? p : null;
-			}
+			return new Pictograph();
 		}
 	}
 

@@ -345,12 +345,6 @@ namespace kairo.unity.io {
 			}
 		}
 
-		public static IRecordStoreListener GetListener() {
-			lock (lock_) {
-				return listener_;
-			}
-		}
-
 		private void CheckOpen() {
 			if (closed_) {
 				throw new java.io.IOException("record store " + store_ + " is closed");

@@ -91,16 +91,8 @@ namespace kairo.unity.ui {
 			sound = new Sound[0];
 		}
 
-		/// <summary>Stops the sounds and lets go of everything loaded.</summary>
+		/// <summary>Lets go of everything loaded.</summary>
 		public void Dispose() {
-			Sound[] sounds = sound;
-			if (sounds != null) {
-				foreach (Sound s in sounds) {
-					if (s != null) {
-						s.Stop();
-					}
-				}
-			}
 			seb = new Seb[0];
 			img = new Image[0];
 			sound = new Sound[0];
@@ -282,13 +274,11 @@ namespace kairo.unity.ui {
 		}
 	}
 
-	/// <summary>A sound: state only, no audio. A sound set to loop forever (SetLoop(-1)) plays
-	/// until Stop; any other has no length here and is over as soon as Play returns.</summary>
+	/// <summary>A sound: its settings only, no audio.</summary>
 	public class Sound {
 		private readonly object lock_ = new object();
 		private int type_ = 1;
 		private int loop_;
-		private bool playing_;
 
 		/// <summary>0 = music, 1 = effect.</summary>
 		public void SetSoundType(int type) {
@@ -301,24 +291,6 @@ namespace kairo.unity.ui {
 		public void SetLoop(int loop) {
 			lock (lock_) {
 				loop_ = loop;
-			}
-		}
-
-		public void Play() {
-			lock (lock_) {
-				playing_ = loop_ == -1;
-			}
-		}
-
-		public void Stop() {
-			lock (lock_) {
-				playing_ = false;
-			}
-		}
-
-		public bool IsPlaying() {
-			lock (lock_) {
-				return playing_;
 			}
 		}
 	}
