@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using Xunit;
 using kairo.unity.io;
+using kairo.unity.ui;
+using form;
 using data;
 using game;
 using main;
@@ -29,6 +31,9 @@ public class SaveTests:IClassFixture<BootedGame>{
 		Assert.True(apdat_.jobData_[0].new_);
 		Assert.Equal(JobData.STATE_UNFINDED, apdat_.jobData_[1].state_);
 		Assert.True(apdat_.trainingData_[0].new_);
+		Assert.Equal(RandomEventData.STATE_FINDED, apdat_.randomEventData_[0].state_);
+		Assert.True(apdat_.randomEventData_[0].new_);
+		Assert.Equal(SpecialEffectData.STATE_FINDED, apdat_.specialEffectData_[0].state_);
 		Assert.True(apdat_.townData_[0].state_ == TownData.STATE_FINDED);
 		Assert.Equal(ResidentTalkData.STATE_FINDED, apdat_.residentTalkData_[0].state_);
 		Assert.True(apdat_.lotData_[0].free_);
@@ -88,6 +93,10 @@ public class SaveTests:IClassFixture<BootedGame>{
 	public void DamagedSaveIsNotContinued(){
 		RecordStore.WriteRecord(0, AppData.RECORD_GAME, new byte[]{1, 2, 3});
 		Assert.False(apdat_.HasGameSave());
+		FormManager.GetInstance().ChangeCurrentForm(apdat_.frmTitle_);
+		Graphics g = new Graphics();
+		FormManager.GetInstance().Draw(g);
+		Assert.DoesNotContain("继续游戏", g.GetText());
 		apdat_.SaveGame();
 		byte[] save = RecordStore.ReadRecord(0, AppData.RECORD_GAME);
 		Array.Resize(ref save, save.Length / 2);
