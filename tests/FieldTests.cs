@@ -99,7 +99,7 @@ public class FieldTests {
 	}
 
 	[Fact]
-	public void InsertWhileRunningGoesBeforeTheRest() {
+	public void FirstScriptIdFollowsTheHeadOfTheQueue() {
 		AppData a = NewField();
 		FieldForm f = a.frmField_;
 		f.ClearScript();
