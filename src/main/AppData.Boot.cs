@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 using java.util;
 using kairo.unity.ui;
 using kairo.unity.io;
@@ -91,8 +90,6 @@ namespace main{
 		public TownData[] townData_;
 		public LotData[] lotData_;
 
-		StringBuilder errorLog_ = new StringBuilder();
-
 		/// <summary>
 		/// Loads the system save, the first record of store 0 (the debug import writes the same
 		/// record); false when there is none or it is unreadable.
@@ -112,7 +109,6 @@ namespace main{
 			RecordStore.WriteRecord(0, 1, sysSave_.Save());
 		}
 		public void AddErrorLog(string text){
-			errorLog_.Append(text);
 			Log.Info(text, null);
 		}
 		/// <summary>

@@ -46,7 +46,7 @@ namespace main{
 					}
 				}
 			}
-			save_ = new SecureProperty("game", new int[160], new long[2], new string[2], new int[0]);
+			save_ = NewGameSave();
 			foreach(Item item in items_){
 				item.stock_ = 0;
 			}
@@ -153,7 +153,7 @@ namespace main{
 			if(stream.Read(head, 0, head.Length) != head.Length){
 				throw new java.io.IOException("short save head");
 			}
-			SecureProperty save = new SecureProperty("game", new int[160], new long[2], new string[2], new int[0]);
+			SecureProperty save = NewGameSave();
 			save.Load(head);
 			return save;
 		}

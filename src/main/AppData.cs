@@ -49,8 +49,14 @@ namespace main{
 
 		public AppData(){
 			instance_ = this;
-			sysSave_ = new SecureProperty(defSaveP_, defSaveI_, defSaveL_, defSaveS_, defSaveB_);
-			save_ = new SecureProperty("game", new int[160], new long[2], new string[2], new int[0]);
+			InitSystemSaveData();
+			save_ = NewGameSave();
+		}
+		/// <summary>
+		/// An empty game save: the ints the field and the tables keep, a version in ints[12].
+		/// </summary>
+		static SecureProperty NewGameSave(){
+			return new SecureProperty("game", new int[160], new long[2], new string[2], new int[0]);
 		}
 		public static AppData GetInstance(){
 			if(instance_ == null){
