@@ -86,6 +86,8 @@ public class PlayTests {
 		Assert.Equal(new int[]{0, 2}, Cell(f));
 		Assert.Equal(1, a.field_.turn_);
 		Assert.Equal(95, ken.GetStatus(0));
+		// The move's fuel, and nothing heals it back at the turn.
+		Assert.Equal(ken.GetStatusLimit(1)[1] - 1, ken.GetStatus(1));
 		Assert.Equal(1, ((Fighter.Enchant)ken.enchants_.ElementAt(0)).turn_);
 		Assert.Equal(FieldForm.STATE_COMMAND, Get<int>(f, "state_"));
 	}
@@ -399,6 +401,13 @@ public class PlayTests {
 		Assert.Equal(3, a.items_[1].stock_);
 		Press(Canvas.KEY_SELECT);
 		Assert.Same(a.frmTitle_, FormManager.GetInstance().GetForm(0));
+		// The same form opens the next field with nothing left over from the goal's event.
+		a.NewGameField();
+		FormManager.GetInstance().ChangeCurrentForm(a.frmField_);
+		Frames(120);
+		Move(1, Canvas.KEY_RIGHT);
+		Frames(90);
+		Assert.Equal(1, a.items_[0].stock_);
 	}
 
 	[Fact]

@@ -14,7 +14,7 @@ namespace form{
 
 		public FieldGroup[] groups_;
 		public Card card_;
-		public Viewport[] commandView_ = new Viewport[]{new Viewport(0, 0, 240, 400), new Viewport(0, 0, 240, 400), new Viewport(0, 0, 240, 400)};
+		public Viewport[] commandView_ = new Viewport[]{new Viewport(), new Viewport(), new Viewport()};
 
 		public BattleForm():base(ID){}
 

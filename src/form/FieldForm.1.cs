@@ -153,7 +153,7 @@ public partial class FieldForm : MyFormBase {
 	}
 
 	public string Replace(string tmpl, string tabArgs) {
-		return StringUtil.Replace(tmpl, tabArgs);
+		return LT(tmpl, tabArgs);
 	}
 
 	/// <summary>
@@ -227,6 +227,9 @@ public partial class FieldForm : MyFormBase {
 		SetCursor();
 		ChangeState(STATE_IDLE);
 		encountGauge_ = 0;
+		encountNum_ = 0;
+		// The form serves every field: the last field's event, ended by its goal, is not carried over.
+		ChangeEventMode(0);
 		AddScriptNotice(field_.stage_.name_, false);
 		AddScriptAltitude(5);
 		AddScriptCommandBox(0, 1, 1);
@@ -613,7 +616,7 @@ public partial class FieldForm : MyFormBase {
 		DrawField(g, 0, 0);
 		for(int layer = 0; layer < 3; layer++) {
 			for(int i = 0; i < statusBoxes_.Length; i++) {
-				statusBoxes_[i].Draw(g, i * 60, 0, layer);
+				statusBoxes_[i].Draw(g, 0, 0, layer);
 			}
 		}
 		cmdBox_.Draw(g, 0, view_.GetGameHeight() - CMDBOX_HEIGHT);

@@ -5,7 +5,6 @@ namespace game{
 	/// What the field reads of an airplane: the durability limits and the fall.
 	/// </summary>
 	public partial class Airplane{
-		public const int NORMAL = 0;
 		public const int DETACHE = 1;
 
 		public int state_;

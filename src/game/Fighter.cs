@@ -10,7 +10,6 @@ namespace game{
 	/// 1 FP, 2 stealth) with their limits, state and the enchants laid on it.
 	/// </summary>
 	public class Fighter{
-		public const int STATE_NORMAL = 0;
 		public const int STATE_FALL = 3;
 		public const int STATE_ESCAPING = 4;
 		public const int STATE_ESCAPED = 5;
@@ -101,7 +100,7 @@ namespace game{
 			AddStatus(stat, -v);
 		}
 		/// <summary>
-		/// Damage from an accident; the airplane takes what HP cannot hold.
+		/// Damage from an accident; no attribute changes it here.
 		/// </summary>
 		public int GetAccidentDamage(int attribute, int dmg){
 			return dmg;
@@ -212,10 +211,9 @@ namespace game{
 			return a;
 		}
 		/// <summary>
-		/// Once a turn FP comes back by one.
+		/// Once a turn: no part or skill here heals by itself.
 		/// </summary>
 		public void AutoHeal(){
-			AddStatus(1, 1);
 		}
 		/// <summary>
 		/// Fuel is FP: the field's fuel events read status 1 as it falls.

@@ -57,9 +57,7 @@ namespace main{
 				}
 				Airplane plane = new Airplane((AirplaneData)planes.ElementAt(units.Size()));
 				airplanes_.AddElement(plane);
-				if(members_.IndexOf(c) == -1){
-					members_.AddElement(c);
-				}
+				members_.AddElement(c);
 				units.AddElement(MakeUnit(units.Size(), c, plane));
 			}
 			FieldUnit[] list = new FieldUnit[units.Size()];
@@ -101,7 +99,7 @@ namespace main{
 			bgm_ = id;
 		}
 		public static long GetTimeMillis(){
-			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+			return java.lang.JSystem.CurrentTimeMillis();
 		}
 		public bool CheckAlreadyEvent(int id){
 			return doneEvents_.Contains(id);
@@ -110,7 +108,7 @@ namespace main{
 			ExecEvent(id, "");
 		}
 		/// <summary>
-		/// Runs an event once: its message, filled from the tab-separated args, goes to the
+		/// Runs an event and records it for CheckAlreadyEvent: its message, filled from the tab-separated args, goes to the
 		/// field's messages, and its exec script runs.
 		/// </summary>
 		public void ExecEvent(int id, string args){
@@ -206,21 +204,15 @@ namespace main{
 				}
 			}
 		}
+		// Effects are drawn by the renderer, which the stand-in leaves out.
 		public Effect AddEffectObject(Viewport v, Fighter f, int effectId, int x, int y, int h, int depth, int n){
-			Effect e = new Effect();
-			e.id_ = effectId;
-			e.x_ = x + (v != null ? v.x_ : 0);
-			e.y_ = y + (v != null ? v.y_ : 0);
-			e.h_ = h;
-			e.depth_ = depth;
-			e.length_ = n * 5;
-			return e;
+			return new Effect();
 		}
 		public Effect AddEffectKirakira(Viewport v, Fighter f, int x, int y, int n, int depth){
-			return AddEffectObject(v, f, 1, x, y, 0, depth, n);
+			return new Effect();
 		}
 		public Effect AddEffectMiss2(Viewport v, Fighter f, int x, int y, int type, int depth){
-			return AddEffectObject(v, f, 2, x, y, 0, depth, 4);
+			return new Effect();
 		}
 
 		public void DrawSeb(Graphics g, int x, int y, Seb seb, Image[] img, int frame, int num, int den){

@@ -86,9 +86,6 @@ namespace game.field{
 				}
 				mc.link_ = Util.IntegerVectorToIntAry(links);
 			}
-			if(goal_ != null && quest != null){
-				goal_.quest_ = quest;
-			}
 			// Chips farther than the fog range from the start begin hidden.
 			foreach(FieldChip mc in cellList_){
 				int d = Math.Abs(mc.xi_ - start_.xi_) + Math.Abs(mc.yi_ - start_.yi_);
@@ -288,28 +285,16 @@ namespace game.field{
 	}
 
 	/// <summary>
-	/// A drawn effect; it lives until its frames run out.
+	/// An effect handle; the renderer stand-in draws nothing, so it stays alive.
 	/// </summary>
 	public class Effect{
 		public bool alive_ = true;
-		public int id_;
-		public int x_, y_, h_, depth_;
-		public int frame_;
-		public int length_;
 	}
 
 	/// <summary>
 	/// A drawing area effects are placed in.
 	/// </summary>
 	public class Viewport{
-		public int x_, y_, w_, h_;
-
-		public Viewport(int x, int y, int w, int h){
-			x_ = x;
-			y_ = y;
-			w_ = w;
-			h_ = h;
-		}
 	}
 
 	/// <summary>
