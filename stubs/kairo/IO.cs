@@ -222,11 +222,14 @@ namespace kairo.unity.io {
 			return Path.Combine(home, ".airplane-field");
 		}
 
-		/// <summary>Creates store 0 (the save) if it does not exist yet.</summary>
+		/// <summary>(Re)creates store 0 empty.</summary>
 		public static void CreateRecordStore() {
 			string dir = StoreDir(0);
 			lock (lock_) {
 				try {
+					if (Directory.Exists(dir)) {
+						Directory.Delete(dir, true);
+					}
 					Directory.CreateDirectory(dir);
 				}
 				catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
