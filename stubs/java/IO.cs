@@ -4,7 +4,8 @@ using System;
 
 namespace java.io {
 
-	/// <summary>java.io.IOException, raised here for reads past the end of a stream.</summary>
+	/// <summary>java.io.IOException: a read or write that failed (a stream that ended early, a
+	/// missing file or record, damaged save data).</summary>
 	public class IOException : System.IO.IOException {
 		public IOException(string message) : base(message) {
 		}
@@ -17,38 +18,9 @@ namespace java.io {
 
 		/// <summary>Reads up to len bytes into b[off..]; returns how many were read, or -1 if the
 		/// stream was already at its end (0 when len is 0).</summary>
-		public virtual int Read(byte[] b, int off, int len) {
-			CheckRange(b, off, len);
-			if (len == 0) {
-				return 0;
-			}
-			int c = Read();
-			if (c < 0) {
-				return -1;
-			}
-			b[off] = (byte)c;
-			int n = 1;
-			while (n < len) {
-				c = Read();
-				if (c < 0) {
-					break;
-				}
-				b[off + n] = (byte)c;
-				n++;
-			}
-			return n;
-		}
+		public abstract int Read(byte[] b, int off, int len);
 
 		public virtual void Close() {
-		}
-
-		internal static void CheckRange(byte[] b, int off, int len) {
-			if (b == null) {
-				throw new ArgumentNullException("b");
-			}
-			if (off < 0 || len < 0 || len > b.Length - off) {
-				throw new ArgumentOutOfRangeException("off", "off=" + off + " len=" + len + " length=" + b.Length);
-			}
 		}
 	}
 
@@ -57,21 +29,10 @@ namespace java.io {
 		/// <summary>Writes the low 8 bits of b.</summary>
 		public abstract void Write(int b);
 
-		public virtual void Write(byte[] b, int off, int len) {
-			InputStream.CheckRange(b, off, len);
-			for (int i = 0; i < len; i++) {
-				Write(b[off + i]);
-			}
-		}
+		public abstract void Write(byte[] b, int off, int len);
 
 		public virtual void Write(byte[] b) {
 			Write(b, 0, b.Length);
-		}
-
-		public virtual void Flush() {
-		}
-
-		public virtual void Close() {
 		}
 	}
 
@@ -93,7 +54,6 @@ namespace java.io {
 		}
 
 		public override int Read(byte[] b, int off, int len) {
-			CheckRange(b, off, len);
 			if (len == 0) {
 				return 0;
 			}
@@ -132,7 +92,6 @@ namespace java.io {
 		}
 
 		public override void Write(byte[] b, int off, int len) {
-			InputStream.CheckRange(b, off, len);
 			Ensure(len);
 			Array.Copy(b, off, buf_, count_, len);
 			count_ += len;
@@ -143,10 +102,6 @@ namespace java.io {
 			byte[] r = new byte[count_];
 			Array.Copy(buf_, r, count_);
 			return r;
-		}
-
-		public int Size() {
-			return count_;
 		}
 	}
 }

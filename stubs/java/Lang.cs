@@ -1,6 +1,8 @@
-// Stand-in for the Java class library (java.lang) that the ported code was written against.
-// Only the members the game's files call are here; each does the real work its Java original did.
+// Stand-in for the Java class library (java.lang) that the ported code was written against, and
+// the port's own helpers beside it (JTool, StringEx). Only the members the game's files call are
+// here; each does the real work its Java original did.
 using System;
+using System.Globalization;
 using System.Text;
 
 namespace java.lang {
@@ -18,15 +20,10 @@ namespace java.lang {
 		}
 
 		/// <summary>Parses a decimal int (surrounding white space is trimmed; one leading '-' or '+'
-		/// allowed). Bad text or a value out of range throws FormatException, like Java's
-		/// NumberFormatException.</summary>
+		/// allowed). Bad text throws FormatException, like Java's NumberFormatException; a value
+		/// out of range throws OverflowException.</summary>
 		public static int ParseInt(string s) {
-			long v = NumberParser.Parse(s, int.MinValue, int.MaxValue);
-			return (int)v;
-		}
-
-		public override string ToString() {
-			return value_.ToString();
+			return int.Parse(s.Trim(), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
 		}
 
 		public override bool Equals(object obj) {
@@ -43,45 +40,7 @@ namespace java.lang {
 	public static class JLong {
 		/// <summary>Parses a decimal long like JInteger.ParseInt does an int.</summary>
 		public static long ParseLong(string s) {
-			return NumberParser.Parse(s, long.MinValue, long.MaxValue);
-		}
-	}
-
-	/// <summary>Shared decimal parser for JInteger and JLong.</summary>
-	internal static class NumberParser {
-		internal static long Parse(string s, long min, long max) {
-			if (s == null) {
-				throw new FormatException("null");
-			}
-			string t = s.Trim();
-			int i = 0;
-			bool neg = false;
-			if (t.Length > 0 && (t[0] == '-' || t[0] == '+')) {
-				neg = t[0] == '-';
-				i = 1;
-			}
-			if (i >= t.Length) {
-				throw new FormatException("For input string: \"" + s + "\"");
-			}
-			// Accumulate as a negative number so that long.MinValue fits.
-			long acc = 0;
-			long limit = neg ? min : -max;
-			for (; i < t.Length; i++) {
-				char c = t[i];
-				if (c < '0' || c > '9') {
-					throw new FormatException("For input string: \"" + s + "\"");
-				}
-				int d = c - '0';
-				if (acc < limit / 10) {
-					throw new FormatException("Value out of range: \"" + s + "\"");
-				}
-				acc *= 10;
-				if (acc < limit + d) {
-					throw new FormatException("Value out of range: \"" + s + "\"");
-				}
-				acc -= d;
-			}
-			return neg ? acc : -acc;
+			return long.Parse(s.Trim(), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
 		}
 	}
 
@@ -89,17 +48,11 @@ namespace java.lang {
 	public static class JString {
 		/// <summary>Decodes UTF-8 bytes into text.</summary>
 		public static string New(byte[] bytes) {
-			if (bytes == null) {
-				throw new ArgumentNullException("bytes");
-			}
 			return Encoding.UTF8.GetString(bytes);
 		}
 
+		/// <summary>An int converts to long, so this serves ints too.</summary>
 		public static string ValueOf(long v) {
-			return v.ToString();
-		}
-
-		public static string ValueOf(int v) {
 			return v.ToString();
 		}
 	}
@@ -114,11 +67,6 @@ namespace java.lang {
 		/// <summary>Copies len bytes; overlapping ranges in one array copy as if through a buffer,
 		/// like Java. Bad ranges throw.</summary>
 		public static void Arraycopy(byte[] src, int srcPos, byte[] dst, int dstPos, int len) {
-			Array.Copy(src, srcPos, dst, dstPos, len);
-		}
-
-		/// <summary>The same for arrays of any element type.</summary>
-		public static void Arraycopy(Array src, int srcPos, Array dst, int dstPos, int len) {
 			Array.Copy(src, srcPos, dst, dstPos, len);
 		}
 	}
@@ -139,9 +87,6 @@ namespace java.lang {
 
 		/// <summary>Runs r.Run() on a new background thread (it does not keep the process alive).</summary>
 		public void Start() {
-			if (thread_ != null) {
-				throw new InvalidOperationException("thread already started");
-			}
 			JRunnable r = runnable_;
 			thread_ = new System.Threading.Thread(() => {
 				if (r != null) {
@@ -169,24 +114,13 @@ namespace java.lang {
 	}
 
 
-	/// <summary>Java-style array allocation.</summary>
+	/// <summary>The port's helper: Java-style array allocation.</summary>
 	public static class JTool {
 		/// <summary>Allocates the jagged array type T the way Java's new X[d0][d1]... does: every
 		/// level named in dims is allocated, deeper levels stay null. MakeArray&lt;int[][][]&gt;(n, 0)
 		/// gives n empty int[0][] rows; MakeArray&lt;string[][]&gt;(n, 16) gives n rows of 16 nulls.</summary>
 		public static T MakeArray<T>(params int[] dims) {
-			if (dims == null || dims.Length == 0) {
-				throw new ArgumentException("at least one dimension is needed");
-			}
-			Type t = typeof(T);
-			Type e = t;
-			for (int i = 0; i < dims.Length; i++) {
-				if (!e.IsArray || e.GetArrayRank() != 1) {
-					throw new ArgumentException(t + " has fewer than " + dims.Length + " jagged levels");
-				}
-				e = e.GetElementType();
-			}
-			return (T)(object)Make(t, dims, 0);
+			return (T)(object)Make(typeof(T), dims, 0);
 		}
 
 		private static Array Make(Type arrayType, int[] dims, int level) {
@@ -201,19 +135,15 @@ namespace java.lang {
 		}
 	}
 
-	/// <summary>String helpers with Java semantics.</summary>
+	/// <summary>The port's helper: string functions with Java semantics.</summary>
 	public static class StringEx {
 		/// <summary>The length of s; 0 for null.</summary>
 		public static int Length(string s) {
 			return s == null ? 0 : s.Length;
 		}
 
-		/// <summary>Java's substring(begin, end): the chars begin..end-1. Throws
-		/// ArgumentOutOfRangeException unless 0 &lt;= begin &lt;= end &lt;= length.</summary>
+		/// <summary>Java's substring(begin, end): the chars begin..end-1.</summary>
 		public static string SubstringJ(this string s, int begin, int end) {
-			if (begin < 0 || end > s.Length || begin > end) {
-				throw new ArgumentOutOfRangeException("begin", "begin " + begin + ", end " + end + ", length " + s.Length);
-			}
 			return s.Substring(begin, end - begin);
 		}
 	}

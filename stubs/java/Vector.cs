@@ -9,9 +9,6 @@ namespace java.util {
 		private readonly List<object> list_ = new List<object>();
 		private readonly object lock_ = new object();
 
-		public Vector() {
-		}
-
 		public void AddElement(object o) {
 			lock (lock_) {
 				list_.Add(o);

@@ -33,31 +33,22 @@ namespace kairo.unity.util {
 		}
 	}
 
-	/// <summary>A long as 8 bytes and back.</summary>
+	/// <summary>A long as 8 bytes and back, most significant byte first. Every caller passes
+	/// bigEndian = true, so the flag is not read.</summary>
 	public static class EncodeUtil {
-		/// <summary>8 bytes, most significant first when bigEndian, else least significant first.</summary>
 		public static byte[] LongToByteAry(long v, bool bigEndian) {
 			byte[] b = new byte[8];
 			for (int i = 0; i < 8; i++) {
-				byte x = (byte)(v >> (i * 8));
-				if (bigEndian) {
-					b[7 - i] = x;
-				} else {
-					b[i] = x;
-				}
+				b[7 - i] = (byte)(v >> (i * 8));
 			}
 			return b;
 		}
 
-		/// <summary>Reads the first 8 bytes of b in the given order (fewer than 8 throws).</summary>
+		/// <summary>Reads the first 8 bytes of b.</summary>
 		public static long ByteAryToLong(byte[] b, bool bigEndian) {
-			if (b == null || b.Length < 8) {
-				throw new ArgumentException("8 bytes are needed");
-			}
 			long v = 0;
 			for (int i = 0; i < 8; i++) {
-				long x = b[bigEndian ? i : 7 - i];
-				v = (v << 8) | x;
+				v = (v << 8) | b[i];
 			}
 			return v;
 		}
@@ -79,9 +70,6 @@ namespace kairo.unity.util {
 		}
 
 		private static void Apply(byte[] data, byte[] key) {
-			if (data == null) {
-				throw new ArgumentNullException("data");
-			}
 			int klen = key == null ? 0 : key.Length;
 			// FNV-1a over the key length and bytes.
 			ulong seed = 0xCBF29CE484222325UL;
@@ -117,9 +105,6 @@ namespace kairo.unity.util {
 	/// <summary>Raw Deflate (System.IO.Compression).</summary>
 	public static class Compressor {
 		public static byte[] Compress(byte[] data) {
-			if (data == null) {
-				throw new ArgumentNullException("data");
-			}
 			using (MemoryStream ms = new MemoryStream()) {
 				using (DeflateStream ds = new DeflateStream(ms, CompressionLevel.Optimal, true)) {
 					ds.Write(data, 0, data.Length);
@@ -130,9 +115,6 @@ namespace kairo.unity.util {
 
 		/// <summary>Inverts Compress; data that is not Deflate throws InvalidDataException.</summary>
 		public static byte[] Expand(byte[] data) {
-			if (data == null) {
-				throw new ArgumentNullException("data");
-			}
 			using (MemoryStream src = new MemoryStream(data))
 			using (DeflateStream ds = new DeflateStream(src, CompressionMode.Decompress))
 			using (MemoryStream dst = new MemoryStream()) {

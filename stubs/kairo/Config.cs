@@ -1,6 +1,5 @@
 // Stand-in for the maker's framework (kairo.common.cfg.Config): the build switches.
 // DEBUG is readonly and false in every start: it guards purchase checks, so nothing may set it.
-using System;
 
 namespace kairo.common.cfg {
 

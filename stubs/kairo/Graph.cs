@@ -5,7 +5,6 @@
 //   -1..-100               ease-out: the mirror of the above (-80 = strong deceleration).
 //   ACCEL3 = 1000          cubic ease-in   (p^3).
 //   DEACCEL3 = -1000       cubic ease-out  (1 - (1-p)^3).
-//   Any other code beyond +-100 counts as +-100.
 using System;
 
 namespace kairo.unity.graph {
@@ -50,7 +49,7 @@ namespace kairo.unity.graph {
 				double q = 1 - p;
 				return 1 - q * q * q;
 			}
-			double m = Math.Max(-100.0, Math.Min(100.0, mode)) / 100.0;
+			double m = mode / 100.0;
 			if (m >= 0) {
 				return (1 - m) * p + m * p * p;
 			}

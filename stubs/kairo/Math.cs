@@ -15,11 +15,6 @@ namespace kairo.unity.m3d4.util3d {
 			return (float)Math.Sin(Reduce(degrees) * Math.PI / 180.0);
 		}
 
-		/// <summary>Cosine of an angle in degrees.</summary>
-		public static float Cos(float degrees) {
-			return (float)Math.Cos(Reduce(degrees) * Math.PI / 180.0);
-		}
-
 		private static double Reduce(float degrees) {
 			double d = degrees % 360.0;
 			return d;

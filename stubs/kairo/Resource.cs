@@ -5,19 +5,17 @@
 //   seb N        N blank sprite banks
 //   img N        N blank images
 //   sound N      N sounds
-//   frames F     frames per bank (default 4)
-//   sprites S    sprites per frame (default 4)
-//   size W H     sprite width and height (default 16 16); images are W x H too
-// At least one seb, img or sound line is needed. An empty file, an unknown key, a key given twice
-// or a bad number throws java.io.IOException ("broken placeholder ...").
+//   size W H     sprite width and height (default 16 16)
+// At least one seb, img or sound line is needed. An empty file, an unknown key or a bad number
+// throws java.io.IOException ("broken placeholder ..."). A bank has 4 frames of 4 sprites.
 //
 // Sprite k of frame f is int[8] { x, y, ox, oy, w, h, ax, ay } = { k*W, f*H, 0, 0, W, H, -W/2, -H }:
 // its place on the sheet, its offset in the frame, its size and its anchor (bottom centre). The
 // bounding rect of a frame or bank is { -W/2, -H, W, H }.
 //
 // A jar (Load(JarInflater)) holds "seb.inf" and an image list ("img.inf", else "work_img.inf"),
-// each line "<number> <file name>"; there are as many banks (images) as the largest number + 1.
-// A listed bank is named after its file, the others are named "".
+// each line "<number> <file name>"; there are as many banks (images) as the largest number + 1,
+// none when the list is missing. A listed bank is named after its file, the others are named "".
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -27,21 +25,13 @@ using kairo.unity.util;
 namespace kairo.unity.ui {
 
 	public class ResourceManager {
-		public const int DEFAULT_FRAMES = 4;
-		public const int DEFAULT_SPRITES = 4;
-		public const int DEFAULT_SIZE = 16;
-
-		/// <summary>Caps that keep a broken count from exhausting memory.</summary>
-		private const int MAX_COUNT = 65536;
-		private const int MAX_CELLS = 4096;
-
-		private static readonly UTF8Encoding utf8_ = new UTF8Encoding(false, true);
+		private const int DEFAULT_FRAMES = 4;
+		private const int DEFAULT_SPRITES = 4;
+		private const int DEFAULT_SIZE = 16;
 
 		public Seb[] seb = new Seb[0];
 		public Image[] img = new Image[0];
 		public Sound[] sound = new Sound[0];
-
-		private int recordNameBits_;
 
 		public ResourceManager() {
 		}
@@ -51,9 +41,9 @@ namespace kairo.unity.ui {
 		public ResourceManager(string basePath, object l1, object l2, object l3, object l4, object l5, object l6) {
 		}
 
-		/// <summary>How record names map to resources; kept only. Returns this.</summary>
+		/// <summary>How record names map to resources; there are no record names here. Returns
+		/// this.</summary>
 		public ResourceManager SetRecordNameBits(int bits) {
-			recordNameBits_ = bits;
 			return this;
 		}
 
@@ -64,8 +54,7 @@ namespace kairo.unity.ui {
 
 		/// <summary>Loads the placeholder file &lt;res root&gt;/&lt;file&gt;.</summary>
 		public void Load(string file) {
-			string relative = Storage.CheckName(file);
-			Load(Storage.ReadRes(relative), Storage.ResPath(relative));
+			Load(Storage.ReadRes(file), Storage.ResPath(file));
 		}
 
 		/// <summary>Makes the blank banks and images a jar's lists name (see the file's header).</summary>
@@ -73,9 +62,6 @@ namespace kairo.unity.ui {
 			string imgList = jar.Exist("img.inf") ? "img.inf" : "work_img.inf";
 			bool hasSeb = jar.Exist("seb.inf");
 			bool hasImg = jar.Exist(imgList);
-			if (!hasSeb && !hasImg) {
-				throw new java.io.IOException("jar has no seb.inf, img.inf or work_img.inf");
-			}
 			string[] sebNames = hasSeb ? ReadList(jar, "seb.inf") : new string[0];
 			string[] imgNames = hasImg ? ReadList(jar, imgList) : new string[0];
 			Seb[] sebs = new Seb[sebNames.Length];
@@ -84,7 +70,7 @@ namespace kairo.unity.ui {
 			}
 			Image[] imgs = new Image[imgNames.Length];
 			for (int i = 0; i < imgs.Length; i++) {
-				imgs[i] = new Image(DEFAULT_SIZE, DEFAULT_SIZE);
+				imgs[i] = new Image();
 			}
 			seb = sebs;
 			img = imgs;
@@ -112,13 +98,7 @@ namespace kairo.unity.ui {
 			if (data == null || data.Length == 0) {
 				throw Broken(source, "empty");
 			}
-			string text;
-			try {
-				text = utf8_.GetString(data);
-			}
-			catch (DecoderFallbackException) {
-				throw Broken(source, "not UTF-8 text");
-			}
+			string text = Encoding.UTF8.GetString(data);
 			Dictionary<string, int[]> keys = new Dictionary<string, int[]>(StringComparer.Ordinal);
 			foreach (string raw in text.Split('\n')) {
 				string line = raw.Trim();
@@ -128,11 +108,8 @@ namespace kairo.unity.ui {
 				string[] parts = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 				string key = parts[0];
 				int want = key == "size" ? 2 : 1;
-				if (key != "seb" && key != "img" && key != "sound" && key != "frames" && key != "sprites" && key != "size") {
+				if (key != "seb" && key != "img" && key != "sound" && key != "size") {
 					throw Broken(source, "unknown line \"" + line + "\"");
-				}
-				if (keys.ContainsKey(key)) {
-					throw Broken(source, key + " given twice");
 				}
 				if (parts.Length != want + 1) {
 					throw Broken(source, "bad line \"" + line + "\"");
@@ -140,7 +117,7 @@ namespace kairo.unity.ui {
 				int[] values = new int[want];
 				for (int i = 0; i < want; i++) {
 					int v;
-					if (!int.TryParse(parts[i + 1], System.Globalization.NumberStyles.None, null, out v) || v > MAX_COUNT) {
+					if (!int.TryParse(parts[i + 1], System.Globalization.NumberStyles.None, null, out v)) {
 						throw Broken(source, "bad number in \"" + line + "\"");
 					}
 					values[i] = v;
@@ -150,20 +127,18 @@ namespace kairo.unity.ui {
 			if (!keys.ContainsKey("seb") && !keys.ContainsKey("img") && !keys.ContainsKey("sound")) {
 				throw Broken(source, "no seb, img or sound line");
 			}
-			int frames = Get(keys, "frames", 0, DEFAULT_FRAMES);
-			int sprites = Get(keys, "sprites", 0, DEFAULT_SPRITES);
 			int w = Get(keys, "size", 0, DEFAULT_SIZE);
 			int h = Get(keys, "size", 1, DEFAULT_SIZE);
-			if (frames < 1 || sprites < 1 || w < 1 || h < 1 || frames * sprites > MAX_CELLS) {
-				throw Broken(source, "frames, sprites and size must be at least 1 (frames x sprites at most " + MAX_CELLS + ")");
+			if (w < 1 || h < 1) {
+				throw Broken(source, "size must be at least 1");
 			}
 			Seb[] sebs = new Seb[Get(keys, "seb", 0, 0)];
 			for (int i = 0; i < sebs.Length; i++) {
-				sebs[i] = new Seb("", frames, sprites, w, h);
+				sebs[i] = new Seb("", DEFAULT_FRAMES, DEFAULT_SPRITES, w, h);
 			}
 			Image[] imgs = new Image[Get(keys, "img", 0, 0)];
 			for (int i = 0; i < imgs.Length; i++) {
-				imgs[i] = new Image(w, h);
+				imgs[i] = new Image();
 			}
 			Sound[] sounds = new Sound[Get(keys, "sound", 0, 0)];
 			for (int i = 0; i < sounds.Length; i++) {
@@ -192,8 +167,7 @@ namespace kairo.unity.ui {
 			for (int i = 0; i < lines.Length; i++) {
 				string line = lines[i].Trim();
 				int sp = line.IndexOfAny(new char[] { ' ', '\t' });
-				if (sp <= 0 || !int.TryParse(line.Substring(0, sp), System.Globalization.NumberStyles.None, null, out nums[i])
-						|| nums[i] >= MAX_COUNT) {
+				if (sp <= 0 || !int.TryParse(line.Substring(0, sp), System.Globalization.NumberStyles.None, null, out nums[i])) {
 					throw new java.io.IOException("broken list " + file + ": \"" + lines[i] + "\"");
 				}
 				names[i] = line.Substring(sp + 1).Trim();
@@ -274,24 +248,14 @@ namespace kairo.unity.ui {
 		}
 	}
 
-	/// <summary>A sound: its settings only, no audio.</summary>
+	/// <summary>A sound: no audio, so its settings change nothing.</summary>
 	public class Sound {
-		private readonly object lock_ = new object();
-		private int type_ = 1;
-		private int loop_;
-
 		/// <summary>0 = music, 1 = effect.</summary>
 		public void SetSoundType(int type) {
-			lock (lock_) {
-				type_ = type;
-			}
 		}
 
 		/// <summary>Times to repeat; -1 = forever.</summary>
 		public void SetLoop(int loop) {
-			lock (lock_) {
-				loop_ = loop;
-			}
 		}
 	}
 }

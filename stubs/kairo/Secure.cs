@@ -10,24 +10,20 @@ namespace kairo.unity.util {
 
 	/// <summary>An int held masked.</summary>
 	public class SecureInt {
-		private int key_;
-		private int masked_;
+		private readonly int key_;
+		private readonly int masked_;
 
 		public SecureInt() : this(0) {
 		}
 
+		/// <summary>Stores v under a fresh key.</summary>
 		public SecureInt(int v) {
-			Set(v);
+			key_ = Random.Shared.Next(int.MinValue, int.MaxValue);
+			masked_ = v ^ key_;
 		}
 
 		public int Get() {
 			return masked_ ^ key_;
-		}
-
-		/// <summary>Stores v under a fresh key.</summary>
-		public void Set(int v) {
-			key_ = Random.Shared.Next(int.MinValue, int.MaxValue);
-			masked_ = v ^ key_;
 		}
 
 		public static implicit operator SecureInt(int v) {
@@ -46,31 +42,21 @@ namespace kairo.unity.util {
 		public static SecureInt operator --(SecureInt s) {
 			return new SecureInt(s.Get() - 1);
 		}
-
-		public override string ToString() {
-			return Get().ToString();
-		}
 	}
 
 	/// <summary>A long held masked.</summary>
 	public class SecureLong {
-		private long key_;
-		private long masked_;
+		private readonly long key_;
+		private readonly long masked_;
 
-		public SecureLong() : this(0L) {
-		}
-
+		/// <summary>Stores v under a fresh key.</summary>
 		public SecureLong(long v) {
-			Set(v);
+			key_ = Random.Shared.NextInt64(long.MinValue, long.MaxValue);
+			masked_ = v ^ key_;
 		}
 
 		public long Get() {
 			return masked_ ^ key_;
-		}
-
-		public void Set(long v) {
-			key_ = Random.Shared.NextInt64(long.MinValue, long.MaxValue);
-			masked_ = v ^ key_;
 		}
 
 		public static implicit operator SecureLong(long v) {
@@ -79,10 +65,6 @@ namespace kairo.unity.util {
 
 		public static implicit operator long(SecureLong s) {
 			return s.Get();
-		}
-
-		public override string ToString() {
-			return Get().ToString();
 		}
 	}
 
@@ -143,14 +125,9 @@ namespace kairo.unity.util {
 
 		private readonly string name_;
 
-		/// <summary>Every array starts from its defaults; bins[i] is a zeroed byte[defBinSizes[i]].
-		/// A null default array gives an empty one.</summary>
+		/// <summary>Every array starts from its defaults; bins[i] is a zeroed byte[defBinSizes[i]].</summary>
 		public SecureProperty(string name, int[] defInts, long[] defLngs, string[] defStrs, int[] defBinSizes) {
-			name_ = name ?? "";
-			defInts = defInts ?? new int[0];
-			defLngs = defLngs ?? new long[0];
-			defStrs = defStrs ?? new string[0];
-			defBinSizes = defBinSizes ?? new int[0];
+			name_ = name;
 			ints = new SecureInt[defInts.Length];
 			for (int i = 0; i < ints.Length; i++) {
 				ints[i] = new SecureInt(defInts[i]);
@@ -169,31 +146,25 @@ namespace kairo.unity.util {
 			}
 		}
 
-		/// <summary>Reads what Save wrote. Entries beyond the data keep their current values; extra
-		/// entries in the data are ignored. Null, empty, foreign (other name) or truncated data
-		/// throws an IOException and changes nothing.</summary>
+		/// <summary>Reads what Save wrote (the name in the data is not checked). Entries beyond the
+		/// data keep their current values; extra entries in the data are ignored. Truncated data
+		/// throws an IOException, and damaged counts an exception, before anything changes.</summary>
 		public void Load(byte[] data) {
-			if (data == null || data.Length == 0) {
-				throw new java.io.IOException("no save data");
-			}
 			InputStream input = new ByteArrayInputStream(data);
-			string name = StreamUtil.ReadString(input);
-			if (name != name_) {
-				throw new java.io.IOException("save data is for \"" + name + "\", not \"" + name_ + "\"");
-			}
-			int[] li = new int[ReadCount(input, data.Length)];
+			StreamUtil.ReadString(input);
+			int[] li = new int[StreamUtil.ReadInt(input)];
 			for (int i = 0; i < li.Length; i++) {
 				li[i] = StreamUtil.ReadInt(input);
 			}
-			long[] ll = new long[ReadCount(input, data.Length)];
+			long[] ll = new long[StreamUtil.ReadInt(input)];
 			for (int i = 0; i < ll.Length; i++) {
 				ll[i] = StreamUtil.ReadLong(input);
 			}
-			string[] ls = new string[ReadCount(input, data.Length)];
+			string[] ls = new string[StreamUtil.ReadInt(input)];
 			for (int i = 0; i < ls.Length; i++) {
 				ls[i] = StreamUtil.ReadString(input);
 			}
-			byte[][] lb = new byte[ReadCount(input, data.Length)][];
+			byte[][] lb = new byte[StreamUtil.ReadInt(input)][];
 			for (int i = 0; i < lb.Length; i++) {
 				int len = StreamUtil.ReadInt(input);
 				if (len == -1) {
@@ -219,16 +190,6 @@ namespace kairo.unity.util {
 			for (int i = 0; i < lb.Length && i < bins.Length; i++) {
 				bins[i] = lb[i];
 			}
-		}
-
-		private static int ReadCount(InputStream input, int dataLength) {
-			int n = StreamUtil.ReadInt(input);
-			// Every entry takes at least one byte, so a count can never exceed the data length;
-			// this stops a damaged count from allocating a huge array.
-			if (n < 0 || n > dataLength) {
-				throw new java.io.IOException("bad entry count " + n);
-			}
-			return n;
 		}
 
 		/// <summary>All values in the format Load reads.</summary>

@@ -1,28 +1,16 @@
 // Stand-in for the maker's framework: the game's server connection (kairo.unity.ui.KairoService)
 // and its HTTP error report (Http). It opens no socket and never contacts the host or address it
-// is given: it records the settings, counts what AccessCounter sends, keeps registered scores and
-// answers the score request from them. Http error codes: 0 = none; 1 = Start before Init.
-using System;
+// is given: it counts what AccessCounter sends, keeps the scores a test registers and answers the
+// score request from them. Its requests never fail, so Http reports no error.
 using System.Collections.Generic;
 using System.Text;
 
 namespace kairo.unity.ui {
 
 	public class KairoService {
-		public const int ERR_NOT_INITIALIZED = 1;
-
 		private static readonly KairoService instance_ = new KairoService();
 
 		private readonly object lock_ = new object();
-		private bool inited_;
-		private bool started_;
-		private int appVer_;
-		private string host_;
-		private string ip_;
-		private byte[] blob_;
-		private byte mode_;
-		private bool flag_;
-		private readonly Dictionary<string, byte[]> logLevels_ = new Dictionary<string, byte[]>();
 		private readonly Dictionary<string, int> counters_ = new Dictionary<string, int>();
 		private readonly Dictionary<int, long> scores_ = new Dictionary<int, long>();
 
@@ -33,47 +21,21 @@ namespace kairo.unity.ui {
 			return instance_;
 		}
 
-		/// <summary>Records the connection settings (blob is copied). Connects to nothing.</summary>
+		/// <summary>The connection settings: the stand-in connects to nothing, so they are not
+		/// kept.</summary>
 		public void Init(int appVer, string host, string ip, byte[] blob, byte mode, bool flag) {
-			lock (lock_) {
-				appVer_ = appVer;
-				host_ = host;
-				ip_ = ip;
-				blob_ = blob == null ? null : (byte[])blob.Clone();
-				mode_ = mode;
-				flag_ = flag;
-				inited_ = true;
-			}
 		}
 
-		/// <summary>Records the three log levels for api.</summary>
+		/// <summary>The three log levels for api: nothing is logged, so they are not kept.</summary>
 		public void SetLogLevel(string api, byte a, byte b, byte c) {
-			lock (lock_) {
-				logLevels_[api] = new byte[] { a, b, c };
-			}
 		}
 
-		/// <summary>Marks the service started (again is a no-op) and clears Http's error. Without Init it sets Http's error
-		/// (ERR_NOT_INITIALIZED) and throws InvalidOperationException.</summary>
+		/// <summary>Starts the service: there is nothing to connect to.</summary>
 		public void Start() {
-			lock (lock_) {
-				if (!inited_) {
-					Http.SetError(ERR_NOT_INITIALIZED, "The service was started before it was initialised.");
-					throw new InvalidOperationException("KairoService.Start called before Init");
-				}
-				if (started_) {
-					return;
-				}
-				started_ = true;
-				Http.SetError(0, "");
-			}
 		}
 
 		/// <summary>Adds up to the counter name (kind is not used to key it).</summary>
 		public void AccessCounter(int kind, string name, int up) {
-			if (name == null) {
-				throw new ArgumentNullException("name");
-			}
 			lock (lock_) {
 				int v;
 				counters_.TryGetValue(name, out v);
@@ -89,7 +51,8 @@ namespace kairo.unity.ui {
 			}
 		}
 
-		/// <summary>Keeps score as pid's score (replacing an earlier one).</summary>
+		/// <summary>Keeps score as pid's score (replacing an earlier one). Only a test registers
+		/// scores: the program sends none.</summary>
 		public void RegistScore(int pid, long score) {
 			lock (lock_) {
 				scores_[pid] = score;
@@ -100,7 +63,7 @@ namespace kairo.unity.ui {
 		/// empty field, comma-separated ("0,1" with only pid 1 = 10 gives "OK\n,10").</summary>
 		public byte[] GetScore(string pids) {
 			StringBuilder sb = new StringBuilder("OK\n");
-			string[] ids = (pids ?? "").Split(',');
+			string[] ids = pids.Split(',');
 			lock (lock_) {
 				for (int i = 0; i < ids.Length; i++) {
 					if (i > 0) {
@@ -117,29 +80,15 @@ namespace kairo.unity.ui {
 		}
 	}
 
-	/// <summary>The service's last error: code 0 and "" when there is none.</summary>
+	/// <summary>The service's last error. The stand-in's requests never fail, so there is none:
+	/// code 0 and "".</summary>
 	public static class Http {
-		private static readonly object lock_ = new object();
-		private static int code_;
-		private static string text_ = "";
-
 		public static int GetErrorCode() {
-			lock (lock_) {
-				return code_;
-			}
+			return 0;
 		}
 
 		public static string GetErrorText() {
-			lock (lock_) {
-				return text_;
-			}
-		}
-
-		internal static void SetError(int code, string text) {
-			lock (lock_) {
-				code_ = code;
-				text_ = text ?? "";
-			}
+			return "";
 		}
 	}
 }

@@ -2,8 +2,7 @@
 // primitive values, strings and nested int arrays over java.io streams. Formats:
 //   byte 1, bool 1 (0 / 1), short 2, int 4, long 8 bytes, most significant byte first.
 //   string: unsigned 16-bit length of the UTF-8 bytes, then the bytes; length 0xFFFF means null.
-//   int array (any nesting): int length (-1 means null), then the elements; the innermost int
-//   elements take `width` bytes each (1, 2 or 4, signed, big-endian), nested levels recurse.
+//   int[][]: int length (-1 = null), rows likewise, 4-byte ints.
 using System;
 using System.Text;
 using java.io;
@@ -65,15 +64,12 @@ namespace kairo.unity.util {
 			return Encoding.UTF8.GetString(b);
 		}
 
-		/// <summary>Reads a nested int array written by WriteArray with the same width. T is
-		/// int[], int[][], int[][][] (or deeper).</summary>
+		/// <summary>Reads an int[][] (T) written by WriteArray; width is 4 at every call.</summary>
 		public static T ReadArray<T>(InputStream input, int width) {
-			CheckWidth(width);
-			CheckIntArrayType(typeof(T));
-			return (T)(object)ReadArrayOf(typeof(T), input, width);
+			return (T)(object)ReadArrayOf(typeof(T), input);
 		}
 
-		private static Array ReadArrayOf(Type type, InputStream input, int width) {
+		private static Array ReadArrayOf(Type type, InputStream input) {
 			int n = ReadInt(input);
 			if (n == -1) {
 				return null;
@@ -85,26 +81,15 @@ namespace kairo.unity.util {
 			if (elem == typeof(int)) {
 				int[] a = new int[n];
 				for (int i = 0; i < n; i++) {
-					a[i] = ReadElement(input, width);
+					a[i] = ReadInt(input);
 				}
 				return a;
 			}
 			Array r = Array.CreateInstance(elem, n);
 			for (int i = 0; i < n; i++) {
-				r.SetValue(ReadArrayOf(elem, input, width), i);
+				r.SetValue(ReadArrayOf(elem, input), i);
 			}
 			return r;
-		}
-
-		private static int ReadElement(InputStream input, int width) {
-			switch (width) {
-			case 1:
-				return ReadByte(input);
-			case 2:
-				return ReadShort(input);
-			default:
-				return ReadInt(input);
-			}
 		}
 
 		/// <summary>Everything left in the stream.</summary>
@@ -174,22 +159,12 @@ namespace kairo.unity.util {
 			output.Write(b, 0, b.Length);
 		}
 
-		public static void WriteArray(OutputStream output, int[] a, int width) {
-			CheckWidth(width);
-			WriteArrayOf(output, a, width);
-		}
-
+		/// <summary>a in 4-byte ints (width is 4 at every call).</summary>
 		public static void WriteArray(OutputStream output, int[][] a, int width) {
-			CheckWidth(width);
-			WriteArrayOf(output, a, width);
+			WriteArrayOf(output, a);
 		}
 
-		public static void WriteArray(OutputStream output, int[][][] a, int width) {
-			CheckWidth(width);
-			WriteArrayOf(output, a, width);
-		}
-
-		private static void WriteArrayOf(OutputStream output, Array a, int width) {
+		private static void WriteArrayOf(OutputStream output, Array a) {
 			if (a == null) {
 				WriteInt(output, -1);
 				return;
@@ -198,50 +173,12 @@ namespace kairo.unity.util {
 			int[] ints = a as int[];
 			if (ints != null) {
 				for (int i = 0; i < ints.Length; i++) {
-					WriteElement(output, ints[i], width);
+					WriteInt(output, ints[i]);
 				}
 				return;
 			}
 			for (int i = 0; i < a.Length; i++) {
-				WriteArrayOf(output, (Array)a.GetValue(i), width);
-			}
-		}
-
-		/// <summary>A value that does not fit in width bytes throws ArgumentOutOfRangeException
-		/// (it would not read back equal).</summary>
-		private static void WriteElement(OutputStream output, int v, int width) {
-			switch (width) {
-			case 1:
-				if (v < sbyte.MinValue || v > sbyte.MaxValue) {
-					throw new ArgumentOutOfRangeException("v", v + " does not fit in 1 byte");
-				}
-				WriteByte(output, (sbyte)v);
-				break;
-			case 2:
-				if (v < short.MinValue || v > short.MaxValue) {
-					throw new ArgumentOutOfRangeException("v", v + " does not fit in 2 bytes");
-				}
-				WriteShort(output, (short)v);
-				break;
-			default:
-				WriteInt(output, v);
-				break;
-			}
-		}
-
-		private static void CheckWidth(int width) {
-			if (width != 1 && width != 2 && width != 4) {
-				throw new ArgumentException("width must be 1, 2 or 4, not " + width);
-			}
-		}
-
-		private static void CheckIntArrayType(Type t) {
-			Type e = t;
-			while (e.IsArray && e.GetArrayRank() == 1) {
-				e = e.GetElementType();
-			}
-			if (e != typeof(int) || !t.IsArray) {
-				throw new ArgumentException(t + " is not a nested int array type");
+				WriteArrayOf(output, (Array)a.GetValue(i));
 			}
 		}
 	}

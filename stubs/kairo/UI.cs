@@ -1,30 +1,24 @@
 // Stand-in for the maker's UI framework: the dialog, the canvas (key state and pulses) and the
 // application hook (kairo.unity.ui), the form base (kairo.unity.form), touch options and events
 // (kairo.unity.surface) and the interstitial advert (kairo.unity.ad). Nothing is shown on a
-// screen: the dialog and the advert print a line to standard output. Also the framework
-// namespaces the game's files import and take no type from.
+// screen: the dialog and the advert print a line to standard output.
 using System;
 using System.Threading;
 using kairo.unity.ui;
 using kairo.unity.util;
-
-namespace kairo.unity.graphics {}
-
-namespace kairo.surface {}
 
 namespace kairo.unity.ui {
 
 	/// <summary>A modal dialog. Show prints "[title] text" to standard output and returns the
 	/// default answer, 0 (never 4, which would make the game open its web site).</summary>
 	public class Dialog {
-		public const int ANSWER_DEFAULT = 0;
+		private const int ANSWER_DEFAULT = 0;
 
-		private readonly int type_;
 		private readonly string title_;
 		private string text_ = "";
 
+		/// <summary>type: the dialog's buttons; the answer is always the default.</summary>
 		public Dialog(int type, string title) {
-			type_ = type;
 			title_ = title ?? "";
 		}
 
@@ -40,12 +34,13 @@ namespace kairo.unity.ui {
 	}
 
 	/// <summary>The game canvas: the keys held this frame and the key pulses.
-	/// The host calls SetKeypadState once a frame with the keys held in that frame. A key pulses
-	/// on the frame it goes from up to down, and again every repeat-interval frames while it stays
-	/// held (SetKeyRepeatInterval; 0 = no repeat). CheckKeyPulse(key) is true during the whole frame
-	/// of the pulse, for every caller; besides, a pulse that no caller has read yet stays latched for
-	/// up to LATCH_FRAMES more frames, so a thread that polls less often than once a frame (BootForm's
-	/// loader) still sees it. Reading a pulse clears its latch. Safe to use from any thread.</summary>
+	/// main.Application calls SetKeypadState once a frame with the keys held in that frame. A key
+	/// pulses on the frame it goes from up to down, and again every repeat-interval frames while it
+	/// stays held (SetKeyRepeatInterval; 0 = no repeat). CheckKeyPulse(key) is true during the
+	/// whole frame of the pulse, for every caller; besides, a pulse that no caller has read yet stays
+	/// latched for up to LATCH_FRAMES more frames, so a thread that polls less often than once a
+	/// frame (BootForm's loader) still sees it. Reading a pulse clears its latch. Safe to use from
+	/// any thread.</summary>
 	public class Canvas {
 		public const int KEY_LEFT = 1 << 16;
 		public const int KEY_UP = 1 << 17;
@@ -55,7 +50,7 @@ namespace kairo.unity.ui {
 		public const int KEY_SOFT1 = 1 << 21;
 		public const int KEY_SOFT2 = 1 << 25;
 
-		public const int LATCH_FRAMES = 8;
+		private const int LATCH_FRAMES = 8;
 
 		private static readonly Canvas instance_ = new Canvas();
 
@@ -67,7 +62,6 @@ namespace kairo.unity.ui {
 		/// <summary>Frames each key bit has been held since it went down.</summary>
 		private readonly int[] held_ = new int[32];
 		private int repeatInterval_;
-		private int doubleInterval_;
 
 		public static Canvas GetInstance() {
 			return instance_;
@@ -131,21 +125,18 @@ namespace kairo.unity.ui {
 		/// <summary>Frames between repeat pulses of a held key (0 = no repeat).</summary>
 		public void SetKeyRepeatInterval(int frames) {
 			lock (lock_) {
-				repeatInterval_ = Math.Max(0, frames);
+				repeatInterval_ = frames;
 			}
 		}
 
-		/// <summary>Frames within which two presses count as a double press; kept only (no caller
-		/// asks for double presses).</summary>
+		/// <summary>Frames within which two presses count as a double press; no caller asks for
+		/// double presses, so it changes nothing.</summary>
 		public void SetKeyDoubleInterval(int frames) {
-			lock (lock_) {
-				doubleInterval_ = Math.Max(0, frames);
-			}
 		}
 	}
 
-	/// <summary>The running application, set by the host. RunOnUiThread runs action on the host's
-	/// frame thread; with wait it returns only after the action has run.</summary>
+	/// <summary>The running application (main.Application sets itself). RunOnUiThread runs action
+	/// on the frame thread; with wait it returns only after the action has run.</summary>
 	public interface IApplication {
 		void RunOnUiThread(Action action, bool wait);
 
@@ -204,20 +195,16 @@ namespace kairo.unity.form {
 
 namespace kairo.unity.surface {
 
-	/// <summary>How a touch rect reacts: flag bits and a margin that widens the rect.</summary>
+	/// <summary>How a touch rect reacts: a margin that widens the rect.</summary>
 	public class TouchOption {
-		internal readonly int flags_;
 		internal int left_;
 		internal int top_;
 		internal int right_;
 		internal int bottom_;
 
-		private TouchOption(int flags) {
-			flags_ = flags;
-		}
-
+		/// <summary>flags: how the rect reacts; a drag reaches it whatever they are.</summary>
 		public static TouchOption Create(int flags) {
-			return new TouchOption(flags);
+			return new TouchOption();
 		}
 
 		/// <summary>Sets the margins and returns this.</summary>
@@ -231,7 +218,8 @@ namespace kairo.unity.surface {
 	}
 
 	/// <summary>A touch on a registered rect: the event type and the touched component (the rect's
-	/// id and value as GameView.AddTouch registered them).</summary>
+	/// id as GameView.AddTouch registered it, and the value the sender packs: for a drag,
+	/// dx | dy &lt;&lt; 16).</summary>
 	public class TouchEvent {
 		public class Component {
 			public int id;
@@ -253,57 +241,40 @@ namespace kairo.unity.surface {
 namespace kairo.unity.ad {
 
 	/// <summary>An interstitial advert. Load finishes at once (state Loaded); Show prints
-	/// "[advert]" to standard output and returns once it is shown (state Closed).</summary>
+	/// "[advert]" to standard output and returns once it is shown (state Closed). Only BootForm's
+	/// loader thread uses it.</summary>
 	public class InterstitialAd {
-		public enum State { None, Loading, Loaded, Showing, Closed }
+		public enum State { None, Loading, Loaded, Closed }
 
-		private readonly object lock_ = new object();
 		private State state_ = State.None;
-		private string adUnitId_;
 
-		public InterstitialAd() {
-		}
-
+		/// <summary>The advert unit: there is only the blank advert.</summary>
 		public void SetAdUnitId(string id) {
-			lock (lock_) {
-				adUnitId_ = id;
-			}
 		}
 
 		public void Load() {
-			lock (lock_) {
-				if (state_ == State.None || state_ == State.Closed) {
-					state_ = State.Loaded;
-				}
+			if (state_ == State.None || state_ == State.Closed) {
+				state_ = State.Loaded;
 			}
 		}
 
 		public State GetState() {
-			lock (lock_) {
-				return state_;
-			}
+			return state_;
 		}
 
 		/// <summary>Shows a loaded advert; an advert that is not loaded shows nothing.</summary>
 		public void Show() {
-			lock (lock_) {
-				if (state_ != State.Loaded) {
-					return;
-				}
-				state_ = State.Showing;
+			if (state_ != State.Loaded) {
+				return;
 			}
 			Console.Out.WriteLine("[advert]");
 			Console.Out.Flush();
-			lock (lock_) {
-				state_ = State.Closed;
-			}
+			state_ = State.Closed;
 		}
 
 		/// <summary>Drops the advert (state None).</summary>
 		public void Dispose() {
-			lock (lock_) {
-				state_ = State.None;
-			}
+			state_ = State.None;
 		}
 	}
 }

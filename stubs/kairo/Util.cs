@@ -1,4 +1,4 @@
-// Stand-in for the maker's framework (kairo.unity.util): string, bit, array and log helpers.
+// Stand-in for the maker's framework (kairo.unity.util): string, bit and log helpers.
 // Only the members the game's files call are here; each does real work.
 using System;
 using System.Text;
@@ -10,12 +10,6 @@ namespace kairo.unity.util {
 		/// <summary>Splits s at every sep. Empty fields are kept ("a,,b" gives 3, "a," gives 2),
 		/// text without sep gives one element and "" gives one empty element.</summary>
 		public static string[] Split(string s, string sep) {
-			if (s == null) {
-				throw new ArgumentNullException("s");
-			}
-			if (string.IsNullOrEmpty(sep)) {
-				return new string[] { s };
-			}
 			return s.Split(sep, StringSplitOptions.None);
 		}
 
@@ -26,8 +20,8 @@ namespace kairo.unity.util {
 			if (template == null) {
 				return null;
 			}
-			string[] fields = args == null ? new string[0] : args.Split('\t');
-			StringBuilder sb = new StringBuilder(template.Length + (args == null ? 0 : args.Length));
+			string[] fields = args.Split('\t');
+			StringBuilder sb = new StringBuilder(template.Length + args.Length);
 			int i = 0;
 			while (i < template.Length) {
 				char c = template[i];
@@ -36,7 +30,7 @@ namespace kairo.unity.util {
 					while (j < template.Length && template[j] >= '0' && template[j] <= '9') {
 						j++;
 					}
-					if (j > i + 1 && j < template.Length && template[j] == '>' && j - i - 1 <= 9) {
+					if (j > i + 1 && j < template.Length && template[j] == '>') {
 						int idx = int.Parse(template.Substring(i + 1, j - i - 1));
 						if (idx < fields.Length) {
 							sb.Append(fields[idx]);

@@ -7,8 +7,8 @@ using kairo.unity.ui;
 namespace surface {
 
 	public class GameView {
-		public const int GAME_WIDTH = 240;
-		public const int GAME_HEIGHT = 400;
+		private const int GAME_WIDTH = 240;
+		private const int GAME_HEIGHT = 400;
 
 		/// <summary>A touch rect in screen coordinates (the Graphics origin applied).</summary>
 		public class Touch {
@@ -17,16 +17,14 @@ namespace surface {
 			public readonly int y;
 			public readonly int w;
 			public readonly int h;
-			public readonly int value;
 			public readonly TouchOption option;
 
-			internal Touch(int id, int x, int y, int w, int h, int value, TouchOption option) {
+			internal Touch(int id, int x, int y, int w, int h, TouchOption option) {
 				this.id = id;
 				this.x = x;
 				this.y = y;
 				this.w = w;
 				this.h = h;
-				this.value = value;
 				this.option = option;
 			}
 
@@ -58,26 +56,19 @@ namespace surface {
 			return GAME_HEIGHT;
 		}
 
-		/// <summary>Registers a touch rect for this frame (the host clears them each frame).</summary>
+		/// <summary>Registers a touch rect for this frame (main.Application clears them each
+		/// frame). value is not kept: a touch event carries what its sender packs.</summary>
 		public static void AddTouch(Graphics g, int id, int x, int y, int w, int h, int value, TouchOption opt) {
-			int ox = g == null ? 0 : g.GetOriginX();
-			int oy = g == null ? 0 : g.GetOriginY();
-			lock (touches_) {
-				touches_.Add(new Touch(id, x + ox, y + oy, w, h, value, opt));
-			}
+			touches_.Add(new Touch(id, x + g.GetOriginX(), y + g.GetOriginY(), w, h, opt));
 		}
 
 		public static void ClearTouches() {
-			lock (touches_) {
-				touches_.Clear();
-			}
+			touches_.Clear();
 		}
 
 		/// <summary>The rects registered since the last ClearTouches, in order.</summary>
 		public static Touch[] GetTouches() {
-			lock (touches_) {
-				return touches_.ToArray();
-			}
+			return touches_.ToArray();
 		}
 	}
 }

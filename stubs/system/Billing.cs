@@ -1,14 +1,13 @@
 // Stand-in for the platform billing (in-app purchase) layer. It answers unpaid: nothing in the
 // program ever buys, every item reads NOT_BOUGHT, and only a test's own call (MarkBoughtForTest)
 // may mark one bought.
-using System;
 using System.Collections.Generic;
 
 namespace system.billing.ui {
 
 	/// <summary>One purchasable item and its purchase state.</summary>
 	public class BillingItem {
-		public const int NOT_BOUGHT = 0;
+		private const int NOT_BOUGHT = 0;
 		public const int BOUGHT_CATALOG = 2;
 
 		public int id_;

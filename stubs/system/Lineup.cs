@@ -26,10 +26,10 @@ namespace system.lineup {
 		}
 	}
 
-	/// <summary>Shows the lineup. Usable (CheckUsable) until the confirm key closes it; the form
-	/// manager takes it off the stack once IsClosed is true.</summary>
+	/// <summary>Shows the lineup. Usable (CheckUsable) until the confirm key closes it; its Update
+	/// then returns false, so the form manager takes it off the stack.</summary>
 	public class LineupForm : FormBase {
-		public const int FORM_ID = 90;
+		private const int FORM_ID = 90;
 
 		private volatile bool closed_;
 
@@ -41,10 +41,6 @@ namespace system.lineup {
 			return !closed_;
 		}
 
-		public bool IsClosed() {
-			return closed_;
-		}
-
 		/// <summary>The confirm key closes the form.</summary>
 		public override bool Update() {
 			if (!closed_ && Canvas.GetInstance().CheckKeyPulse(Canvas.KEY_SELECT)) {
@@ -54,9 +50,6 @@ namespace system.lineup {
 		}
 
 		public override void Draw(Graphics g) {
-			if (closed_) {
-				return;
-			}
 			g.DrawString("LINEUP", 120, 180, 2);
 			g.DrawString("(confirm to close)", 120, 200, 2);
 		}
