@@ -1,6 +1,7 @@
 namespace form {
 
 using System.Collections.Generic;
+using System.Linq;
 using data;
 using game;
 using game.field;
@@ -387,8 +388,7 @@ public partial class FieldForm : MyFormBase {
 			DecideRoute();
 		}
 		else if(canvas_.CheckKeyPulse(Canvas.KEY_SOFT1)) {
-			SetUnitPosition(moveBeginPosition_[0], moveBeginPosition_[1]);
-			unitDir_ = moveBeginPosition_[4];
+			ReturnToMoveBegin();
 			moveRoute_.RemoveAllElements();
 			card_ = null;
 			cmdBox_.SetVisible(true);
@@ -435,27 +435,31 @@ public partial class FieldForm : MyFormBase {
 		return walk;
 	}
 
+	void ReturnToMoveBegin() {
+		SetUnitPosition(moveBeginPosition_[0], moveBeginPosition_[1]);
+		unitDir_ = moveBeginPosition_[4];
+	}
+
 	/// <summary>
 	/// Whether walk begins some route of routeMap_ (whole: is one that ends where walk ends).
 	/// </summary>
 	bool IsRoute(List<FieldChip> walk, bool whole) {
 		FieldChip last = walk[walk.Count - 1];
-		foreach(List<FieldChip[]>[] row in routeMap_) {
-			foreach(List<FieldChip[]> routes in row) {
-				if(routes == null || (whole && routes != routeMap_[last.yi_][last.xi_])) {
+		IEnumerable<List<FieldChip[]>> lists = whole ? new List<FieldChip[]>[]{routeMap_[last.yi_][last.xi_]} : routeMap_.SelectMany(row => row);
+		foreach(List<FieldChip[]> routes in lists) {
+			if(routes == null) {
+				continue;
+			}
+			foreach(FieldChip[] r in routes) {
+				if(r.Length < walk.Count || (whole && r.Length != walk.Count)) {
 					continue;
 				}
-				foreach(FieldChip[] r in routes) {
-					if(r.Length < walk.Count || (whole && r.Length != walk.Count)) {
-						continue;
-					}
-					int i = 0;
-					while(i < walk.Count && r[i] == walk[i]) {
-						i++;
-					}
-					if(i == walk.Count) {
-						return true;
-					}
+				int i = 0;
+				while(i < walk.Count && r[i] == walk[i]) {
+					i++;
+				}
+				if(i == walk.Count) {
+					return true;
 				}
 			}
 		}
@@ -472,8 +476,7 @@ public partial class FieldForm : MyFormBase {
 		if(!IsRoute(walk, true)) {
 			return;
 		}
-		SetUnitPosition(moveBeginPosition_[0], moveBeginPosition_[1]);
-		unitDir_ = moveBeginPosition_[4];
+		ReturnToMoveBegin();
 		ChangeState(STATE_IDLE);
 		AddScriptCommandBox(0, 1, 1);
 		int cells = 0;
