@@ -58,9 +58,12 @@ public class SaveTests:IClassFixture<BootedGame>{
 		int[] sales = (int[])apdat_.townData_[0].salesNum_.Clone();
 		apdat_.SaveGame();
 
-		apdat_.NewGame();
-		Assert.True(apdat_.HasGameSave());
-		Assert.True(apdat_.LoadGame());
+		// A new start on the same saves: a fresh AppData that has run no NewGame, and the title's
+		// confirm continues.
+		BootTests.Boot(Environment.GetEnvironmentVariable("GAME_SAVE_DIR"));
+		apdat_ = AppData.GetInstance();
+		BootTests.app_.Frame(Canvas.KEY_SELECT);
+		Assert.IsType<FieldForm>(FormManager.GetInstance().GetForm(0));
 		Assert.Equal(JobData.STATE_FINDED, apdat_.jobData_[1].state_);
 		Assert.True(apdat_.jobData_[1].new_);
 		Assert.Equal(150, apdat_.townData_[1].growth_);

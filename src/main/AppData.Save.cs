@@ -171,6 +171,8 @@ namespace main{
 				foreach(BaseData[] table in GetSaveTables()){
 					foreach(BaseData d in table){
 						if(d != null){
+							// A new start has run no NewGame: it makes what the record reads into.
+							d.NewGame();
 							d.Deserialize(stream);
 						}
 					}
