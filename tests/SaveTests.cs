@@ -63,6 +63,7 @@ public class SaveTests:IClassFixture<BootedGame>{
 		BootTests.Boot(Environment.GetEnvironmentVariable("GAME_SAVE_DIR"));
 		apdat_ = AppData.GetInstance();
 		BootTests.app_.Frame(Canvas.KEY_SELECT);
+		BootTests.app_.Frame(0);
 		Assert.IsType<FieldForm>(FormManager.GetInstance().GetForm(0));
 		Assert.Equal(JobData.STATE_FINDED, apdat_.jobData_[1].state_);
 		Assert.True(apdat_.jobData_[1].new_);
