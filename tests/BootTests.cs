@@ -82,6 +82,11 @@ public class BootTests{
 			Assert.Equal(u.fighter_.airplane_.GetData().status_[1], u.fighter_.status_[1]);
 			Assert.Contains(u.fighter_.pilot_.omit_, shown);
 		}
+		// With billing unpaid, no badge's reward plane is handed out.
+		foreach(data.WappenData w in apdat.wappenData_){
+			Assert.NotNull(w.plane_);
+			Assert.All(units, u => Assert.NotSame(w.plane_, u.fighter_.airplane_.GetData()));
+		}
 	}
 
 	[Fact]

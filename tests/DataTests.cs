@@ -214,5 +214,7 @@ public class DataTests {
 		MyBilling.GetInstance().MarkBoughtForTest(21);
 		Assert.True(platinum.HasGet());
 		Assert.False(gold.HasGet());
+		// Billing is a process-wide singleton: unpaid again for the other tests.
+		MyBilling.GetInstance().GetItem(21).state_ = 0;
 	}
 }

@@ -41,12 +41,13 @@ namespace main{
 
 		/// <summary>
 		/// A new game's party: the shipped pilots (characters that are not residents) in order,
-		/// each on the next shipped airplane, at most PARTY_MAX; then the first quest's field.
+		/// each on the next shipped airplane that no badge not bought grants, at most PARTY_MAX;
+		/// then the first quest's field.
 		/// </summary>
 		public void NewGameField(){
 			Vector planes = new Vector();
 			foreach(AirplaneData ad in airplaneData_){
-				if(ad != null){
+				if(ad != null && !IsUnpaidReward(ad)){
 					planes.AddElement(ad);
 				}
 			}
@@ -66,6 +67,14 @@ namespace main{
 			}
 			myGroup_ = new FieldGroup(list);
 			MakeFirstField();
+		}
+		bool IsUnpaidReward(AirplaneData ad){
+			foreach(WappenData w in wappenData_){
+				if(w != null && w.plane_ == ad && !w.HasGet()){
+					return true;
+				}
+			}
+			return false;
 		}
 		/// <summary>
 		/// A pilot on an airplane, with the airplane's status and a full tank.
