@@ -93,6 +93,23 @@ public class PlayTests {
 	}
 
 	[Fact]
+	public void MovingOpensTheFogWithinRangeAndTheRadarStopsCountingIt() {
+		// Fog range 1, and a casket (flag 8) at (2,1).
+		AppData a = Play(PLAY.Replace("\t9\t", "\t1\t").Replace("2,0,7", "2,0,7/2,1,3,8"));
+		FieldChip casket = a.field_.mapchips_[1][2];
+		Move(1, Canvas.KEY_DOWN);
+		Frames(60);
+		Assert.Equal(100, casket.blind_);
+		Assert.Equal(1, Get<int>(a.frmField_, "raderNoticeNum_"));
+		Move(1, Canvas.KEY_RIGHT);
+		Frames(60);
+		Assert.Equal(0, casket.blind_);
+		Assert.Equal(0, a.field_.mapchips_[2][1].blind_);
+		Assert.Equal(100, a.field_.mapchips_[2][3].blind_);
+		Assert.Equal(0, Get<int>(a.frmField_, "raderNoticeNum_"));
+	}
+
+	[Fact]
 	public void FuelEventsFireOnceEachAsFpFalls() {
 		AppData a = Play();
 		FieldForm f = a.frmField_;

@@ -468,7 +468,7 @@ public partial class FieldForm : MyFormBase {
 
 	/// <summary>
 	/// The unit goes back to where it began and moves along the route chip by chip (script 0),
-	/// pays the move's fuel (32), raises the encounter gauge (29), enters the event of the chip
+	/// opens the fog within the stage's range of where it ends (28), pays the move's fuel (32), raises the encounter gauge (29), enters the event of the chip
 	/// reached (1) and then passes the turn (41), so a turn limit's result is the last thing run.
 	/// </summary>
 	void DecideRoute() {
@@ -487,6 +487,14 @@ public partial class FieldForm : MyFormBase {
 				cells++;
 			}
 		}
+		FieldChip end = walk[walk.Count - 1];
+		List<FieldChip> fog = new List<FieldChip>();
+		foreach(FieldChip mc in field_.cellList_) {
+			if(mc.blind_ != 0 && System.Math.Abs(mc.xi_ - end.xi_) + System.Math.Abs(mc.yi_ - end.yi_) <= field_.stage_.fog_) {
+				fog.Add(mc);
+			}
+		}
+		AddScriptOpenMapChip(fog.ToArray(), true);
 		AddScriptConsumeFuelMove();
 		AddScriptEncountGaugeUp(cells * ENCOUNT_PER_CELL);
 		AddScriptEvent();
