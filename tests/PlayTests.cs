@@ -160,6 +160,24 @@ public class PlayTests {
 	}
 
 	[Fact]
+	public void PickOfferedOnARandomEventDiceChangesNothing() {
+		AppData a = Play();
+		FieldForm f = a.frmField_;
+		a.randomEventData_ = new RandomEventData[13];
+		a.randomEventData_[12] = Random(12, -1, 0);
+		a.field_.mapchips_[1][0].eventId_ = 6;
+		Move(1, Canvas.KEY_DOWN);
+		Frames(40);
+		a.medal_ = 40;
+		Press(Canvas.KEY_SOFT2);
+		Press(Canvas.KEY_SELECT);
+		Frames(30);
+		Assert.Equal(40, a.medal_);
+		Assert.Equal(FieldForm.EVTMODE_DICE, Get<int>(f, "eventMode_"));
+		Assert.Equal(0, Get<int>(f, "diceState_"));
+	}
+
+	[Fact]
 	public void AccidentDamagePastTheHpTakesTheAirplaneDown() {
 		AppData a = Play();
 		FieldForm f = a.frmField_;

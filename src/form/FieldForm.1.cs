@@ -243,7 +243,8 @@ public partial class FieldForm : MyFormBase {
 
 	/// <summary>
 	/// Back from a battle (the encounter count goes up and the gauge starts again) or from the
-	/// lock-pick dialog (a yes with the medals pays them and opens the lock); the queue goes on.
+	/// lock-pick dialog (on a casket, a yes with the medals pays them and opens the lock); the
+	/// queue goes on.
 	/// </summary>
 	public override bool Resume() {
 		if(encountUp_) {
@@ -252,13 +253,15 @@ public partial class FieldForm : MyFormBase {
 		}
 		encountUp_ = false;
 		if(dialog_ != null && dialog_.tag_ == PICK_DIALOG_TAG) {
-			if(dialog_.yes_ && apdat_.GetMedal() >= dialog_.price_) {
+			// Only a casket's judged dice takes the pick; on another dice the answer changes nothing.
+			bool casket = eventMode_ == EVTMODE_DICE_ROLLING;
+			if(casket && dialog_.yes_ && apdat_.GetMedal() >= dialog_.price_) {
 				apdat_.medal_ -= dialog_.price_;
 				Counter.CountUp(Counter.Type.Picking);
 				diceState_ = 5;
 				diceFrame_ = 0;
 			}
-			else if(dialog_.yes_) {
+			else if(casket && dialog_.yes_) {
 				AddScriptMessage("青空币不足");
 			}
 			dialog_ = null;
