@@ -414,6 +414,9 @@ namespace game{
 			if( type_ == TYPE_FLOOR_DATA ){
 				StreamUtil.WriteInt(os,((FloorData)data_).id_);
 			}
+			if( type_ == TYPE_BILLING_ITEM ){
+				StreamUtil.WriteInt(os,((system.billing.ui.BillingItem)data_).id_);
+			}
 		}
 
 		/// <summary>
@@ -530,6 +533,9 @@ namespace game{
 			}
 			if( type_ == TYPE_FLOOR_DATA ){
 				data_ = appData.floorData_[deserialize_];
+			}
+			if( type_ == TYPE_BILLING_ITEM ){
+				data_ = system.billing.MyBilling.GetInstance().GetItem(deserialize_);
 			}
 			// Cleared so the marker from this load does not linger.
 			deserialize_ = -1;
