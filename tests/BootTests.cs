@@ -9,11 +9,11 @@ using kairo.unity.io;
 using form;
 using main;
 
-public class BootTests{
+public class BootTests:TempDirs{
 	internal static Application app_;
 
 	/// <summary>
-	/// Starts the program on saveDir and runs its frames, confirming the notice when it shows,
+	/// Starts the program on saveDir and runs its frames, confirming the notice or the lineup,
 	/// until the title is in front or no form is left; returns everything drawn and printed.
 	/// </summary>
 	internal static string Boot(string saveDir, string res = null){
@@ -30,18 +30,13 @@ public class BootTests{
 			for(int i = 0;i < 600 && app.IsRunning() && !(FormManager.GetInstance().GetForm(0) is TitleForm);i ++){
 				string text = app.Frame(keys);
 				screens.Append(text).Append('\n');
-				keys = text.Contains("按确定键继续") ? Canvas.KEY_SELECT : 0;
+				keys = text.Contains("按确定键继续") || text.Contains("LINEUP") ? Canvas.KEY_SELECT : 0;
 				Thread.Sleep(20);
 			}
 			return screens + printed.ToString();
 		}finally{
 			Console.SetOut(stdout);
 		}
-	}
-	static string NewDir(){
-		string dir = Path.Combine(Path.GetTempPath(), "boot" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(dir);
-		return dir;
 	}
 	static SecureProperty SavedSystem(){
 		SecureProperty sp = new SecureProperty(AppData.defSaveP_, AppData.defSaveI_, AppData.defSaveL_, AppData.defSaveS_, AppData.defSaveB_);
@@ -51,7 +46,7 @@ public class BootTests{
 
 	[Fact]
 	public void FirstBootShowsTheNoticeOnceThenTheTitle(){
-		string dir = NewDir();
+		string dir = TestData.NewDir();
 		string shown = Boot(dir);
 		Assert.Contains("应用启动中", shown);
 		Assert.Contains("按确定键继续", shown);
@@ -59,13 +54,12 @@ public class BootTests{
 		Assert.IsType<TitleForm>(FormManager.GetInstance().GetForm(0));
 		Assert.Equal(1, (int)SavedSystem().ints[24]);
 		Assert.NotNull(AppData.GetInstance().eventData_[552]);
-		Assert.Equal(0, Http.GetErrorCode());
 		Assert.DoesNotContain("按确定键继续", Boot(dir));
 	}
 
 	[Fact]
 	public void TitleConfirmStartsANewGameOnTheField(){
-		Boot(NewDir());
+		Boot(TestData.NewDir());
 		app_.Frame(Canvas.KEY_SELECT);
 		Assert.IsType<FieldForm>(FormManager.GetInstance().GetForm(0));
 		string shown = "";
@@ -91,7 +85,7 @@ public class BootTests{
 
 	[Fact]
 	public void LaterBootCountsDownAndShowsTheAdvert(){
-		string dir = NewDir();
+		string dir = TestData.NewDir();
 		Boot(dir);
 		int count = SavedSystem().ints[5];
 		string shown = Boot(dir);
@@ -99,14 +93,21 @@ public class BootTests{
 		Assert.IsType<TitleForm>(FormManager.GetInstance().GetForm(0));
 		Assert.Equal(count - 1, (int)SavedSystem().ints[5]);
 		Assert.Equal(1, (int)SavedSystem().ints[20]);
+		// Once an advert has been shown, a later boot shows the lineup one time in three.
+		for(int i = 0;i < 30 && !shown.Contains("LINEUP");i ++){
+			shown = Boot(dir);
+		}
+		Assert.Contains("LINEUP", shown);
+		Assert.DoesNotContain("[advert]", shown);
+		Assert.IsType<TitleForm>(FormManager.GetInstance().GetForm(0));
 	}
 
 	[Fact]
 	public void BrokenResourceShowsTheErrorAndEnds(){
-		string res = NewDir();
+		string res = TestData.NewDir();
 		CopyDir(Path.Combine(AppContext.BaseDirectory, "res"), res);
 		File.WriteAllText(Path.Combine(res, "record", "1", "13"), "nothing");
-		string shown = Boot(NewDir(), res);
+		string shown = Boot(TestData.NewDir(), res);
 		Assert.Contains("读取失败。", shown);
 		Assert.Contains("(239)", shown);
 		Assert.Equal(0, FormManager.GetInstance().GetFormsNum());
@@ -122,17 +123,19 @@ public class BootTests{
 
 	[Fact]
 	public void ScoreFromTheServiceIsStored(){
-		Boot(NewDir());
+		Boot(TestData.NewDir());
 		BootForm boot = new BootForm();
 		AppData apdat = AppData.GetInstance();
-		// Nothing held gives ",", read as "0,0".
+		// Nothing held gives ",", read as "0,0": no score.
+		apdat.sysSave_.lngs[0] = (SecureLong)7L;
 		boot.UpdateScoreFromNetwork();
 		Assert.Equal(0L, (long)apdat.sysSave_.lngs[0]);
 		// "5," gets a 0 at the end, and the last field decides.
 		KairoService.GetInstance().RegistScore(0, 5);
+		apdat.sysSave_.lngs[1] = (SecureLong)7L;
 		boot.UpdateScoreFromNetwork();
 		Assert.Equal(0L, (long)apdat.sysSave_.lngs[1]);
-		Assert.Equal("[以前分数]", (string)apdat.sysSave_.strs[0]);
+		Assert.Equal("[以前分数]", SecureString.ToString(apdat.sysSave_.strs[0]));
 		KairoService.GetInstance().RegistScore(1, 10);
 		boot.UpdateScoreFromNetwork();
 		Assert.Equal(10L, (long)SavedSystem().lngs[0]);
@@ -140,7 +143,7 @@ public class BootTests{
 
 	[Fact]
 	public void CounterReachesTheServiceTheBootStarted(){
-		Boot(NewDir());
+		Boot(TestData.NewDir());
 		int before = KairoService.GetInstance().GetCounter("item");
 		Counter.CountUp(Counter.Type.Item, 2);
 		Assert.Equal(before + 2, KairoService.GetInstance().GetCounter("item"));

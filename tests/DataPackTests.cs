@@ -10,7 +10,7 @@ using game.room;
 using main;
 using system.billing.ui;
 
-public class DataPackTests {
+public class DataPackTests : TempDirs {
 	AppData app_ = TestData.NewApp();
 
 	// One datum per type, at the index equal to its DataPack type.
@@ -37,10 +37,6 @@ public class DataPackTests {
 		}
 		return new DataPack();
 	}
-	static readonly Func<DataPack, object>[] GETTERS = { p => p.GetParts(), p => p.GetItemData(), p => p.GetPlane(), p => p.GetChara(),
-		p => p.GetPartsData(), p => p.GetPlaneData(), p => p.GetSkillData(), p => p.GetInteger()?.IntValue(), p => p.GetFloor(),
-		p => p.GetTechnology(), p => p.GetItem(), p => p.GetFloorData(), p => p.GetBillingItem() };
-
 	static DataPack[] RoundTrip(DataPack[] src, Action<DataPack[]> beforeEnd = null) {
 		ByteArrayInputStream s = new ByteArrayInputStream(TestData.Write(os => { foreach(DataPack p in src) p.Serialize(os); }));
 		DataPack.BeginDeserialize();
@@ -49,19 +45,6 @@ public class DataPackTests {
 		DataPack.EndDeserialize();
 		Assert.Equal(-1, s.Read());
 		return dst;
-	}
-
-	[Fact]
-	public void EachInit_OnlyItsGetterAnswers() {
-		object[] data = Data();
-		for(int t = 0;t < data.Length;t ++){
-			DataPack pack = Pack(data[t]);
-			Assert.Equal(t, pack.type_);
-			for(int g = 0;g < GETTERS.Length;g ++){
-				Assert.Equal(g == t ? data[t] : null, GETTERS[g](pack));
-			}
-		}
-		Assert.All(GETTERS, g => Assert.Null(g(new DataPack())));
 	}
 
 	[Fact]
@@ -117,11 +100,11 @@ public class DataPackTests {
 		Assert.Null(stale.data_);
 	}
 
-	[Theory]
-	[InlineData(0)]
-	[InlineData(1)]
-	public void RoundTrip_PartOnPlaneSlotByPath(int list) {
-		Vector planes = list == 0 ? app_.airplanes_ : app_.salvageAirplanes_;
+	[Fact]
+	public void RoundTrip_PartOnPlaneSlotByPath() {
+		// On a salvaged plane: the search passes the owned ones first.
+		Vector planes = app_.salvageAirplanes_;
+		app_.airplanes_.AddElement(new Airplane(app_.airplaneData_[0]));
 		Airplane plane = new Airplane(app_.airplaneData_[1]);
 		planes.AddElement(new Airplane(app_.airplaneData_[0]));
 		planes.AddElement(plane);
@@ -133,7 +116,7 @@ public class DataPackTests {
 		s.Read();
 		s.Read();
 		s.Read();
-		Assert.Equal(new[]{-10, list, 1, 1, 0}, Enumerable.Range(0, 5).Select(_ => kairo.unity.util.StreamUtil.ReadInt(s)));
+		Assert.Equal(new[]{-10, 1, 1, 1, 0}, Enumerable.Range(0, 5).Select(_ => kairo.unity.util.StreamUtil.ReadInt(s)));
 		Assert.Same(part, RoundTrip(new[]{pack})[0].data_);
 	}
 

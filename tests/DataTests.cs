@@ -6,7 +6,7 @@ using main;
 using system.billing;
 
 // The 12 data classes: each loads a table row and its rules give the right results.
-public class DataTests {
+public class DataTests : TempDirs {
 	AppData app_ = TestData.NewApp();
 
 	[Fact]

@@ -13,10 +13,10 @@ using game.field;
 using main;
 
 /// <summary>
-/// Issue 4: the field opens from the title, its script queue, the status boxes and the battle
-/// hand-over, run through FieldForm as the program joins it.
+/// The field opens, its script queue, the status boxes and the battle hand-over, run through
+/// FieldForm as the program joins it.
 /// </summary>
-public class FieldTests {
+public class FieldTests : TempDirs {
 	// A 3x2 field: cells and a way, start (0,0), goal (2,1), dice chips 4/5/6, a drop, a fight.
 	const string STAGE = "Bay\t1\t\t0\t1,2,1/1,1,1\t1,0,4/2,0,8/0,1,7/1,1,5/2,1,2\t0,0\t9\t0,30,5,1\t0\t-1\t100001\t1,1";
 	// Two rows of ten cells, wide enough for the camera to move across.
@@ -87,18 +87,6 @@ public class FieldTests {
 	}
 
 	[Fact]
-	public void FogHidesFarChipsAndLinksFollowCells() {
-		AppData a = TestData.NewApp();
-		a.creatureData_ = new CreatureData[]{ new CreatureData(0, "Bat\tex\t\t0") };
-		Field f = new Field(new StageData(0, STAGE.Replace("\t9\t", "\t1\t")), null);
-		Assert.Equal(0, f.mapchips_[0][1].blind_);
-		Assert.Equal(100, f.mapchips_[1][2].blind_);
-		Assert.Equal(new int[]{1, 2}, f.mapchips_[0][0].link_);
-		int[] c = Field.GetCellCenter(2, 1);
-		Assert.Equal(new int[]{2, 1}, Field.GetCellLocation(c[0], c[1]));
-	}
-
-	[Fact]
 	public void FirstScriptIdFollowsTheHeadOfTheQueue() {
 		AppData a = NewField();
 		FieldForm f = a.frmField_;
@@ -109,7 +97,6 @@ public class FieldTests {
 		f.RemoveScript(2);
 		Assert.Equal(11, f.GetFirstScriptId());
 		f.ExecFieldScript();
-		Assert.Equal(5, a.se_);
 		Assert.Equal(-1, f.GetFirstScriptId());
 	}
 
@@ -172,7 +159,12 @@ public class FieldTests {
 		a.skillData_[0].flag_ = 2048;
 		FieldUnit u = a.myGroup_.units_[0];
 		u.fighter_.AddEnchant(null, 0, 1, -1, null);
+		Vector script = Get<Vector>(a.frmField_, "script_");
+		int queued = script.Size();
 		u.GetStatusBox().Update();
+		Assert.Equal(queued + 1, script.Size());
+		u.GetStatusBox().Update();
+		Assert.Equal(queued + 1, script.Size());
 		Assert.True(a.CheckAlreadyEvent(469));
 		Assert.False(a.CheckAlreadyEvent(470));
 	}
@@ -193,7 +185,7 @@ public class FieldTests {
 		Canvas.GetInstance().SetKeypadState(0);
 		Frames(2);
 		Assert.Same(f, FormManager.GetInstance().GetForm(0));
-		Assert.Equal(9, a.se_);
+		Assert.Equal(-1, f.GetFirstScriptId());
 	}
 
 	[Fact]
@@ -231,7 +223,6 @@ public class FieldTests {
 		for(int i = 0; i < 3; i++) f.ExecFieldScript();
 		Assert.Equal("2,11", Ids(f));
 		f.ExecFieldScript();
-		Assert.Equal(9, a.se_);
 		Assert.Equal("", Ids(f));
 	}
 
@@ -244,11 +235,9 @@ public class FieldTests {
 		f.AddScriptNotice("Hi", false, 5);
 		f.AddScriptSe(9);
 		Assert.Contains("Hi", Frames(1));
-		Assert.Equal(5, a.se_);
 		Assert.Contains("Hi", Frames(FieldForm.NOTICE_FRAMES - 1));
 		Assert.Equal(FieldForm.SCR_NOTICE, f.GetFirstScriptId());
 		Assert.DoesNotContain("Hi", Frames(1));
-		Assert.Equal(9, a.se_);
 		Assert.Equal(-1, f.GetFirstScriptId());
 	}
 

@@ -14,10 +14,11 @@ using main;
 using static FieldTests;
 
 /// <summary>
-/// Issue 5: the player's actions on the field, pressed through FieldForm as the program joins
-/// it, and the rules they rest on.
+/// The player's actions on the field (cards and routes, events and their dice, items, battles,
+/// skills, the radar and the camera), pressed through FieldForm as the program joins it, and the
+/// rules they rest on.
 /// </summary>
-public class PlayTests {
+public class PlayTests : TempDirs {
 	// A 4x3 field of cells: start (0,0), a drop (flag 2) at (1,0), a fight at (2,0); (0,1) is free
 	// for each test's own event.
 	const string PLAY = "Field\t2\t\t0\t1,1,1,1/1,1,1,1/1,1,1,1\t1,0,8,2/2,0,7\t0,0\t9\t0,30,5,1\t0\t-1\t1000000\t;;";
@@ -508,17 +509,21 @@ public class PlayTests {
 
 	[Fact]
 	public void DragMovesTheCameraAndItGlidesToAStop() {
-		AppData a = Play();
-		FieldForm f = a.frmField_;
+		// A drag as the host gives it, on the field a new game opens.
+		BootTests.Boot(TestData.NewDir());
+		Application app = BootTests.app_;
+		app.Frame(Canvas.KEY_SELECT);
+		for(int i = 0; i < 120; i++) app.Frame(0);
+		FieldForm f = AppData.GetInstance().frmField_;
 		int y = Get<int>(f, "camY_");
-		Assert.False(f.OnTouchEvent(new TouchEvent(Application.TOUCH_DRAG, FieldForm.SCR_BATTLE, 0 | (-20 << 16))));
-		Frames(1);
+		app.Touch(120, 200, 0, -20);
+		app.Frame(0);
 		Assert.Equal(y + 20, Get<int>(f, "camY_"));
-		Frames(20);
+		for(int i = 0; i < 20; i++) app.Frame(0);
 		int stop = Get<int>(f, "camY_");
 		Assert.True(stop > y + 30);
 		Assert.Equal(0, Get<Vector3f>(f, "touchCameraSpeed_").GetZ());
-		Frames(5);
+		for(int i = 0; i < 5; i++) app.Frame(0);
 		Assert.Equal(stop, Get<int>(f, "camY_"));
 	}
 

@@ -11,9 +11,9 @@ using main;
 /// <summary>
 /// Boots the program once for the class, on its own save folder.
 /// </summary>
-public class BootedGame{
+public class BootedGame:TempDirs{
 	public BootedGame(){
-		BootTests.Boot(Path.Combine(Path.GetTempPath(), "save" + Guid.NewGuid().ToString("N")));
+		BootTests.Boot(TestData.NewDir());
 	}
 }
 
@@ -79,6 +79,19 @@ public class SaveTests:IClassFixture<BootedGame>{
 		Assert.Same(apdat_.airplanes_.ElementAt(1), g.airplane_);
 		Assert.Same(apdat_.characters_[1], g.pilot_);
 		Assert.Equal(AppData.SAVE_VERSION, (int)apdat_.save_.ints[12]);
+	}
+
+	[Fact]
+	public void TitleCancelStartsANewGameOverTheSave(){
+		Fighter f = apdat_.myGroup_.units_[0].fighter_;
+		f.status_[1] -= 12;
+		apdat_.SaveGame();
+		FormManager.GetInstance().ChangeCurrentForm(apdat_.frmTitle_);
+		BootTests.app_.Frame(Canvas.KEY_SOFT1);
+		BootTests.app_.Frame(0);
+		Assert.IsType<FieldForm>(FormManager.GetInstance().GetForm(0));
+		Fighter g = apdat_.myGroup_.units_[0].fighter_;
+		Assert.Equal(g.airplane_.GetData().status_[1], g.status_[1]);
 	}
 
 	[Fact]

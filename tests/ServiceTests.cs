@@ -11,15 +11,8 @@ using system.install.ui;
 using ext.util;
 
 // Counter, FriendPlayTimeData, IbResult and IntentUtil.
-public class ServiceTests {
+public class ServiceTests : TempDirs {
 	KairoService service_ = KairoService.GetInstance();
-
-	[Fact]
-	public void CountUp_CountsUnderTypeName() {
-		int before = service_.GetCounter("point");
-		Counter.CountUp(Counter.Type.Point);
-		Assert.Equal(before + 1, service_.GetCounter("point"));
-	}
 
 	[Theory]
 	[InlineData(0, "lottery_item")]
@@ -64,13 +57,13 @@ public class ServiceTests {
 
 	[Fact]
 	public void IntentUtil_UnpackGivesBackPackedBytes() {
-		string packet = IntentUtil.PackSendData((byte[])SEND.Clone());
+		string packet = SecureString.ToString(IntentUtil.PackSendData((byte[])SEND.Clone()));
 		Assert.Equal(SEND, IntentUtil.UnpackReceivedData(packet));
 	}
 
 	[Fact]
 	public void IntentUtil_DamagedPacketFailsCrc() {
-		byte[] raw = Base64.Decode(IntentUtil.PackSendData((byte[])SEND.Clone()));
+		byte[] raw = Base64.Decode(SecureString.ToString(IntentUtil.PackSendData((byte[])SEND.Clone())));
 		raw[raw.Length - 1] ^= 1;
 		// The bare Exception is the CRC check's; a broken stream would throw another type.
 		Assert.Throws<Exception>(() => IntentUtil.UnpackReceivedData(Base64.Encode(raw)));

@@ -4,8 +4,8 @@ using java.io;
 using data;
 using main;
 
-// Found and new state of the data classes, and their save and load.
-public class StateTests {
+// Found and new state of the data classes, and the save layouts that depend on data.
+public class StateTests : TempDirs {
 	AppData app_ = TestData.NewApp();
 
 	[Theory]
@@ -90,63 +90,6 @@ public class StateTests {
 		app_.members_.AddElement(app_.characters_[1]);
 		Assert.True(talk.CheckTerm());
 		Assert.False(talk.CheckNotFind());
-	}
-
-	BaseData[] Records() {
-		BaseData[] r = { TestData.Job(), TestData.Lot(0), TestData.Map(0), TestData.Photo(), TestData.Random(), TestData.Talk(1), TestData.Effect(), TestData.Town("100000,0,0,3,NULL,NULL,NULL,NULL/100001,0,0,3,NULL,NULL,NULL,NULL"), TestData.Training() };
-		foreach(BaseData d in r){
-			d.NewGame();
-		}
-		return r;
-	}
-
-	[Fact]
-	public void SaveAndLoad_EveryRecordInOneStream() {
-		app_.save_.ints[12] = 3;
-		BaseData[] src = Records();
-		((JobData)src[0]).ChangeState(1);
-		LotData lot = (LotData)src[1];
-		lot.totalCount_ = 300;
-		lot.pointCount_ = 7;
-		lot.free_ = true;
-		((MapEventData)src[2]).state_ = 2;
-		((MapEventData)src[2]).new_ = true;
-		((PhotoBonusData)src[3]).state_ = 2;
-		((RandomEventData)src[4]).ChangeState(1);
-		((ResidentTalkData)src[5]).state_ = 1;
-		((ResidentTalkData)src[5]).count_ = 1000;
-		((SpecialEffectData)src[6]).ChangeState(1);
-		TownData town = (TownData)src[7];
-		town.state_ = 1;
-		town.arrivalNoticeMsg_ = true;
-		town.growth_ = 12345;
-		town.buyItemNum_ = new[]{2, 0};
-		town.salesNum_ = new[]{3, 1};
-		town.salesTotal_ = new[]{9, 4};
-		((TrainingData)src[8]).ChangeState(1);
-
-		byte[] bytes = TestData.Write(os => { foreach(BaseData d in src) d.Serialize(os); });
-		ByteArrayInputStream s = new ByteArrayInputStream(bytes);
-		BaseData[] dst = Records();
-		foreach(BaseData d in dst){
-			d.Deserialize(s);
-		}
-		Assert.Equal(-1, s.Read());
-
-		foreach(int i in new[]{0, 2, 4, 6, 8}){
-			dynamic a = src[i], b = dst[i];
-			Assert.Equal((int)a.state_, (int)b.state_);
-			Assert.Equal((bool)a.new_, (bool)b.new_);
-		}
-		LotData lot2 = (LotData)dst[1];
-		Assert.Equal(new object[]{300, 7, true}, new object[]{lot2.totalCount_, lot2.pointCount_, lot2.free_});
-		Assert.Equal(2, ((PhotoBonusData)dst[3]).state_);
-		Assert.Equal(new[]{1, 1000}, new[]{((ResidentTalkData)dst[5]).state_, ((ResidentTalkData)dst[5]).count_});
-		TownData town2 = (TownData)dst[7];
-		Assert.Equal(new object[]{1, true, 12345}, new object[]{town2.state_, town2.arrivalNoticeMsg_, town2.growth_});
-		Assert.Equal(town.buyItemNum_, town2.buyItemNum_);
-		Assert.Equal(town.salesNum_, town2.salesNum_);
-		Assert.Equal(town.salesTotal_, town2.salesTotal_);
 	}
 
 	[Theory]

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using java.io;
 using data;
@@ -8,7 +10,34 @@ using main;
 // AppData and the data classes' apdat_ are process-wide singletons.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary>
+/// A test class that makes folders: xunit disposes it after each test, which deletes them.
+/// </summary>
+public class TempDirs : IDisposable {
+	public void Dispose() {
+		TestData.DeleteDirs();
+	}
+}
+
 static class TestData {
+	static readonly List<string> dirs_ = new List<string>();
+
+	/// <summary>
+	/// A new empty folder in the system's temp folder, deleted when its test ends.
+	/// </summary>
+	public static string NewDir() {
+		string dir = Path.Combine(Path.GetTempPath(), "game" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		dirs_.Add(dir);
+		return dir;
+	}
+	public static void DeleteDirs() {
+		foreach(string dir in dirs_) {
+			Directory.Delete(dir, true);
+		}
+		dirs_.Clear();
+	}
+
 	/// <summary>
 	/// A fresh AppData with small tables: items 0 "Fuel" and 1 "Bolt" (one instance each),
 	/// characters 0 "Ken" and 1 "Aki", one of each other record, planes with slots {2,1}.
@@ -34,7 +63,7 @@ static class TestData {
 		a.creatureData_ = new CreatureData[0]; a.partsCategoryData_ = new PartsCategoryData[0];
 		a.reinforceGroupData_ = new ReinforceGroupData[0];
 		// A field's end saves the game: the saves go to a folder of the test's own.
-		Environment.SetEnvironmentVariable("GAME_SAVE_DIR", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "test" + Guid.NewGuid().ToString("N")));
+		Environment.SetEnvironmentVariable("GAME_SAVE_DIR", NewDir());
 		kairo.unity.io.RecordStore.CreateRecordStore();
 		return a;
 	}
