@@ -32,12 +32,9 @@ static class Program{
 		main.Application app = new main.Application();
 		string screen = null;
 		int still = 0;
-		int held = 0;
 		while(app.IsRunning()){
 			int keys = 0;
-			if(held > 0){
-				held --;
-			}else if(still >= SETTLE){
+			if(still >= SETTLE){
 				lock(input){
 					if(input.Count > 0){
 						string key = input.Dequeue();
@@ -50,7 +47,6 @@ static class Program{
 							still = 0;
 						}else if(KEYS.ContainsKey(key)){
 							keys = KEYS[key];
-							held = 1;
 							still = 0;
 						}
 					}else if(ended && still >= IDLE){

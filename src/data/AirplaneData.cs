@@ -16,7 +16,6 @@ namespace data{
 		};
 
 		public string name_;
-		public string model_;
 		public int[] slots_;
 		public int[] status_;
 		public int durability_;
@@ -30,7 +29,7 @@ namespace data{
 			string[] s = StringUtil.Split(src, "\t");
 			id_ = JInteger.ParseInt(s[p++]);
 			name_ = s[p++];
-			model_ = s[p++];
+			p++;
 			slots_ = main.Util.GetIntArray(s[p++]);
 			status_ = main.Util.GetIntArray(s[p++]);
 			durability_ = JInteger.ParseInt(s[p++]);

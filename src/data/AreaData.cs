@@ -9,7 +9,6 @@ namespace data{
 	public class AreaData:BaseData{
 		public const int FLAG_CHALLENGE = 1;
 
-		public string name_;
 		public int type_;
 		public int baseLandform_;
 		public string explain_;
@@ -18,7 +17,7 @@ namespace data{
 			int p = 0;
 			string[] s = StringUtil.Split(src, "\t");
 			id_ = JInteger.ParseInt(s[p++]);
-			name_ = s[p++];
+			p++;
 			type_ = JInteger.ParseInt(s[p++]);
 			baseLandform_ = JInteger.ParseInt(s[p++]);
 			explain_ = s[p++];

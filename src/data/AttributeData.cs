@@ -7,7 +7,6 @@ namespace data{
 	/// One row of attributes.txt (the id is the row index): name, flag.
 	/// </summary>
 	public class AttributeData:BaseData{
-		public string name_;
 
 		public AttributeData(int index, string src){
 			id_ = index;
@@ -16,7 +15,7 @@ namespace data{
 		public void Load(string src){
 			int p = 0;
 			string[] s = StringUtil.Split(src, "\t");
-			name_ = s[p++];
+			p++;
 			flag_ = JInteger.ParseInt(s[p++]);
 		}
 	}

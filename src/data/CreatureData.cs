@@ -32,10 +32,6 @@ namespace data{
 			string texts = s[p++];
 			actionText_ = texts.Length == 0 ? null : StringUtil.Split(texts, "|");
 			flag_ = JInteger.ParseInt(s[p++]);
-			lockRandomAppear_ = Check(CHECK_GREAT_MOON);
-		}
-		public override void NewGame(){
-			lockRandomAppear_ = Check(CHECK_GREAT_MOON);
 		}
 	}
 }

@@ -7,7 +7,6 @@ namespace data{
 	/// One row of decorations.txt: id, name, flag.
 	/// </summary>
 	public class DecorationData:BaseData{
-		public string name_;
 		public int sort_;
 
 		public DecorationData(string src){
@@ -17,7 +16,7 @@ namespace data{
 			int p = 0;
 			string[] s = StringUtil.Split(src, "\t");
 			id_ = JInteger.ParseInt(s[p++]);
-			name_ = s[p++];
+			p++;
 			flag_ = JInteger.ParseInt(s[p++]);
 		}
 	}

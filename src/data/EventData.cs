@@ -8,11 +8,6 @@ namespace data{
 	/// none), terms script, execs script, flag.
 	/// </summary>
 	public class EventData:BaseData{
-		/// <summary>
-		/// The proper-name table of strtbl.txt, one name a line.
-		/// </summary>
-		public static string[] strings_ = new string[0];
-
 		public string name_;
 		public int msg_ = -1;
 		public int[][] termsScript_;
@@ -38,8 +33,10 @@ namespace data{
 		public static int[][] ReadScript(string src){
 			return main.Util.GetInt2Array(src);
 		}
+		/// <summary>
+		/// The proper-name table of strtbl.txt; nothing here reads it.
+		/// </summary>
 		public static void LoadStringTable(string text){
-			strings_ = StringUtil.Split(text.Replace("\r", ""), "\n");
 		}
 	}
 }

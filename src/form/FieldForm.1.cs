@@ -193,7 +193,6 @@ public partial class FieldForm : MyFormBase {
 		eventBackupScript_ = new Vector();
 		moveRoute_ = new Vector();
 		raderObjects_ = new Vector();
-		resultFireworks_ = new Vector();
 		otherTeams_ = new List<OtherTeam>();
 		touchCameraSpeed_ = new Vector3f();
 		touchCameraDecimal_ = new Vector3f();
@@ -612,7 +611,6 @@ public partial class FieldForm : MyFormBase {
 	/// </summary>
 	void EndJudge(bool success) {
 		MapEventData ev = apdat_.mapEventData_[eventChip_.GetEventId() - 100];
-		succeedEvent_ = success;
 		if(success) {
 			AddScriptGetItem(apdat_.UnpackElements(ev.item_), ev.itemNum_, eventChip_);
 			AddScriptMapEventState(MapEventData.STATE_FINISH);

@@ -13,7 +13,6 @@ namespace form{
 
 		List<FormBase> forms_ = new List<FormBase>();
 		List<FormBase> pushed_ = new List<FormBase>();
-		int targetFps_ = 30;
 
 		public static FormManager GetInstance(){
 			if(instance_ == null){
@@ -66,8 +65,10 @@ namespace form{
 				return index < forms_.Count ? forms_[index] : null;
 			}
 		}
+		/// <summary>
+		/// The host sets the frame rate.
+		/// </summary>
 		public void SetTargetFps(int fps){
-			targetFps_ = fps;
 		}
 		public void Update(){
 			FormBase[] pushed;

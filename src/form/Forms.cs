@@ -12,8 +12,7 @@ namespace form{
 	/// The friend form; its resources ship with the common resources, so there is nothing more
 	/// to load.
 	/// </summary>
-	public class FriendForm:MyFormBase{
-		public FriendForm():base(0){}
+	public static class FriendForm{
 		public static void LoadResource(){
 		}
 	}

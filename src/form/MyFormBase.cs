@@ -13,7 +13,6 @@ namespace form{
 		public surface.GameView view_;
 		public FormManager formMan_;
 		public SubForm dialog_;
-		public string[] softLabel_ = new string[4];
 
 		public MyFormBase(int id):base(id){
 			apdat_ = AppData.GetInstance();
@@ -33,8 +32,10 @@ namespace form{
 		public bool Active(){
 			return formMan_.GetForm(0) == this;
 		}
+		/// <summary>
+		/// The soft keys' labels; the boot's are empty, so nothing draws them.
+		/// </summary>
 		public void SetSoftLabel(string l, string r, string center, string def){
-			softLabel_ = new string[]{l, r, center, def};
 		}
 	}
 }

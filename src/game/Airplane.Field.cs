@@ -7,13 +7,12 @@ namespace game{
 	public partial class Airplane{
 		public const int DETACHE = 1;
 
-		public int state_;
 		public int fallField_;
 		public int fallStage_;
 		public long fallTime_;
 
+		// Detaching a fallen plane is the renderer's; nothing here reads the state.
 		public void ChangeState(int state){
-			state_ = state;
 		}
 		/// <summary>
 		/// The limit with the parts (bar) or the airplane's own (original); no part adds any here.

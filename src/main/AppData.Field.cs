@@ -33,8 +33,6 @@ namespace main{
 		public List<int> doneEvents_ = new List<int>();
 		public int medal_;
 		public float auraGauge_;
-		public int se_ = -1;
-		public int bgm_ = -1;
 		// The graphics of the frame being drawn, for pieces that draw without one passed.
 		public Graphics g_;
 		List<int[]>[] zsort_ = new List<int[]>[ZSORT_LIST_NUM];
@@ -98,14 +96,10 @@ namespace main{
 			field_ = new Field(stageData_[quest.stage_], new Quest(quest));
 			return field_;
 		}
+		// Sound is the engine's: nothing plays here.
 		public void PlaySe(int id){
-			se_ = id;
 		}
-		/// <summary>
-		/// -1 stops the music.
-		/// </summary>
 		public void PlayBgm(int id){
-			bgm_ = id;
 		}
 		public static long GetTimeMillis(){
 			return java.lang.JSystem.CurrentTimeMillis();

@@ -62,8 +62,8 @@ namespace kairo.unity.ui {
 			string imgList = jar.Exist("img.inf") ? "img.inf" : "work_img.inf";
 			bool hasSeb = jar.Exist("seb.inf");
 			bool hasImg = jar.Exist(imgList);
-			string[] sebNames = hasSeb ? ReadList(jar, "seb.inf") : new string[0];
-			string[] imgNames = hasImg ? ReadList(jar, imgList) : new string[0];
+			string[] sebNames = hasSeb ? main.Util.AdjustIndexedFileList(StringUtil.LoadStringArray(jar, "seb.inf", true)) : new string[0];
+			string[] imgNames = hasImg ? main.Util.AdjustIndexedFileList(StringUtil.LoadStringArray(jar, imgList, true)) : new string[0];
 			Seb[] sebs = new Seb[sebNames.Length];
 			for (int i = 0; i < sebs.Length; i++) {
 				sebs[i] = new Seb(sebNames[i] ?? "", DEFAULT_FRAMES, DEFAULT_SPRITES, DEFAULT_SIZE, DEFAULT_SIZE);
@@ -156,28 +156,6 @@ namespace kairo.unity.ui {
 
 		private static java.io.IOException Broken(string source, string why) {
 			return new java.io.IOException("broken placeholder " + source + ": " + why);
-		}
-
-		/// <summary>An .inf list as an array indexed by number (null where no line has it).</summary>
-		private static string[] ReadList(JarInflater jar, string file) {
-			string[] lines = StringUtil.LoadStringArray(jar, file, true);
-			int[] nums = new int[lines.Length];
-			string[] names = new string[lines.Length];
-			int max = -1;
-			for (int i = 0; i < lines.Length; i++) {
-				string line = lines[i].Trim();
-				int sp = line.IndexOfAny(new char[] { ' ', '\t' });
-				if (sp <= 0 || !int.TryParse(line.Substring(0, sp), System.Globalization.NumberStyles.None, null, out nums[i])) {
-					throw new java.io.IOException("broken list " + file + ": \"" + lines[i] + "\"");
-				}
-				names[i] = line.Substring(sp + 1).Trim();
-				max = Math.Max(max, nums[i]);
-			}
-			string[] list = new string[max + 1];
-			for (int i = 0; i < lines.Length; i++) {
-				list[nums[i]] = names[i];
-			}
-			return list;
 		}
 	}
 

@@ -34,11 +34,6 @@ namespace kairo.unity.util {
 			return s.Get();
 		}
 
-		/// <summary>Gives a new instance one higher (x++ stores it back into x).</summary>
-		public static SecureInt operator ++(SecureInt s) {
-			return new SecureInt(s.Get() + 1);
-		}
-
 		public static SecureInt operator --(SecureInt s) {
 			return new SecureInt(s.Get() - 1);
 		}
@@ -96,10 +91,6 @@ namespace kairo.unity.util {
 
 		public static implicit operator SecureString(string s) {
 			return ValueOf(s);
-		}
-
-		public static implicit operator string(SecureString s) {
-			return ToString(s);
 		}
 
 		/// <summary>The plain text (null only if constructed from null).</summary>

@@ -27,7 +27,6 @@ namespace game.field{
 
 		public int mode_;
 		public SkillData skill_;
-		public Card card_;
 		public Vector lines_ = new Vector();
 		// The hand: one card of each move distance.
 		public Card[] cards_ = new Card[]{new Card(1), new Card(2), new Card(3)};
@@ -117,7 +116,6 @@ namespace game.field{
 					break;
 				case SCR_MODE: SetMode(sp[1], true); break;
 				case SCR_VISIBLE: visible_ = sp[1] == 1; break;
-				case SCR_CARD: card_ = (Card)s[1]; break;
 				}
 				script_.RemoveElementAt(0);
 			}

@@ -158,7 +158,7 @@ namespace game.field{
 		public const int EVENT_FIGHT = 7;
 
 		public int xi_, yi_;
-		public int x_, y_;
+		public int y_;
 		public int kind_;
 		public int eventId_ = -1;
 		public int flag_;
@@ -175,9 +175,7 @@ namespace game.field{
 			xi_ = xi;
 			yi_ = yi;
 			kind_ = kind;
-			int[] c = Field.GetCellCenter(xi, yi);
-			x_ = c[0];
-			y_ = c[1];
+			y_ = Field.GetCellCenter(xi, yi)[1];
 		}
 		public int GetEventId(){
 			return eventId_;
