@@ -42,9 +42,6 @@ namespace java.io {
 		private int pos_;
 
 		public ByteArrayInputStream(byte[] buf) {
-			if (buf == null) {
-				throw new ArgumentNullException("buf");
-			}
 			buf_ = buf;
 			pos_ = 0;
 		}
@@ -70,38 +67,19 @@ namespace java.io {
 
 	/// <summary>java.io.ByteArrayOutputStream: collects bytes in a growing buffer.</summary>
 	public class ByteArrayOutputStream : OutputStream {
-		private byte[] buf_;
-		private int count_;
-
-		public ByteArrayOutputStream() {
-			buf_ = new byte[32];
-			count_ = 0;
-		}
-
-		private void Ensure(int extra) {
-			int need = count_ + extra;
-			if (need > buf_.Length) {
-				int size = Math.Max(need, buf_.Length * 2);
-				Array.Resize(ref buf_, size);
-			}
-		}
+		private readonly System.IO.MemoryStream buf_ = new System.IO.MemoryStream();
 
 		public override void Write(int b) {
-			Ensure(1);
-			buf_[count_++] = (byte)b;
+			buf_.WriteByte((byte)b);
 		}
 
 		public override void Write(byte[] b, int off, int len) {
-			Ensure(len);
-			Array.Copy(b, off, buf_, count_, len);
-			count_ += len;
+			buf_.Write(b, off, len);
 		}
 
 		/// <summary>A copy of the bytes written so far.</summary>
 		public byte[] ToByteArray() {
-			byte[] r = new byte[count_];
-			Array.Copy(buf_, r, count_);
-			return r;
+			return buf_.ToArray();
 		}
 	}
 }

@@ -35,22 +35,14 @@ namespace java.util {
 			}
 		}
 
-		/// <summary>Throws InvalidOperationException when empty (Java: NoSuchElementException).</summary>
 		public object FirstElement() {
 			lock (lock_) {
-				if (list_.Count == 0) {
-					throw new InvalidOperationException("Vector is empty");
-				}
 				return list_[0];
 			}
 		}
 
-		/// <summary>Throws InvalidOperationException when empty (Java: NoSuchElementException).</summary>
 		public object LastElement() {
 			lock (lock_) {
-				if (list_.Count == 0) {
-					throw new InvalidOperationException("Vector is empty");
-				}
 				return list_[list_.Count - 1];
 			}
 		}

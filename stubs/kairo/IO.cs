@@ -71,13 +71,13 @@ namespace kairo.unity.io {
 		}
 
 		public bool Exist(string name) {
-			return Entries().ContainsKey(name);
+			return entries_.ContainsKey(name);
 		}
 
 		/// <summary>A copy of the entry's bytes; IOException when there is no such entry.</summary>
 		public byte[] GetData(string name) {
 			byte[] data;
-			if (!Entries().TryGetValue(name, out data)) {
+			if (!entries_.TryGetValue(name, out data)) {
 				throw new java.io.IOException("no entry " + name + " in " + source_);
 			}
 			return (byte[])data.Clone();
@@ -87,17 +87,9 @@ namespace kairo.unity.io {
 			return new java.io.ByteArrayInputStream(GetData(name));
 		}
 
-		/// <summary>Releases the entries; later reads throw IOException.</summary>
+		/// <summary>Releases the entries.</summary>
 		public void Close() {
 			entries_ = null;
-		}
-
-		private Dictionary<string, byte[]> Entries() {
-			Dictionary<string, byte[]> e = entries_;
-			if (e == null) {
-				throw new java.io.IOException("closed: " + source_);
-			}
-			return e;
 		}
 
 		private static Dictionary<string, byte[]> ReadZip(byte[] data) {
@@ -252,11 +244,8 @@ namespace kairo.unity.io {
 			return list;
 		}
 
-		/// <summary>Writes through a temporary file, so a crash never leaves half a record.</summary>
 		private static void WriteFile(string path, byte[] data) {
-			string tmp = path + ".tmp";
-			File.WriteAllBytes(tmp, data);
-			File.Move(tmp, path, true);
+			File.WriteAllBytes(path, data);
 		}
 	}
 }
