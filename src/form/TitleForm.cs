@@ -37,7 +37,6 @@ namespace form{
 
 		public override void Draw(Graphics g){
 			base.Draw(g);
-			g.DrawString("空之飞行队", 120, 100, 2);
 			if(loadFailed_){
 				g.DrawString("读取失败。", 120, 130, 2);
 			}
