@@ -149,6 +149,12 @@ public class PlayTests : TempDirs {
 		Move(1, Canvas.KEY_DOWN);
 		Frames(40);
 		Assert.Equal(FieldForm.EVTMODE_DICE, Get<int>(f, "eventMode_"));
+		// A yes to the casket's lock pick changes nothing on this dice.
+		a.medal_ = 40;
+		Press(Canvas.KEY_SOFT2);
+		Press(Canvas.KEY_SELECT);
+		Assert.Equal(40, a.medal_);
+		Assert.Equal(0, Get<int>(f, "diceState_"));
 		Press(Canvas.KEY_SELECT);
 		for(int i = 0; i < 300 && Get<int>(f, "eventMode_") != FieldForm.EVTMODE_TARGET; i++) Frames(1);
 		Assert.Contains("Says 12", Frames(5));
@@ -158,24 +164,6 @@ public class PlayTests : TempDirs {
 		Frames(60);
 		Assert.All(a.myGroup_.units_, u => Assert.True(u.fighter_.GetStatus(1) > 10));
 		Assert.Equal(FieldForm.STATE_COMMAND, Get<int>(f, "state_"));
-	}
-
-	[Fact]
-	public void PickOfferedOnARandomEventDiceChangesNothing() {
-		AppData a = Play();
-		FieldForm f = a.frmField_;
-		a.randomEventData_ = new RandomEventData[13];
-		a.randomEventData_[12] = Random(12, -1, 0);
-		a.field_.mapchips_[1][0].eventId_ = 6;
-		Move(1, Canvas.KEY_DOWN);
-		Frames(40);
-		a.medal_ = 40;
-		Press(Canvas.KEY_SOFT2);
-		Press(Canvas.KEY_SELECT);
-		Frames(30);
-		Assert.Equal(40, a.medal_);
-		Assert.Equal(FieldForm.EVTMODE_DICE, Get<int>(f, "eventMode_"));
-		Assert.Equal(0, Get<int>(f, "diceState_"));
 	}
 
 	[Fact]
