@@ -7,7 +7,6 @@ namespace data{
 	/// One row of attributes.txt (the id is the row index): name, flag.
 	/// </summary>
 	public class AttributeData:BaseData{
-
 		public AttributeData(int index, string src){
 			id_ = index;
 			Load(src);

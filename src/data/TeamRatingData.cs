@@ -7,7 +7,6 @@ namespace data{
 	/// One row of team_ratings.txt (the id is the row index): name, flag.
 	/// </summary>
 	public class TeamRatingData:BaseData{
-
 		public TeamRatingData(int index, string src){
 			id_ = index;
 			Load(src);

@@ -470,8 +470,9 @@ public partial class FieldForm : MyFormBase {
 
 	/// <summary>
 	/// The unit goes back to where it began and moves along the route chip by chip (script 0),
-	/// opens the fog within the stage's range of where it ends (28), pays the move's fuel (32), raises the encounter gauge (29), enters the event of the chip
-	/// reached (1) and then passes the turn (41), so a turn limit's result is the last thing run.
+	/// opens the fog within the stage's range of where it ends (28), pays the move's fuel (32),
+	/// raises the encounter gauge (29), enters the event of the chip reached (1) and then passes
+	/// the turn (41), so a turn limit's result is the last thing run.
 	/// </summary>
 	void DecideRoute() {
 		List<FieldChip> walk = GetWalk();
