@@ -84,7 +84,7 @@ public class DataPackTests : TempDirs {
 		app_.hangar_.AddFloor(app_.floorData_[0]);
 		HangarFloor floor = app_.hangar_.AddFloor(app_.floorData_[0]);
 		DataPack[] src = { new DataPack(part), new DataPack(app_.itemData_[1]), new DataPack(plane), new DataPack(app_.characters_[1]),
-			new DataPack(app_.partsData_[0]), new DataPack(app_.airplaneData_[1]), new DataPack(app_.skillData_[0]), new DataPack(123456),
+			new DataPack(app_.partsData_[0]), new DataPack(app_.airplaneData_[1]), new DataPack(app_.skillData_[0]), new DataPack(123456), new DataPack(-1), new DataPack(-10), new DataPack(-99),
 			new DataPack(floor), new DataPack(app_.technologyData_[0]), new DataPack(system.billing.MyBilling.GetInstance().GetItem(20)), new DataPack(app_.floorData_[0]) };
 		DataPack[] dst = RoundTrip(src, queued => Assert.All(queued, d => Assert.Null(d.data_)));
 		for(int i = 0;i < src.Length;i ++){

@@ -114,7 +114,7 @@ public class DataTests : TempDirs {
 
 	[Theory]
 	[InlineData(0, 1)]
-	[InlineData(2, 1)]
+	[InlineData(2, 100)]
 	[InlineData(6, 300)]
 	[InlineData(20, 500)]
 	public void TownData_ItemCountGivesTownGrowth(int num, int growth) {

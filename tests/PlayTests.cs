@@ -339,6 +339,7 @@ public class PlayTests : TempDirs {
 		Assert.IsType<SubForm>(FormManager.GetInstance().GetForm(0));
 		Press(Canvas.KEY_SELECT);
 		Frames(120);
+		Assert.Equal(7, Get<int>(f, "diceNumber_") + 1);
 		Assert.Equal(2, a.items_[1].stock_);
 		Assert.Equal(5, a.medal_);
 		Assert.Equal(picks + 1, KairoService.GetInstance().GetCounter("picking"));

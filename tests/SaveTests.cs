@@ -36,6 +36,8 @@ public class SaveTests:IClassFixture<BootedGame>{
 		Assert.Equal(SpecialEffectData.STATE_FINDED, apdat_.specialEffectData_[0].state_);
 		Assert.True(apdat_.townData_[0].state_ == TownData.STATE_FINDED);
 		Assert.Equal(ResidentTalkData.STATE_FINDED, apdat_.residentTalkData_[0].state_);
+		Assert.Equal(PhotoBonusData.STATE_FINDED, apdat_.photoBonusData_[0].state_);
+		Assert.Equal(PhotoBonusData.STATE_UNFINDED, apdat_.photoBonusData_[1].state_);
 		Assert.True(apdat_.lotData_[0].free_);
 		Assert.False(apdat_.lotData_[1].free_);
 		Assert.Equal(0, apdat_.lotData_[0].totalCount_);

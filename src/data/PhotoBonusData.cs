@@ -88,6 +88,9 @@ namespace data
 		{
 			state_ = STATE_UNFINDED;
 			ChangeState(STATE_UNFINDED);
+			if (Check(FLAG_INIT_FIND)) {
+				ChangeState(STATE_FINDED);
+			}
 		}
 
 		public override void Deserialize(InputStream stream)

@@ -266,7 +266,7 @@ namespace data
 			int dnum = item [ITEMP_NUM_LAST] - item [ITEMP_NUM_BEGIN];
 			if (num <= item [ITEMP_NUM_BEGIN]) {
 				// 街の発展度が、商品の入荷発展度よりも低い
-				return item [ITEMP_GROWTH_BEGIN];
+				return item [ITEMP_GROWTH_BEGIN] * 100;
 			}
 			int nnum = num - item [ITEMP_NUM_BEGIN];
 			return AppData.Clamp (((nnum * dgrowth + dnum - 1) / dnum) + item [ITEMP_GROWTH_BEGIN], 0, item [ITEMP_GROWTH_LAST]) * 100; // 発展度に変換

@@ -29,7 +29,7 @@ namespace form {
 			apdat_.ClearZSortObjects(0);
 			// The cell range reaches 20 pixels past the camera on each side and is clamped to the
 			// field, so chips that are partly on screen at the borders are still drawn.
-			int[] pos = field.Field.GetCellLocation(camX_ - 20, camY_);
+			int[] pos = field.Field.GetCellLocation(camX_ - 20, camY_ - 20);
 			int sx = main.AppData.Clamp(pos[0], 0, field_.GetWidth() - 1);
 			int sy = main.AppData.Clamp(pos[1], 0, field_.GetHeight() - 1);
 			// With the command box visible, the range stops at the view's height; without it, the
@@ -312,7 +312,7 @@ namespace form {
 								int x2 = unitX_ + x1 * ratio / 100;
 								int y2 = unitY_ + y1 * ratio / 100;
 								int h = unitH_ + ((unit_.token_.upDownAngle_/10) % 2);
-								RenderUnit(x_, y_, unit, x2, y2, h + ((unit_.token_.upDownAngle_ / 10) % 2), unitDir_,255);
+								RenderUnit(x_, y_, unit, x2, y2, h, unitDir_,255);
 								counter++;
 							}
 						}

@@ -359,9 +359,9 @@ namespace form {
                 if (diceFrame_ >= SCR_EVENTMODE) {
                     diceState_ = 3;
                     diceFrame_ = 0;
-                    // The rolled value is set straight to judgeDiceTerms_ and the event is marked
-                    // as succeeded.
-                    diceNumber_ = judgeDiceTerms_;
+                    // The face is set straight to judgeDiceTerms_ (index judgeDiceTerms_ - 1) and
+                    // the event is marked as succeeded.
+                    diceNumber_ = judgeDiceTerms_ - 1;
                     succeedEvent_ = true;
                     ChangeEventMode(4);
                 }

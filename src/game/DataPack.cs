@@ -309,7 +309,8 @@ namespace game{
 		/// <summary>
 		/// Layout: type byte; then, unless TYPE_NONE, each option array as a signed length byte (-1
 		/// for null) and its values; then an int marker: -99 for null data, a list index or id, -10
-		/// plus a four-int path, or -1 followed by the full object.
+		/// plus a four-int path, or -1 followed by the full object. An integer pack writes its
+		/// value there instead.
 		/// </summary>
 		public void Serialize(OutputStream os){
 			AppData appData = AppData.GetInstance();
@@ -450,6 +451,11 @@ namespace game{
 			}
 
 			deserialize_ = StreamUtil.ReadInt(stream);
+			// An integer pack's int is its value, never a marker.
+			if( type_ == TYPE_INTEGER ){
+				dataPackList_.AddElement(this);
+				return;
+			}
 			if( deserialize_ == -99 ){
 				return;
 			}

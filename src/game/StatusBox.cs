@@ -512,7 +512,7 @@ namespace game
 				if (targetFrame >= 0)
 				{
 					int ti = 0;
-					apdat_.DrawTargetFrame(g, x, 0, GetWidth(), GetHeight(), false, ti, true);
+					apdat_.DrawTargetFrame(g, x, y, GetWidth(), GetHeight(), false, ti, true);
 				}
             }
 			else if (layer == 2)
@@ -684,12 +684,12 @@ namespace game
 			effType_ = type;
 			effFrame_ = 0;
 			effArg_ = arg;
-			effect_ = null;
 			if (effectId != - 1)
 			{
 				if (effect_ != null)
 				{
 					effect_.alive_ = false;
+					effect_ = null;
 				}
 				Viewport v = null;
 				if (form.FormManager.GetInstance().GetForm(0).GetId() == 4)
