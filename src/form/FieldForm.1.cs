@@ -493,7 +493,7 @@ public partial class FieldForm : MyFormBase {
 		FieldChip end = walk[walk.Count - 1];
 		List<FieldChip> fog = new List<FieldChip>();
 		foreach(FieldChip mc in field_.cellList_) {
-			if(mc.blind_ != 0 && System.Math.Abs(mc.xi_ - end.xi_) + System.Math.Abs(mc.yi_ - end.yi_) <= field_.stage_.fog_) {
+			if(mc.blind_ != 0 && field_.InSight(mc, end)) {
 				fog.Add(mc);
 			}
 		}

@@ -88,11 +88,16 @@ namespace game.field{
 			}
 			// Chips farther than the fog range from the start begin hidden.
 			foreach(FieldChip mc in cellList_){
-				int d = Math.Abs(mc.xi_ - start_.xi_) + Math.Abs(mc.yi_ - start_.yi_);
-				mc.blind_ = d > stage.fog_ ? 100 : 0;
+				mc.blind_ = InSight(mc, start_) ? 0 : 100;
 			}
 			int left = -(h - 1) * ROW_SHIFT - CELL_W / 2;
 			view_ = new int[]{left, 0, Math.Max(w * CELL_W + (h - 1) * ROW_SHIFT, 240), Math.Max(h * CELL_H, 400)};
+		}
+		/// <summary>
+		/// Whether the chip lies within the stage's fog range (in steps) of the other.
+		/// </summary>
+		public bool InSight(FieldChip mc, FieldChip from){
+			return Math.Abs(mc.xi_ - from.xi_) + Math.Abs(mc.yi_ - from.yi_) <= stage_.fog_;
 		}
 		static int FloorDiv(int a, int b){
 			return (int)Math.Floor((double)a / b);
