@@ -689,7 +689,6 @@ namespace game
 				if (effect_ != null)
 				{
 					effect_.alive_ = false;
-					effect_ = null;
 				}
 				Viewport v = null;
 				if (form.FormManager.GetInstance().GetForm(0).GetId() == 4)
