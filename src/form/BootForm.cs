@@ -15,7 +15,6 @@ using main;
 using system;
 using Object = System.Object;
 using Thread = java.lang.JThread;
-using IThread = java.lang.JRunnable;
 using system.lineup;
 using system.form;
 
@@ -29,7 +28,7 @@ namespace form
     /// writes (state_, loadCnt_, loadMax_, bowWait_, airplaneFly_, error_, errLine_), so those act
     /// as the only hand-off between the two.
     /// </summary>
-    public class BootForm : MyFormBase, IThread
+    public class BootForm : MyFormBase, JRunnable
     {
         /// <summary>
         /// Frame spacing between the dots added to the loading title.
@@ -82,7 +81,7 @@ namespace form
 
         private Exception e_;
 
-        private int state_ = 0;
+        private int state_ = STATE_BOOT;
 
         internal bool sending_;
 
@@ -147,7 +146,7 @@ namespace form
             var se = KairoService.GetInstance();
             // sysSave_.bins[2] is passed in here, so the system save must already be loaded or
             // freshly initialised by this point.
-            se.Init(108, "service.example", "203.0.113.10", (byte[]) apdat_.sysSave_.bins[2],
+            se.Init(108, "service.example", "203.0.113.10", apdat_.sysSave_.bins[2],
                     (byte) 2, false);
             se.SetLogLevel("login", (byte) 2, (byte) 2, (byte) 2);
             se.SetLogLevel("time", (byte) 2, (byte) 2, (byte) 2);
@@ -299,7 +298,7 @@ namespace form
                     // tick and climbs by the eased amount, and the loop also reaches STATE_FINISH,
                     // so the flight continues until the title takes over.
                     airplaneX_ += 13;
-                    airplaneH_ += Graph.Easing(1, 3, 3, airplaneFlyFrame_, 0);
+                    airplaneH_ += Graph.Easing(1, 3, 3, airplaneFlyFrame_, Graph.LINEAR);
                     airplaneFlyFrame_++;
                 }
                 else if (loadMax_ > 0)
@@ -307,7 +306,7 @@ namespace form
                     // Airplane target on the sea strip follows progress from 0 to 140 over
                     // loadMax_ steps. Guarded by loadMax_ > 0 because Load sets it only once
                     // loading begins.
-                    int targetX = Graph.Easing(0, 140, loadMax_, loadCnt_, 0);
+                    int targetX = Graph.Easing(0, 140, loadMax_, loadCnt_, Graph.LINEAR);
 
                     if (airplaneX_ < targetX)
                     {
@@ -434,29 +433,29 @@ namespace form
             int x = 30;
             int y = 60;
             int boxColor = 0;
-            // Literal 1 and 0 are STATE_LOAD and STATE_BOOT; the scene is drawn only then, and any
-            // other state falls back to the connecting indicator.
-            if (state_ == 1 || state_ == 0)
+            // The scene is drawn only while booting or loading; any other state falls back to the
+            // connecting indicator.
+            if (state_ == STATE_LOAD || state_ == STATE_BOOT)
             {
                 apdat_.resLoad_.DrawSeb(g, x, y, 2);
 
                 int seaWidth = apdat_.resLoad_.seb[10].GetSprite(0, 0)[4];
 
-                int xofs = 172;
-                g.SetClip(x + 4, 0, xofs, 240);
+                int clipWidth = 172;
+                g.SetClip(x + 4, 0, clipWidth, 240);
                 // Tiles the sea sprite across the 172 px clip, starting at a negative offset so
                 // the strip appears to scroll. seaWidth must be nonzero for the modulo.
-                for (int sx = -scroll_ % seaWidth; sx < xofs; sx += seaWidth)
+                for (int sx = -scroll_ % seaWidth; sx < clipWidth; sx += seaWidth)
                 {
                     apdat_.resLoad_.DrawSeb(g, x + 4 + sx, y + 4, 10);
                 }
 
-                if (state_ == 1)
+                if (state_ == STATE_LOAD)
                 {
                     int frameNum = (loop_ / 2) % 2;
                     int ax = x + 4 + airplaneX_;
                     int ay = y + 64 + 3;
-                    int altshadow = Graph.Easing(128, 0, 40, airplaneH_, 0);
+                    int altshadow = Graph.Easing(128, 0, 40, airplaneH_, Graph.LINEAR);
                     g.SetRenderMode(1, altshadow, 255 - altshadow);
                     apdat_.resLoad_.DrawSeb(g, ax, ay, 3, 0);
                     g.SetRenderMode();
@@ -483,26 +482,26 @@ namespace form
                 {
                     // Bar width scales progress to 80 px: 19 of 38 steps fills 40 px. Guarded by
                     // num > 0 so nothing divides by zero before Load sets the total.
-                    int width_ = cnt * width / num;
-                    int lft_ = x + 12;
+                    int fillWidth = cnt * width / num;
+                    int left = x + 12;
                     // Six rows stacked top to bottom, the fourth two rows tall, each in its own
                     // colour.
-                    int top_ = y + 23;
+                    int top = y + 23;
                     g.SetColor(255, 25, 48);
-                    g.FillRect(lft_, top_, width_, 1);
-                    top_++;
+                    g.FillRect(left, top, fillWidth, 1);
+                    top++;
                     g.SetColor(255, 148, 148);
-                    g.FillRect(lft_, top_, width_, 1);
-                    top_++;
+                    g.FillRect(left, top, fillWidth, 1);
+                    top++;
                     g.SetColor(255, 89, 100);
-                    g.FillRect(lft_, top_, width_, 1);
-                    top_++;
+                    g.FillRect(left, top, fillWidth, 1);
+                    top++;
                     g.SetColor(255, 25, 48);
-                    g.FillRect(lft_, top_, width_, 2);
-                    top_ += 2;
+                    g.FillRect(left, top, fillWidth, 2);
+                    top += 2;
                     g.SetColor(255, 60, 122);
-                    g.FillRect(lft_, top_, width_, 1);
-                    top_++;
+                    g.FillRect(left, top, fillWidth, 1);
+                    top++;
                 }
 
                 g.SetColor(boxColor); // ﾀｲﾄﾙ
@@ -639,7 +638,7 @@ namespace form
                         errLine_ = 7;
 
                         errLine_ = 8;
-                        ChangeState(1);
+                        ChangeState(STATE_LOAD);
 
                         errLine_ = 9;
                     }
@@ -740,7 +739,7 @@ namespace form
                 {
                     // Pushes the SubForm and blocks this thread, polling every 10 ms, until this
                     // form is active again.
-                    Push(new SubForm(178));
+                    Push(new SubForm(SubForm.ID_NOTICE));
                     while (!Active())
                     {
                         try
@@ -757,8 +756,7 @@ namespace form
                 /* 通信 */
                 try
                 {
-                    var se = KairoService.GetInstance();
-                    se.Start();
+                    KairoService.GetInstance().Start();
 
                     // If every form has been closed meanwhile, the thread ends quietly without
                     // changing state.
@@ -876,7 +874,7 @@ namespace form
                     bowWait_--;
                     bowFrame_++;
 
-                    if (canvas_.CheckKeyPulse(1048576))
+                    if (canvas_.CheckKeyPulse(Canvas.KEY_SELECT))
                     {
                         bowWait_ = 0;
                     }
@@ -1329,8 +1327,7 @@ namespace form
                     if (sebName == null || sebName.Length == 0) continue;
                     // The size file sits next to the seb under the same base name: "b01.xyz" looks
                     // for "b01_size.txt". Sebs without one keep an empty row.
-                    int j = sebName.LastIndexOf('.');
-                    sebName = sebName.SubstringJ(0, j) + "_size.txt";
+                    sebName = sebName.SubstringJ(0, sebName.LastIndexOf('.')) + "_size.txt";
 
                     if (!jar.Exist(sebName)) continue;
 
@@ -1341,9 +1338,9 @@ namespace form
                     apdat_.resBulletDomains_[i] = JTool.MakeArray<int[][]>(lines.Length, 4);
 
                     // One row per text line, each replaced by the integers parsed from that line.
-                    for (int x = 0; x < lines.Length; x++)
+                    for (int row = 0; row < lines.Length; row++)
                     {
-                        apdat_.resBulletDomains_[i][x] = Util.GetIntArray(lines[x]);
+                        apdat_.resBulletDomains_[i][row] = Util.GetIntArray(lines[row]);
                     }
                 }
 
@@ -2205,8 +2202,7 @@ namespace form
                     if (exec[0] == 34
                         || exec[0] == 38)
                     {
-                        DataPack pack = apdat_.UnpackElements(exec[1]);
-                        data.medalRelationData_ = new DataPack(pack.GetItemData(true));
+                        data.medalRelationData_ = new DataPack(apdat_.UnpackElements(exec[1]).GetItemData(true));
                     }
 
                     if (exec[0] == 10)
@@ -2223,22 +2219,21 @@ namespace form
                     // even when that check clears the link.
                     if (data.explain_.Length == 0 && data.medalRelationData_ != null)
                     {
-                        if (data.medalRelationData_.type_ == 1)
+                        if (data.medalRelationData_.type_ == DataPack.TYPE_ITEM_DATA)
                         {
                             data.explain_ = data.medalRelationData_.GetItemData().explain_;
                         }
 
-                        if (data.medalRelationData_.type_ == 11)
+                        if (data.medalRelationData_.type_ == DataPack.TYPE_FLOOR_DATA)
                         {
                             data.explain_ = data.medalRelationData_.GetFloorData(false).explain_;
                         }
                     }
 
                     if (data.medalRelationData_ != null
-                        && data.medalRelationData_.type_ == 1)
+                        && data.medalRelationData_.type_ == DataPack.TYPE_ITEM_DATA)
                     {
-                        ItemData dat = data.medalRelationData_.GetItemData();
-                        if (dat.category_ == 3)
+                        if (data.medalRelationData_.GetItemData().category_ == 3)
                         {
                             data.medalRelationData_ = null; // ｼﾅﾘｵｱｲﾃﾑを参照すると落ちるので暫定
                         }
@@ -2570,10 +2565,9 @@ namespace form
         public void UpdateScoreFromNetwork()
         {
             /* ブート時の送受信で得たスコアをすぐに反映 */
-            string pids = "0,1";
             // Reads the second line of the response as a comma list. Empty fields become "0", so
             // ",10,,5," turns into "0,10,0,5,0". The response needs at least two lines.
-            byte[] res = apdat_.CgiGetScore(pids);
+            byte[] res = apdat_.CgiGetScore("0,1");
             String[] ress = StringUtil.Split(
                     JString.New(res), "\n");
             String scr = ress[1];
@@ -2591,7 +2585,6 @@ namespace form
 
             if (scr.IndexOf(",,") != -1)
             {
-                int idx = scr.IndexOf(",,");
                 scr = StringUtil.Replace(scr, ",,", ",0,");
             }
 
