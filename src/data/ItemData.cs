@@ -52,10 +52,11 @@ namespace data{
 			return Check(FLAG_QUALITY);
 		}
 		/// <summary>
-		/// Marks on the item that it takes special effect a at level b: bit b of word a.
+		/// Marks on the item that it takes special effect effectId at the given level: bit level of
+		/// word effectId.
 		/// </summary>
-		public static void SetCombination(int itemId, int a, int b){
-			main.AppData.GetInstance().itemData_[itemId].combinationBits_[a] |= 1 << b;
+		public static void SetCombination(int itemId, int effectId, int level){
+			main.AppData.GetInstance().itemData_[itemId].combinationBits_[effectId] |= 1 << level;
 		}
 	}
 }

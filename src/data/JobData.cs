@@ -100,7 +100,7 @@ namespace data{
 		/// one boolean.
 		/// </summary>
 		public override void Deserialize(java.io.InputStream stream){
-			state_ = (int)StreamUtil.ReadByte(stream);
+			state_ = StreamUtil.ReadByte(stream);
 			new_ = StreamUtil.ReadBoolean(stream);
 		}
 		public override void Serialize(java.io.OutputStream os){
@@ -122,7 +122,7 @@ namespace data{
 			return isSuccess;
 		}
 		public override bool CheckNotFind(){
-			return state_ == 0;
+			return state_ == STATE_UNFINDED;
 		}
 		public void Find(){
 			Find(true);
@@ -144,8 +144,8 @@ namespace data{
 			return "";
 		}
 		/// <summary>
-		/// Returns the index of the first positive entry, or -1 (the MERCENARYTYPE_ALL value) when
-		/// none is positive. For example, {0, 1, 0} gives 1.
+		/// Returns the index of the first positive entry, or MERCENARYTYPE_ALL when none is
+		/// positive. For example, {0, 1, 0} gives 1.
 		/// </summary>
 		public int GetMercenaryType(){
 			for(int i = 0;i < mercenaryType_.Length;i ++){
@@ -153,7 +153,7 @@ namespace data{
 					return i;
 				}
 			}
-			return -1;
+			return MERCENARYTYPE_ALL;
 		}
 	}
 }

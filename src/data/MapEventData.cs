@@ -186,7 +186,7 @@ namespace data{
 			// An empty challenge event has no state in the save. Read and write both skip it so
 			// the stream stays aligned.
 			if(chalEmpty_){return;}
-			state_ = (int)StreamUtil.ReadByte(stream);
+			state_ = StreamUtil.ReadByte(stream);
 			new_ = StreamUtil.ReadBoolean(stream);
 		}
 		public override void Serialize(java.io.OutputStream os){
@@ -210,11 +210,11 @@ namespace data{
 		/// Every type except casket gets the character template.
 		/// </summary>
 		static public string GetCaption(int type){
-			string suffix = "<0>的挑战";
+			string caption = "<0>的挑战";
 			if(type == TYPE_CASKET){
-				suffix = "挑战解除宝箱的锁";//開錠にチャレンジ
+				caption = "挑战解除宝箱的锁";//開錠にチャレンジ
 			}
-			return suffix;
+			return caption;
 		}
 		/// <summary>
 		/// A checkpoint counts as a battle only when it has at least one enemy row.

@@ -60,19 +60,19 @@ namespace data
 		
 		public void Load(string src)
 		{
-			int point = 0;
+			int p = 0;
 			
 			// Fields are read in a fixed order: id, point ratio, item, item count, event script,
 			// flag. A record with fewer than six tab-separated fields throws.
 			string[] elems = StringUtil.Split(src, "\t");
 			
-			id_ = JInteger.ParseInt(elems[point++]);
-			pointRatio_ = JInteger.ParseInt(elems[point++]);
-			item_ = JInteger.ParseInt(elems[point++]);
-			itemNum_ = JInteger.ParseInt(elems[point++]);
-			script_ = EventData.ReadScript(elems[point++]);
+			id_ = JInteger.ParseInt(elems[p++]);
+			pointRatio_ = JInteger.ParseInt(elems[p++]);
+			item_ = JInteger.ParseInt(elems[p++]);
+			itemNum_ = JInteger.ParseInt(elems[p++]);
+			script_ = EventData.ReadScript(elems[p++]);
 			
-			flag_ = JInteger.ParseInt(elems[point++]);
+			flag_ = JInteger.ParseInt(elems[p++]);
 		}
 
 		/// <summary>

@@ -69,28 +69,28 @@ namespace data
 			int p = 0;
 			// Columns are consumed in fixed order, fourteen in all; a shorter row throws on
 			// indexing.
-			String[] l = StringUtil.Split( src, "\t" );
+			String[] s = StringUtil.Split( src, "\t" );
 			
-			id_		= JInteger.ParseInt( l[p++] );
-			name_	= l[p++];
-			icon_	= JInteger.ParseInt( l[p++] );
+			id_		= JInteger.ParseInt( s[p++] );
+			name_	= s[p++];
+			icon_	= JInteger.ParseInt( s[p++] );
 			
-			potentTiming_	= JInteger.ParseInt( l[p++] );
+			potentTiming_	= JInteger.ParseInt( s[p++] );
 			// The two condition sets come from two consecutive columns.
 			potentTerms_	= new int[2][][][];
 			
-			potentTerms_[0]	= Util.GetInt3Array( l[p++] );
-			potentTerms_[1]	= Util.GetInt3Array( l[p++] );
+			potentTerms_[0]	= Util.GetInt3Array( s[p++] );
+			potentTerms_[1]	= Util.GetInt3Array( s[p++] );
 			
-			potence_		= Util.GetInt4Array( l[p++] );
-			enchantSkill_	= JInteger.ParseInt( l[p++] );
+			potence_		= Util.GetInt4Array( s[p++] );
+			enchantSkill_	= JInteger.ParseInt( s[p++] );
 			
-			airplaneSpeck_	= JInteger.ParseInt( l[p++] );
-			partsSpeck_		= JInteger.ParseInt( l[p++] );
+			airplaneSpeck_	= JInteger.ParseInt( s[p++] );
+			partsSpeck_		= JInteger.ParseInt( s[p++] );
 			
-			explain_		= l[p++];
+			explain_		= s[p++];
 			
-			flag_			= JInteger.ParseInt( l[p++] );
+			flag_			= JInteger.ParseInt( s[p++] );
 		}
 		
 		public void ChangeState( int state )

@@ -219,8 +219,7 @@ namespace data
 		/// </summary>
 		public int GetGrowth ()
 		{
-			int g = growth_;
-			return g;
+			return growth_;
 		}
 
 		/// <summary>
@@ -311,7 +310,7 @@ namespace data
 
 					DataPack pack = apdat_.UnpackElements (items_ [i] [ITEMP_ITEMID]);
 					// ランダムクエストのフラグを立てる
-					if (pack.type_ == 10 || pack.type_ == 1) {
+					if (pack.type_ == DataPack.TYPE_ITEM || pack.type_ == DataPack.TYPE_ITEM_DATA) {
 						pack.GetItemData (true).isCollectRandomQuest_ = true;
 					}
 				} else { // 個数制限
@@ -323,14 +322,13 @@ namespace data
         }
 
         public int GetRenderFrame() {
-            var frame = kairo.unity.graph.Graph.Easing(
+            return kairo.unity.graph.Graph.Easing(
                  0,
                  2,
                 10000,
                 growth_,
-                 0
+                 kairo.unity.graph.Graph.LINEAR
                 );
-            return frame;
         }
 	}
 }

@@ -104,8 +104,8 @@ namespace data
 
 					DataPack dPack = apdat_.UnpackElements (apdat_.eventData_ [eventId_].execsScript_ [i] [1]);
 
-					if (dPack.type_ == 2 ||
-						dPack.type_ == 5) {
+					if (dPack.type_ == DataPack.TYPE_PLANE ||
+						dPack.type_ == DataPack.TYPE_PLANE_DATA) {
 						plane_ = dPack.GetPlaneData (true);
 					}
 				}

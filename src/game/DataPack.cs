@@ -431,7 +431,7 @@ namespace game{
 			if( type_ == TYPE_NONE ){
 				return;
 			}
-			int len = (int)StreamUtil.ReadByte(stream);
+			int len = StreamUtil.ReadByte(stream);
 			if( len == -1 ){
 				opt_ = null;
 			}else{
@@ -440,7 +440,7 @@ namespace game{
 					opt_[i] = StreamUtil.ReadInt(stream);
 				}
 			}
-			len = (int)StreamUtil.ReadByte(stream);
+			len = StreamUtil.ReadByte(stream);
 			if( len == -1 ){
 				optL_ = null;
 			}else{
@@ -556,8 +556,7 @@ namespace game{
 		/// </summary>
 		public static void EndDeserialize(){
 			for(int i=0;i<dataPackList_.Size();i++){
-				DataPack pack = (DataPack)dataPackList_.ElementAt(i);
-				pack.DeserialzieFinal();
+				((DataPack)dataPackList_.ElementAt(i)).DeserialzieFinal();
 			}
 			dataPackList_.RemoveAllElements();
 		}

@@ -43,24 +43,23 @@ namespace main{
 			//type切り替え
 			string name = TYPENAMES[(int)type];
 
-			// Lottery counts are split by LotData id; ids other than 0 to 3 get no suffix.
+			// Lottery counts are split by LotData id; other ids get no suffix.
 			if( type == Type.Lottery ){
 				LotData d =(LotData)data;
-				if( d.id_ == 0 ){
+				if( d.id_ == LotData.ID_ITEM ){
 					name+="_item";
 				}
-				if( d.id_ == 2 ){
+				if( d.id_ == LotData.ID_PARTS ){
 					name+="_parts";
 				}
-				if( d.id_ == 1){
+				if( d.id_ == LotData.ID_PLANE){
 					name+="_plane";
 				}
-				if( d.id_ == 3 ){
+				if( d.id_ == LotData.ID_PLANE_DX ){
 					name+="_premium";
 				}
 			}
-			KairoService service = KairoService.GetInstance();
-			service.AccessCounter(0,name,up);
+			KairoService.GetInstance().AccessCounter(0,name,up);
 		    }catch(Exception){}
 		}
 

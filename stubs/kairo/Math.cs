@@ -16,8 +16,7 @@ namespace kairo.unity.m3d4.util3d {
 		}
 
 		private static double Reduce(float degrees) {
-			double d = degrees % 360.0;
-			return d;
+			return degrees % 360.0;
 		}
 	}
 }

@@ -79,8 +79,7 @@ namespace kairo.unity.util {
 	public static class Log {
 		/// <summary>Writes msg, followed by arg when arg is not null.</summary>
 		public static void Info(string msg, object arg) {
-			string line = arg == null ? msg : msg + " " + arg;
-			Console.Error.WriteLine(line);
+			Console.Error.WriteLine(arg == null ? msg : msg + " " + arg);
 		}
 
 		public static void Info(Exception e) {
