@@ -14,8 +14,8 @@ namespace form {
 		/// <param name="g"> </param>
 		public void DrawField(kairo.unity.ui.Graphics g, int x, int y) {
 			g.DrawImage(offField_.Image, 0, 0, 0,0,view_.GetGameWidth(), view_.GetGameHeight());
-			int x_ = VIEW_X - camX_;
-			int y_ = VIEW_Y - camY_;
+			int ofsX = VIEW_X - camX_;
+			int ofsY = VIEW_Y - camY_;
 			if (state_ == STATE_UNIT_MOVED) {
 				// After a move, the distance map stays centred on the cell where the move began.
 				// In other non-idle states it follows the unit's current cell.
@@ -71,12 +71,8 @@ namespace form {
 								}
 							}
 						}
-						int eventType = -1;
-						if (eventData != null) {
-							eventType = eventData.type_;
-						}
 						int[] pos2 = field.Field.GetCellCenter(mc.xi_, mc.yi_);
-						int scrX = pos2[0] - -1;
+						int scrX = pos2[0] + 1;
 						int scrY = pos2[1] - 2;
 						int scrH = 4;
 						// blind_ runs from 0 to 100 and fades the chip's contents linearly. At 0
@@ -91,7 +87,7 @@ namespace form {
 									int scrY2 = scrY;
 									int scrH2 = scrH;
 									if (unit.token_.IsFlying()) {
-										scrH2 = SCR_COMMAND_BOX;
+										scrH2 = 22;
 										scrH2 += (loopCounter_ / 10) % 2;
 									} else {
 										scrX2 += -1;
@@ -106,16 +102,16 @@ namespace form {
 											// pixels, then 8 frames back to 0. The character below
 											// uses the mirrored +5 offset and sits 10 pixels to
 											// the other side.
-											int c_x = loopCounter_ % 16;
-											if (c_x < 8) {
-												c = graph.Graph.Easing(0, -5, 8, c_x, graph.Graph.ACCEL3);
-											} else if (c_x < 16) {
-												c = graph.Graph.Easing(-5, 0, 8, c_x - 8, graph.Graph.DEACCEL3);
+											int phase = loopCounter_ % 16;
+											if (phase < 8) {
+												c = graph.Graph.Easing(0, -5, 8, phase, graph.Graph.ACCEL3);
+											} else if (phase < 16) {
+												c = graph.Graph.Easing(-5, 0, 8, phase - 8, graph.Graph.DEACCEL3);
 											}
 											scrX2 += c;
 										}
 									}
-									RenderUnit(x_, y_, unit, scrX2, scrY2, scrH2, 1, alpha);
+									RenderUnit(ofsX, ofsY, unit, scrX2, scrY2, scrH2, 1, alpha);
 								}
 							}
 							// キャラクター描画
@@ -123,21 +119,21 @@ namespace form {
 								data.Character chara = apdat_.characters_[eventData.chara_];
 								if (mc.charaUnit_ != null) {
 									int c = 0;
-									int c_x = loopCounter_ % 16;
-									if (c_x < 8) {
-										c = graph.Graph.Easing(0, 5, 8, c_x, graph.Graph.ACCEL3);
-									} else if (c_x < 16) {
-										c = graph.Graph.Easing(5, 0, 8, c_x - 8, graph.Graph.DEACCEL3);
+									int phase = loopCounter_ % 16;
+									if (phase < 8) {
+										c = graph.Graph.Easing(0, 5, 8, phase, graph.Graph.ACCEL3);
+									} else if (phase < 16) {
+										c = graph.Graph.Easing(5, 0, 8, phase - 8, graph.Graph.DEACCEL3);
 									}
 									int scrX2 = scrX - 10 + c;
 									int scrY2 = scrY - 2;
-									int scrDir = SCR_GETITEM + ((loopCounter_ / 10) % 2);
-									RenderUnit(x_, y_, mc.charaUnit_, scrX2, scrY2, scrDir, 0, alpha);
+									int scrH2 = 18 + ((loopCounter_ / 10) % 2);
+									RenderUnit(ofsX, ofsY, mc.charaUnit_, scrX2, scrY2, scrH2, 0, alpha);
 								} else {
 									if (chara.talk_ != -1) {
-										apdat_.InsertGameObject(0, 5, chara.id_, scrY * 200, 0, (loopCounter_ / 11) % 2, scrX + x_, scrY - scrH + y_, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
+										apdat_.InsertGameObject(0, 5, chara.id_, scrY * 200, 0, (loopCounter_ / 11) % 2, scrX + ofsX, scrY - scrH + ofsY, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
 									} else {
-										apdat_.InsertGameObject(0, 2, chara.id_, scrY * 200, 3, (loopCounter_ / 11) % 2, scrX + x_, scrY - scrH + y_, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
+										apdat_.InsertGameObject(0, 2, chara.id_, scrY * 200, 3, (loopCounter_ / 11) % 2, scrX + ofsX, scrY - scrH + ofsY, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
 									}
 								}
 							}
@@ -146,12 +142,12 @@ namespace form {
 								if (mc.quest_ != null && mc.quest_.GetChara() != -1) {
 									data.Character chara = apdat_.characters_[mc.quest_.GetChara()];
 									if (chara.talk_ != -1) {
-										apdat_.InsertGameObject(0, 5, chara.id_, scrY * 200, 0, (loopCounter_ / 11) % 2, scrX + x_, scrY - scrH + y_, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
+										apdat_.InsertGameObject(0, 5, chara.id_, scrY * 200, 0, (loopCounter_ / 11) % 2, scrX + ofsX, scrY - scrH + ofsY, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
 									} else {
-										apdat_.InsertGameObject(0, 2, chara.id_, scrY * 200, 3, (loopCounter_ / 11) % 2, scrX + x_, scrY - scrH + y_, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
+										apdat_.InsertGameObject(0, 2, chara.id_, scrY * 200, 3, (loopCounter_ / 11) % 2, scrX + ofsX, scrY - scrH + ofsY, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
 									}
 									if (drawFukidashi) {
-										apdat_.InsertGameObject(0, 0, -1, scrY * 200 + 10, 4, main.AppData.FUKIDASHI_HELP, scrX + x_, scrY - scrH + y_ - SCR_SCREEN_EFFECT - (loopCounter_ / 10) % 2);
+										apdat_.InsertGameObject(0, 0, -1, scrY * 200 + 10, 4, main.AppData.FUKIDASHI_HELP, scrX + ofsX, scrY - scrH + ofsY - 25 - (loopCounter_ / 10) % 2);
 									}
 								}
 							}
@@ -180,19 +176,19 @@ namespace form {
 									int scrX2 = scrX + 2;
 									int scrY2 = scrY + 7;
 									int scrH2 = 4;
-									apdat_.InsertGameObject(0, 5, chara.id_, scrY2 * 200, 0, (loopCounter_ / 11) % 2, scrX2 + x_, scrY2 - scrH2 + y_, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
+									apdat_.InsertGameObject(0, 5, chara.id_, scrY2 * 200, 0, (loopCounter_ / 11) % 2, scrX2 + ofsX, scrY2 - scrH2 + ofsY, 0, -1, 75, 75, 0f, 0, 0, alpha, 0);
 									// When a quest character is drawn, the goal bubble moves up a
 									// pixel and its depth drops by 200, one row.
 									scrY -= 1;
 								}
 							}
 							if (drawFukidashi) {
-								apdat_.InsertGameObject(0, 0, -1, scrY * 200 + 10, 4, main.AppData.FUKIDASHI_GOAL, scrX + x_, scrY - scrH + y_);
+								apdat_.InsertGameObject(0, 0, -1, scrY * 200 + 10, 4, main.AppData.FUKIDASHI_GOAL, scrX + ofsX, scrY - scrH + ofsY);
 							}
 						} else if (eventId == field.FieldChip.EVENT_FIGHT) {
 							scrH += 5 + ((loopCounter_ / 10) % 2);
 							if (drawFukidashi) {
-								apdat_.InsertGameObject(0, 0, -1, scrY * 200 + 10, 4, main.AppData.FUKIDASHI_GOAL, scrX + x_, scrY - scrH + y_);
+								apdat_.InsertGameObject(0, 0, -1, scrY * 200 + 10, 4, main.AppData.FUKIDASHI_GOAL, scrX + ofsX, scrY - scrH + ofsY);
 							}
 						}
 
@@ -218,15 +214,15 @@ namespace form {
 							// Fades in over 5 frames. The overhead marker is only drawn while
 							// frame is under 10.
 							int alpha = graph.Graph.Easing(0, 255, 5, frame, graph.Graph.LINEAR);
-							int scrX2 = graph.Graph.Easing(scrX, scr[4], 5, frame - SCR_EVENTMODE, graph.Graph.LINEAR);
-							int scrY2 = graph.Graph.Easing(scrY, scr[5], 5, frame - SCR_EVENTMODE, graph.Graph.LINEAR);
+							int scrX2 = graph.Graph.Easing(scrX, scr[4], 5, frame - 15, graph.Graph.LINEAR);
+							int scrY2 = graph.Graph.Easing(scrY, scr[5], 5, frame - 15, graph.Graph.LINEAR);
 							if (unit.fighter_.IsFlying()) {
-								scrH = SCR_RAID_ENEMY;
+								scrH = 30;
 							}
-							RenderUnit(x_, y_, unit, scrX2, scrY2, scrH, scr[6], alpha);
+							RenderUnit(ofsX, ofsY, unit, scrX2, scrY2, scrH, scr[6], alpha);
 							if (frame < 10) {
 								scrH += 20 + graph.Graph.Easing(0, 10, 5, frame, graph.Graph.DEACCEL3);
-								apdat_.InsertGameObject(0, 4, -1, scrY2 * 200 + 10, 140, 0, scrX2 + x_, scrY2 - scrH + y_);
+								apdat_.InsertGameObject(0, 4, -1, scrY2 * 200 + 10, 140, 0, scrX2 + ofsX, scrY2 - scrH + ofsY);
 							}
 						}
 					}
@@ -235,8 +231,7 @@ namespace form {
 
 			// その他の敵味方ユニット描画
 			for (int i = 0; i < otherTeams_.Count; i++) {
-				field.OtherTeam otherTeam = otherTeams_[i];
-				otherTeam.Draw(x_, y_);
+				otherTeams_[i].Draw(ofsX, ofsY);
 			}
 
 			// プレイヤーユニット描画
@@ -249,7 +244,6 @@ namespace form {
 						// メインユニットを前に出す
 						unit_ = myGroup_.GetMainUnit();
 					}
-					game.Fighter fighter = unit_.token_;
 					int state = 1;
 					// State 2 means the cursor has left the start cell. The unit stays drawn at
 					// moveBeginPosition_ ([0],[1] for position, [4] for direction) and the markers
@@ -261,9 +255,9 @@ namespace form {
 						}
 					}
 					if (state == 1) {
-						RenderUnit(x_, y_, unit_, unitX_, unitY_, unitH_ + (unit_.token_.upDownAngle_/10) % 2, unitDir_,255);
+						RenderUnit(ofsX, ofsY, unit_, unitX_, unitY_, unitH_ + (unit_.token_.upDownAngle_/10) % 2, unitDir_,255);
 					} else {
-						RenderUnit(x_, y_, unit_, moveBeginPosition_[0], moveBeginPosition_[1], unitH_ + (unit_.token_.upDownAngle_ / 10) % 2, moveBeginPosition_[4],255);
+						RenderUnit(ofsX, ofsY, unit_, moveBeginPosition_[0], moveBeginPosition_[1], unitH_ + (unit_.token_.upDownAngle_ / 10) % 2, moveBeginPosition_[4],255);
 						int[] cell = field.Field.GetCellLocation(unitX_, unitY_);
 						field.FieldChip chip = field_.mapchips_[cell[1]][cell[0]];
 						int scrH2 = 0;
@@ -271,12 +265,12 @@ namespace form {
 							// The marker bobs only when the queue is empty and either the route is
 							// used up or the cursor is on a goal or fight chip.
 							if (moveDist_ == moveRoute_.Size() || chip.eventId_ == field.FieldChip.EVENT_GOAL || chip.eventId_ == field.FieldChip.EVENT_FIGHT) {
-								scrH2 = -(int)(util3d.FastMath.Sin(loopCounter_ * SCR_ADV_EVENT) * 4);
+								scrH2 = -(int)(util3d.FastMath.Sin(loopCounter_ * 35) * 4);
 							}
 						}
-						int scrX2 = unitY_ - 2;
-						apdat_.InsertGameObject(0, 7, -1, (scrX2 - 5) * 200, SCR_OPEN_MAPCHIP, 0, unitX_ + x_, scrX2 - 4 + y_, 0, -1, 100, 100, 0f, 0, 0, 128, 0);
-						apdat_.InsertGameObject(0, 7, -1, (unitY_ + 1) * 200, SCR_DEL_ENCHANT, (loopCounter_ / 3) % apdat_.resField_.seb[SCR_DEL_ENCHANT].GetMaxFrame(), unitX_ + x_, scrX2 - (9 + scrH2) + y_);
+						int scrY2 = unitY_ - 2;
+						apdat_.InsertGameObject(0, 7, -1, (scrY2 - 5) * 200, 28, 0, unitX_ + ofsX, scrY2 - 4 + ofsY, 0, -1, 100, 100, 0f, 0, 0, 128, 0);
+						apdat_.InsertGameObject(0, 7, -1, (unitY_ + 1) * 200, 27, (loopCounter_ / 3) % apdat_.resField_.seb[27].GetMaxFrame(), unitX_ + ofsX, scrY2 - (9 + scrH2) + ofsY);
 					}
 					// 残りメンバー描画
 					if (state_ == STATE_IDLE) {
@@ -303,7 +297,7 @@ namespace form {
 								}
 								if (counter == 1) {
 									x1 = -20;
-									y1 = SCR_EVENTMODE;
+									y1 = 15;
 								}
 								if (counter == 2) {
 									x1 = -40;
@@ -312,7 +306,7 @@ namespace form {
 								int x2 = unitX_ + x1 * ratio / 100;
 								int y2 = unitY_ + y1 * ratio / 100;
 								int h = unitH_ + ((unit_.token_.upDownAngle_/10) % 2);
-								RenderUnit(x_, y_, unit, x2, y2, h, unitDir_,255);
+								RenderUnit(ofsX, ofsY, unit, x2, y2, h, unitDir_,255);
 								counter++;
 							}
 						}
@@ -354,16 +348,16 @@ namespace form {
 							depth += 5000;
 						}
 						if (draw) {
-							int arrowScrX = arrowX + x_;
-							int arrowScrY = arrowY - arrowH + y_;
+							int arrowScrX = arrowX + ofsX;
+							int arrowScrY = arrowY - arrowH + ofsY;
 							apdat_.InsertGameObject(0, 7, 0, depth, 10, dir, arrowScrX, arrowScrY);
 							int scrDir = 0;
 							if (dir == 0) {
-								scrDir = SCR_NOTICE;
+								scrDir = 17;
 							} else if (dir == 1) {
-								scrDir = SCR_GETITEM;
+								scrDir = 18;
 							} else if (dir == 2) {
-								scrDir = SCR_BATTLE;
+								scrDir = 19;
 							} else if (dir == 3) {
 								scrDir = 16;
 							}
@@ -374,7 +368,7 @@ namespace form {
 			}
 
 			// エフェクト描画
-			apdat_.DrawEffect3D(null, x_, y_);
+			apdat_.DrawEffect3D(null, ofsX, ofsY);
 
 			// マップチップ描画
 			apdat_.Zsort(0);
@@ -406,34 +400,33 @@ namespace form {
 		/// <param name="h"> マップチップ単位H </param>
 		/// <param name="dir"> 方向 </param>
 		public static void RenderUnit(int ofsX, int ofsY, game.Fighter token, float x, float y, float h, int dir, int alpha) {
-			game.Fighter fighter = token;
-			float fx = fighter.x_;
-			float fy = fighter.y_;
-			float fh = fighter.h_;
-			int fd = fighter.dir_;
-			int fa = fighter.alpha_;
-			int fs = fighter.scale_;
+			float fx = token.x_;
+			float fy = token.y_;
+			float fh = token.h_;
+			int fd = token.dir_;
+			int fa = token.alpha_;
+			int fs = token.scale_;
 			// The fighter object is also used for battle drawing, so its position, height,
 			// direction, alpha and scale are overwritten only for this one draw and put back in
 			// finally, even if Render throws. shadowAltitude_ is not restored from a saved value;
 			// it is always left at 0 afterwards.
 			try {
-				fighter.scale_ = GetUnitScale(token);
-				fighter.x_ = x;
-				fighter.y_ = y;
-				fighter.h_ = h;
-				fighter.shadowAltitude_ = 4;
-				fighter.alpha_ = alpha;//；戦闘系レンダリング時に使っているので、事前に退避（1.3.72）。
-				fighter.SetDirection(dir);
-				fighter.Render(ofsX, ofsY);
+				token.scale_ = GetUnitScale(token);
+				token.x_ = x;
+				token.y_ = y;
+				token.h_ = h;
+				token.shadowAltitude_ = 4;
+				token.alpha_ = alpha;//；戦闘系レンダリング時に使っているので、事前に退避（1.3.72）。
+				token.SetDirection(dir);
+				token.Render(ofsX, ofsY);
 			} finally {
-				fighter.x_ = fx;
-				fighter.y_ = fy;
-				fighter.h_ = fh;
-				fighter.scale_ = fs;
-				fighter.alpha_ = fa;
-				fighter.shadowAltitude_ = 0;
-				fighter.SetDirection(fd);
+				token.x_ = fx;
+				token.y_ = fy;
+				token.h_ = fh;
+				token.scale_ = fs;
+				token.alpha_ = fa;
+				token.shadowAltitude_ = 0;
+				token.SetDirection(fd);
 			}
 		}
 
@@ -446,9 +439,8 @@ namespace form {
 			// height is 20, plus a fifth of any excess, and the scale never goes above 100. A
 			// 40-high image no taller than CMDBOX_HEIGHT gets 20*100/40 = 50.
 			int[] rect = token.GetRenderRect(100);
-			int y2 = 20 + main.AppData.ClampMin(rect[2] - CMDBOX_HEIGHT, 0) / 5;
-			int scale = main.AppData.ClampMax(y2 * 100 / rect[2], 100);
-			return scale;
+			int targetH = 20 + main.AppData.ClampMin(rect[2] - CMDBOX_HEIGHT, 0) / 5;
+			return main.AppData.ClampMax(targetH * 100 / rect[2], 100);
 		}
 
 		/// <summary>
@@ -577,10 +569,9 @@ namespace form {
 		/// <param name="h"> </param>
 		/// <param name="depth"> </param>
 		public void AddScriptEffect(game.Fighter fighter, int effId, int x, int y, int h, int depth) {
-			// The array length is SCR_NOTICE and slot 10 holds the depth, so SCR_NOTICE must be
-			// above 10. With a fighter, x, y, h and depth are stored relative to it: x 50 with
+			// Slot 10 holds the depth. With a fighter, x, y, h and depth are stored relative to it: x 50 with
 			// fighter.x_ 30 stores 20, and depth uses the map's scale of 200 per row.
-			int[] eff = new int[SCR_NOTICE];
+			int[] eff = new int[17];
 			eff[1] = -1;
 			eff[2] = fighter != null ? fighter.id_ : -1;
 			eff[0] = effId;
@@ -634,11 +625,11 @@ namespace form {
 		/// <param name="text"> </param>
 		/// <param name="warn"> </param>
 		public void AddScriptNotice(string text, bool warn) {
-			AddScriptNotice(text, warn, null, SCR_CHANGE_RESULT);
+			AddScriptNotice(text, warn, null, 42);
 		}
 
 		public void AddScriptNotice(string text, bool warn, game.DataPack data) {
-			AddScriptNotice(text, warn, data, SCR_CHANGE_RESULT);
+			AddScriptNotice(text, warn, data, 42);
 		}
 
 		public void AddScriptNotice(string text, bool warn, int se) {
@@ -905,11 +896,11 @@ namespace form {
 		/// 結果を決める。 </summary>
 		/// <param name="result"> 0=成功, 1=失敗 </param>
 		public void ChangeResult(int result) {
-			// Result 0 stores 1 in save slot SCR_ENCOUNT_GAUGE_UP; any other result stores 0.
-			if (result == 0) {
-				apdat_.save_.ints[SCR_ENCOUNT_GAUGE_UP] = 1;
+			// A win stores 1 in save slot 29; any other result stores 0.
+			if (result == RESULT_WIN) {
+				apdat_.save_.ints[29] = 1;
 			} else {
-				apdat_.save_.ints[SCR_ENCOUNT_GAUGE_UP] = 0;
+				apdat_.save_.ints[29] = 0;
 			}
 			// Every queued map-event-state entry is applied now to the chip under the unit, and
 			// that chip's group is cleared. Ids of 100 and up index mapEventData_ after
@@ -1043,16 +1034,16 @@ namespace form {
 		/// 画面下部の通告用メッセージを表示する(SE演奏あり)。 </summary>
 		/// <param name="text"> </param>
 		private void SetNoticeMessage(string text) {
-			// The shorter overloads default se to SCR_CHANGE_RESULT and dataNum to 1.
-			SetNoticeMessage(text, false, (game.DataPack) null, SCR_CHANGE_RESULT);
+			// The shorter overloads default se to 42 and dataNum to 1.
+			SetNoticeMessage(text, false, null, 42);
 		}
 
 		private void SetNoticeMessage(string text, bool warn) {
-			SetNoticeMessage(text, warn, (game.DataPack) null, SCR_CHANGE_RESULT);
+			SetNoticeMessage(text, warn, null, 42);
 		}
 
 		private void SetNoticeMessage(string text, bool warn, int se) {
-			SetNoticeMessage(text, warn, (game.DataPack) null, se);
+			SetNoticeMessage(text, warn, null, se);
 		}
 
 		private void SetNoticeMessage(string text, bool warn, game.DataPack data, int se) {

@@ -78,6 +78,8 @@ public partial class FieldForm : MyFormBase {
 	public const int RADAR_NOTICE_FRAMES = 60;
 	// What each cell moved adds to the encounter gauge.
 	public const int ENCOUNT_PER_CELL = 100;
+	// The touch id of the field's camera-drag area.
+	public const int TOUCH_CAMERA = 19;
 	// The tag UpdateDice gives the paid lock-pick dialog.
 	public const int PICK_DIALOG_TAG = 8005;
 	// The event mode the unlock (dice state 5) ends in.
@@ -654,7 +656,7 @@ public partial class FieldForm : MyFormBase {
 			g.DrawString(result_ == RESULT_WIN ? "任务完成" : "任务失败", VIEW_W / 2, VIEW_Y + VIEW_H / 2, 17);
 		}
 		// The field under the boxes is the camera's drag area.
-		surface.GameView.AddTouch(g, SCR_BATTLE, VIEW_X, VIEW_Y, VIEW_W, VIEW_H, 0, null);
+		surface.GameView.AddTouch(g, TOUCH_CAMERA, VIEW_X, VIEW_Y, VIEW_W, VIEW_H, 0, null);
 	}
 }
 

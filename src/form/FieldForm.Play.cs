@@ -8,6 +8,7 @@ namespace form {
     using kairo.unity.m3d4.util3d;
     using kairo.unity.math;
     using kairo.unity.surface;
+    using kairo.unity.ui;
     using UnityEngine;
     using java.lang;
     using java.util;
@@ -31,12 +32,12 @@ namespace form {
                 }
             }
             // Weight of the entry "i targets", indexed by unit count; counts 1 to 4 have weights.
-            int[] dirSize = new int[] { 0, 4, 3, 2, 1 };
-            int gaugeMax = SCR_WAIT_CMDBOX;
+            int[] targetWeights = new int[] { 0, 4, 3, 2, 1 };
+            int gaugeMax = 40;
             //ターゲット配分
             Vector table = new Vector();
             for (int i = 1; i <= unitNum; i++) {
-                table.AddElement(new int[] { i, dirSize[i] });
+                table.AddElement(new int[] { i, targetWeights[i] });
             }
             // The extra entries follow the rising run, so the gauge climbs and falls back. Example
             // with 3 units: {1,4},{2,3},{3,2},{3,1},{2,1},{1,4} fills 15 slots as 1111 222 33 3 2
@@ -52,8 +53,8 @@ namespace form {
             }
             int sumPer = 0;
             for (int i = 0; i < table.Size(); i++) {
-                int[] unit = (int[])table.ElementAt(i);
-                sumPer += unit[1];
+                int[] entry = (int[])table.ElementAt(i);
+                sumPer += entry[1];
             }
             // The filled run ends 5 slots before the gauge end, and every other slot stays 0. This
             // needs gaugeMax of at least sumPer + 5.
@@ -61,14 +62,14 @@ namespace form {
             //テーブル化
             eventTargetGauge_ = new int[gaugeMax];
             for (int i = 0; i < table.Size(); i++) {
-                int[] unit = (int[])table.ElementAt(i);
-                for (int j = 0; j < unit[1]; j++) {
-                    eventTargetGauge_[tablei] = unit[0];
+                int[] entry = (int[])table.ElementAt(i);
+                for (int j = 0; j < entry[1]; j++) {
+                    eventTargetGauge_[tablei] = entry[0];
                     tablei++;
                 }
             }
             //反転
-            if (randomEvent.Check(2)) {
+            if (randomEvent.Check(RandomEventData.FLAG_BAD)) {
                 for (int i = 0; i < eventTargetGauge_.Length; i++) {
                     eventTargetGauge_[i] = unitNum - eventTargetGauge_[i];
                 }
@@ -90,57 +91,57 @@ namespace form {
         }
 
         void InitEventDice() {
-            int[][] dupEvents = null;
+            int[][] listedEvents = null;
             if (eventChip_.GetEventId() == 6) {
-                dupEvents = field_.data_.randomEvents_[0];
+                listedEvents = field_.data_.randomEvents_[0];
             }
             if (eventChip_.GetEventId() == 5) {
-                dupEvents = field_.data_.randomEvents_[1];
+                listedEvents = field_.data_.randomEvents_[1];
             }
             if (eventChip_.GetEventId() == 4) {
-                dupEvents = field_.data_.randomEvents_[2];
+                listedEvents = field_.data_.randomEvents_[2];
             }
 
             //デフォルトテーブル
             eventDiceTable_ = JTool.MakeArray<int[][]>(new int[] { 6, 2 });
             for (int i = 0; i < eventDiceTable_.Length; i++) {
-                eventDiceTable_[i][0] = 50;
+                eventDiceTable_[i][0] = RandomEventData.ID_NONE;
             }
             // The built-in tables apply only when the field data lists no events for this chip
             // type.
-            if (dupEvents.Length == 0) {
+            if (listedEvents.Length == 0) {
                 if (eventChip_.GetEventId() == 6) {
                     eventDiceTable_ = new int[][] {
-                        new int[] { 12, 10 },
-                        new int[] { 12, 20 },
-                        new int[] { 12, SCR_RAID_ENEMY },
-                        new int[] { 12, SCR_WAIT_CMDBOX },
-                        new int[] { 12, CMDBOX_HEIGHT },
-                        new int[] { 12, 80 },
+                        new int[] { RandomEventData.ID_FUEL, 10 },
+                        new int[] { RandomEventData.ID_FUEL, 20 },
+                        new int[] { RandomEventData.ID_FUEL, 30 },
+                        new int[] { RandomEventData.ID_FUEL, 40 },
+                        new int[] { RandomEventData.ID_FUEL, 50 },
+                        new int[] { RandomEventData.ID_FUEL, 80 },
                     };
                 } else if (eventChip_.GetEventId() == 5) {
                     eventDiceTable_ = new int[][] {
-                        new int[] { 25, 0 },
-                        new int[] { 24, 0 },
-                        new int[] { 21, 0 },
-                        new int[] { 23, 0 },
-                        new int[] { 22, 0 },
-                        new int[] { 20, 0 },
+                        new int[] { RandomEventData.ID_ENG_TROUBLE, 0 },
+                        new int[] { RandomEventData.ID_FUEL_LEAK, 0 },
+                        new int[] { RandomEventData.ID_SPEED_UP, 0 },
+                        new int[] { RandomEventData.ID_EVADE_UP, 0 },
+                        new int[] { RandomEventData.ID_HIT_UP, 0 },
+                        new int[] { RandomEventData.ID_OFFENSE_UP, 0 },
                     };
 
                     int tblplus = -1;
                     int attribute = field_.stage_.GetAttribute();
                     if (attribute == 1) {
-                        tblplus = 27;
+                        tblplus = RandomEventData.ID_BURN;
                     }
                     if (attribute == 4) {
-                        tblplus = 29;
+                        tblplus = RandomEventData.ID_BLIND;
                     }
                     if (attribute == 3) {
-                        tblplus = 29;
+                        tblplus = RandomEventData.ID_BLIND;
                     }
                     if (attribute == 2) {
-                        tblplus = 28;
+                        tblplus = RandomEventData.ID_SHORT;
                     }
                     // Only the first row takes the stage-attribute event; other attributes keep
                     // the base table.
@@ -149,30 +150,30 @@ namespace form {
                     }
                 } else if (eventChip_.GetEventId() == 4) {
                     eventDiceTable_ = new int[][] {
-                        new int[] { 2, 5 },
-                        new int[] { 2, 10 },
-                        new int[] { 2, 15 },
-                        new int[] { 2, 20 },
-                        new int[] { 2, SCR_SCREEN_EFFECT },
-                        new int[] { 2, SCR_RAID_ENEMY },
+                        new int[] { RandomEventData.ID_BIRDSTRIKE, 5 },
+                        new int[] { RandomEventData.ID_BIRDSTRIKE, 10 },
+                        new int[] { RandomEventData.ID_BIRDSTRIKE, 15 },
+                        new int[] { RandomEventData.ID_BIRDSTRIKE, 20 },
+                        new int[] { RandomEventData.ID_BIRDSTRIKE, 25 },
+                        new int[] { RandomEventData.ID_BIRDSTRIKE, 30 },
                     };
 
                     int tblplus = -1;
                     int attribute = field_.stage_.GetAttribute();
                     if (attribute == 1) {
-                        tblplus = 3;
+                        tblplus = RandomEventData.ID_VOLCANIC_BOMB;
                     }
                     if (attribute == 4) {
-                        tblplus = 4;
+                        tblplus = RandomEventData.ID_SANDSTORM;
                     }
                     if (attribute == 3) {
-                        tblplus = 5;
+                        tblplus = RandomEventData.ID_HEAVY_RAIN;
                     }
                     if (attribute == 2) {
-                        tblplus = 0;
+                        tblplus = RandomEventData.ID_THUNDER;
                     }
                     if (attribute == 5) {
-                        tblplus = 1;
+                        tblplus = RandomEventData.ID_TORNADO;
                     }
                     // Each row on its own has a one-in-two chance of becoming the stage-attribute
                     // event.
@@ -185,16 +186,16 @@ namespace form {
             }
             // Listed events fill rows from the last one upward: entry 0 goes to row 5, entry 1 to
             // row 4. A value of -1 means the row index is used, so entry 0 gets 5.
-            for (int i = 0; i < dupEvents.Length; i++) {
+            for (int i = 0; i < listedEvents.Length; i++) {
                 int tablei = 6 - i - 1;
-                RandomEventData randomEvent = apdat_.randomEventData_[dupEvents[i][0]];
-                int dupPer = tablei;
-                if (dupEvents[i][1] != -1) {
-                    dupPer = dupEvents[i][1];
+                RandomEventData randomEvent = apdat_.randomEventData_[listedEvents[i][0]];
+                int eventValue = tablei;
+                if (listedEvents[i][1] != -1) {
+                    eventValue = listedEvents[i][1];
                 }
                 // The row stores id_ from the loaded event data, not the listed number.
                 eventDiceTable_[tablei][0] = randomEvent.id_;
-                eventDiceTable_[tablei][1] = dupPer;
+                eventDiceTable_[tablei][1] = eventValue;
             }
         }
 
@@ -204,8 +205,8 @@ namespace form {
                 // frame the key arrives on.
                 diceNumber_ = (diceNumber_ + 1) % 6;
                 diceFrame_++;
-                // Key 1048576 throws the dice with an upward speed of 2 on [5].
-                if (canvas_.CheckKeyPulse(1048576)) {
+                // The confirm key throws the dice with an upward speed of 2 on [5].
+                if (canvas_.CheckKeyPulse(Canvas.KEY_SELECT)) {
                     diceFrame_ = 0;
                     diceState_ = 1;
                     diceObject_[5] = 2;
@@ -215,18 +216,18 @@ namespace form {
                         // Starting from the face index three ahead, this counts single steps until
                         // the face value (index + 1) reaches judgeDiceTerms_; the roll spends that
                         // count as extra advances.
-                        int dupLastDiceNumber = (diceNumber_ + 3) % 6;
-                        while (dupLastDiceNumber + 1 < judgeDiceTerms_) {
-                            dupLastDiceNumber = (dupLastDiceNumber + 1) % 6;
+                        int face = (diceNumber_ + 3) % 6;
+                        while (face + 1 < judgeDiceTerms_) {
+                            face = (face + 1) % 6;
                             diceRevise_++;
                         }
                     }
                 }
-                else if (canvas_.CheckKeyPulse(33554432)) {
-                    // Key 33554432 offers a paid unlock, priced by stage and judgeDiceTerms_; the
-                    // dialog is tagged 8005.
+                else if (canvas_.CheckKeyPulse(Canvas.KEY_SOFT2)) {
+                    // The second soft key offers a paid unlock, priced by stage and
+                    // judgeDiceTerms_.
                     int price = apdat_.GetPickMedalCost(field_.stage_, judgeDiceTerms_);
-                    Push(dialog_ = SubForm.MakeMedalDialogYesNo("要使用青空币\n打开锁吗？", price, 8005));
+                    Push(dialog_ = SubForm.MakeMedalDialogYesNo("要使用青空币\n打开锁吗？", price, PICK_DIALOG_TAG));
                 }
             } else if (diceState_ == 1) {
                 // Gravity of 0.5 per frame applies only while the dice is above 0.1.
@@ -297,10 +298,10 @@ namespace form {
                     diceObject_[4] *= 0.6f;
                     if (JMath.Abs(diceObject_[4]) < 0.1f) {
                         bool activePick = false;
-                        // In eventMode_ 2, picks are capped at the steps still needed for
+                        // While the dice rolls (EVTMODE_DICE_ROLLING), picks are capped at the steps still needed for
                         // diceNumber_ + 1 to reach judgeDiceTerms_ and floored at 0; any left send
                         // the dice to state 4 instead of state 2.
-                        if (eventMode_ == 2) {
+                        if (eventMode_ == EVTMODE_DICE_ROLLING) {
                             //ピック状態か
                             if (judgeDicePicking_ > 0) {
                                 //最大リバース値
@@ -348,22 +349,21 @@ namespace form {
                         diceFrame_ = 9;
                     }
                 }
-                // Leaves for state 3 once no picks remain and diceFrame_ has reached
-                // SCR_WAIT_CMDBOX.
-                if (diceFrame_ >= SCR_WAIT_CMDBOX && judgeDicePicking_ <= 0) {
+                // Leaves for state 3 once no picks remain and diceFrame_ has reached 40.
+                if (diceFrame_ >= 40 && judgeDicePicking_ <= 0) {
                     diceState_ = 3;
                     diceFrame_ = 0;                    
                 }
             } else if (diceState_ == 5) {
                 diceFrame_++;
-                if (diceFrame_ >= SCR_EVENTMODE) {
+                if (diceFrame_ >= 15) {
                     diceState_ = 3;
                     diceFrame_ = 0;
                     // The face is set straight to judgeDiceTerms_ (index judgeDiceTerms_ - 1) and
                     // the event is marked as succeeded.
                     diceNumber_ = judgeDiceTerms_ - 1;
                     succeedEvent_ = true;
-                    ChangeEventMode(4);
+                    ChangeEventMode(EVTMODE_JUDGE_SUCCESS);
                 }
             }
         }
@@ -445,13 +445,13 @@ namespace form {
             FieldChip cell = field_.mapchips_[yi][xi];
             // A path is recorded where steps run out or on a chip with event flag 4; the walk
             // still goes past a flag 4 chip while steps remain.
-            bool dupReg = dist <= 0 || cell.CheckEventFalg(4);
-            // With skill 123 in command mode 6, every chip on every path is recorded.
-            if (cmdBox_.mode_ == 6 && cmdBox_.skill_.id_ == 123) {
+            bool record = dist <= 0 || cell.CheckEventFalg(4);
+            // With skill 123 in skill mode, every chip on every path is recorded.
+            if (cmdBox_.mode_ == CommandBox.MODE_SKILL && cmdBox_.skill_.id_ == 123) {
                 //モノクロリズム(視界に入るキャラのカードは移動範囲が拡大)
-                dupReg = true;
+                record = true;
             }
-            if(dupReg){
+            if(record){
                 routeMap_[yi][xi].Add(route.ToArray());
             }
             if (dist <= 0) {
@@ -477,13 +477,13 @@ namespace form {
                 }
                 // Only entering a cell costs a step. Example: with dist 1 the walk crosses any
                 // number of way chips and stops on the next cell.
-                int dupDist = dist;
+                int nextDist = dist;
                 if (next.IsCell()) {
-                    dupDist--;
+                    nextDist--;
                 }
                 // Each branch gets its own copy of the path, so branches do not share additions.
-                List<FieldChip> dupRoute = new List<FieldChip>(route);
-                MakeRoute(dupRoute, nx, ny, dupDist);
+                List<FieldChip> branchRoute = new List<FieldChip>(route);
+                MakeRoute(branchRoute, nx, ny, nextDist);
             }
         }
         
@@ -491,17 +491,17 @@ namespace form {
             StageData stage = field_.stage_;
             // Encounter counts past the table's end reuse its last entry. -1 there means no gauge;
             // other entries are scaled by 100, so 3 gives 300.
-            int dupValue = stage.encount_[AppData.ClampMax(encountNum_, stage.encount_.Length - 1)];
-            if (dupValue == -1) {
+            int encount = stage.encount_[AppData.ClampMax(encountNum_, stage.encount_.Length - 1)];
+            if (encount == -1) {
                 return -1;
             }
-            return dupValue * 100;
+            return encount * 100;
         }
 
         public void OnKeyDown(int key) {
             // Only the first press is timed; -1 means none has been taken yet.
-            if (state_ == 5 && eventMode_ == 3 && eventState_ == 1 && eventTargetOnKeyTime_ == -1) {
-                if (key == 1048576) {
+            if (state_ == STATE_EVENT && eventMode_ == EVTMODE_TARGET && eventState_ == 1 && eventTargetOnKeyTime_ == -1) {
+                if (key == Canvas.KEY_SELECT) {
                     eventTargetOnKeyTime_ = java.lang.JSystem.CurrentTimeMillis();
                 }
             }
@@ -540,7 +540,7 @@ namespace form {
                 // needs no card selection.
                 StatusBox fromStatus = from.GetStatusBox();
                 if (fromStatus != null) {
-                    fromStatus.Effect(7,
+                    fromStatus.Effect(StatusBox.EFFTYPE_SKILL,
                         skill, -1);
                 }
                 if (skill.IsEnchant()) {
@@ -553,27 +553,27 @@ namespace form {
             //相手ごとの効果
             if (target != null && target.units_ != null) {
                 for (int i = 0; i < target.units_.Size(); i++) {
-                    FieldUnit dupTarget1 = (FieldUnit)target.units_.ElementAt(i);
-                    int[][] effects = dupTarget1.fighter_.ExecuteSkill(from, skill, pilotLevel, -1, false, item);
+                    FieldUnit targetUnit = (FieldUnit)target.units_.ElementAt(i);
+                    int[][] effects = targetUnit.fighter_.ExecuteSkill(from, skill, pilotLevel, -1, false, item);
                     // A null result skips the target with no miss effect, while an empty array
                     // shows a miss.
                     if (effects == null) {
                         continue;
                     }
-                    StatusBox toStatus = dupTarget1.GetStatusBox();
+                    StatusBox toStatus = targetUnit.GetStatusBox();
                     int missX = toStatus.x_ + toStatus.GetWidth() / 2;
                     int missY = toStatus.GetHeight() / 2;
                     int missType = 0;
-                    int missCenn = 200000;
+                    int missDepth = 200000;
                     if (effects.Length == 0) {
-                        apdat_.AddEffectMiss2(null, null, missX, missY, missType, missCenn);
+                        apdat_.AddEffectMiss2(null, null, missX, missY, missType, missDepth);
                     } else {
                         //もし撃破されたら撃破状態へ
-                        if (dupTarget1.fighter_.GetDurability() <= 0) {
-                            dupTarget1.fighter_.ChangeState(3);
+                        if (targetUnit.fighter_.GetDurability() <= 0) {
+                            targetUnit.fighter_.ChangeState(Fighter.STATE_FALL);
                         }
-                        if (dupTarget1.IsExistField()) {
-                            Vector notices = new Vector();
+                        if (targetUnit.IsExistField()) {
+                            Vector enchantRows = new Vector();
                             Vector items = new Vector();
                             if (skill.statusBoxType_ != -1) {
                                 toStatus.Effect(skill.statusBoxType_,
@@ -596,10 +596,10 @@ namespace form {
                             for (int j = 0; j < effects.Length; j++) {
                                 int[] e = effects[j];
                                 int type = e[0];
-                                if (type == SCR_NOTICE) {
-                                    notices.AddElement(effects[j]);
+                                if (type == Fighter.ENCHANT_ROW) {
+                                    enchantRows.AddElement(effects[j]);
                                 }
-                                if (type == SCR_GETITEM) {
+                                if (type == 18) {
                                     items.AddElement(effects[j]);
                                 }
                                 if (type == 55) {
@@ -612,39 +612,39 @@ namespace form {
                             //弾/WB満杯のみ
                             if (powerMax != int.MaxValue) {
                                 strInfo = LT("<co=0,112,192><0></co>兵器补充了！！",
-                                             dupTarget1.GetNameP());
+                                             targetUnit.GetNameP());
                             }
                             if (powerWideMax != int.MaxValue) {
                                 strInfo = LT("<co=0,112,192><0></co>机枪补充了！！",
-                                             dupTarget1.GetNameP());
+                                             targetUnit.GetNameP());
                             }
-                            while (notices.Size() > 0) {
-                                int[] obj = (int[])notices.FirstElement();
-                                notices.RemoveElementAt(0);
-                                SkillData dupSkill = apdat_.skillData_[obj[1]];
-                                Fighter.Enchant enchant = dupTarget1.fighter_.AddEnchant(
-                                    from == null ? null : from.fighter_, obj[1], obj[2],
+                            while (enchantRows.Size() > 0) {
+                                int[] row = (int[])enchantRows.FirstElement();
+                                enchantRows.RemoveElementAt(0);
+                                SkillData enchantSkill = apdat_.skillData_[row[1]];
+                                Fighter.Enchant enchant = targetUnit.fighter_.AddEnchant(
+                                    from == null ? null : from.fighter_, row[1], row[2],
                                     from == null ? -1 : from.fighter_.GetUseAuraLevel(2),
                                     item);
-                                // Scaling applies only when the notice has a fourth value and the
+                                // Scaling applies only when the row has a fourth value and the
                                 // enchant has a turn count other than -1.
-                                if (enchant != null && 3 < obj.Length) {
+                                if (enchant != null && 3 < row.Length) {
                                     if (enchant.turn_ != -1) {
-                                        // obj[3] scales turns in percent, and the fraction becomes
+                                        // row[3] scales turns in percent, and the fraction becomes
                                         // a chance of one more turn. Example: 3 turns at 150 gives
                                         // 450, so 4 turns, or 5 with a 50 in 100 chance.
-                                        int dupTurnx100 = enchant.turn_ * obj[3];
-                                        if (Util.Random(100) < dupTurnx100 % 100) {
-                                            dupTurnx100 += 100;
+                                        int turnsX100 = enchant.turn_ * row[3];
+                                        if (Util.Random(100) < turnsX100 % 100) {
+                                            turnsX100 += 100;
                                         }
-                                        enchant.turn_ = dupTurnx100 / 100;
+                                        enchant.turn_ = turnsX100 / 100;
                                     }
                                 }
-                                if (dupSkill.enchantSeGive_ != -1) {
-                                    apdat_.PlaySe(dupSkill.enchantSeGive_);
+                                if (enchantSkill.enchantSeGive_ != -1) {
+                                    apdat_.PlaySe(enchantSkill.enchantSeGive_);
                                 }
-                                toStatus.Effect(dupSkill.enchantStatusBoxGive_,
-                                    skill, dupSkill.enchantEffectGive_);
+                                toStatus.Effect(enchantSkill.enchantStatusBoxGive_,
+                                    skill, enchantSkill.enchantEffectGive_);
                             }
                         }
                     }
@@ -655,7 +655,7 @@ namespace form {
             if (cmdBoxApp) {
                 AddScriptNotice(strInfo, false);
                 //スクリプトにする
-                AddScriptCommandBox(2, 1, 1, false);
+                AddScriptCommandBox(CommandBox.MODE_COMMAND, 1, 1, false);
             }
         }
         
@@ -671,15 +671,15 @@ namespace form {
             int raderUnitX = unitX_;
             int raderUnitY = unitY_;
             // During a move, the radar stays centred where the move began.
-            if (state_ == 2) {
+            if (state_ == STATE_UNIT_MOVED) {
                 raderUnitX = moveBeginPosition_[0];
                 raderUnitY = moveBeginPosition_[1];
             }
             // rader_ steps 0 to 7, one per call; the sweep covers the previous angle up to the
             // current one.
-            int preRotation = rader_ * SCR_CHECKPOINT;
+            int preRotation = rader_ * 45;
             rader_ = (rader_ + 1) % (360 / 45);
-            int rotation = rader_ * SCR_CHECKPOINT;
+            int rotation = rader_ * 45;
             //終わった点滅を削除
             for (int i = raderObjects_.Size() - 1; i >= 0; i--) {
                 // A blip is removed when the sweep comes back to the step it was added on, so it
@@ -689,7 +689,7 @@ namespace form {
                     raderObjects_.RemoveElementAt(i);
                 }
             }
-            if (state_ == 0) {
+            if (state_ == STATE_IDLE) {
                 return;
             }
             //検出検索
@@ -739,8 +739,8 @@ namespace form {
                     }
                 }
             }
-            // The count is only reported in states 1 and 2.
-            if (state_ != 1 && state_ != 2) {
+            // The count is only reported in the command and moved states.
+            if (state_ != STATE_COMMAND && state_ != STATE_UNIT_MOVED) {
                 num = 0;
             }
             //表示数が変わったら警告タイマーを再開
@@ -796,7 +796,7 @@ namespace form {
             // Layout: pixel x, pixel y, cell x, cell y, direction; UpdateRader reads [0] and [1]
             // in state 2.
             moveBeginPosition_ = new int[] { unitX_, unitY_, cell[0], cell[1], unitDir_ };
-            ChangeState(2);
+            ChangeState(STATE_UNIT_MOVED);
             MakeRoute(moveDist_);
         }
         
@@ -804,18 +804,18 @@ namespace form {
             if (noticeText_ != null) {
                 return false;
             }
-            // In command mode 2, the box works only with no pending script, in state 1, and while
-            // passageTurn_ is false.
-            if (cmdBox_ != null && cmdBox_.mode_ == 2) {
-                return (script_ == null || script_.Size() == 0) && state_ == 1 && !passageTurn_;
+            // In command mode, the box works only with no pending script, in the command state,
+            // and while passageTurn_ is false.
+            if (cmdBox_ != null && cmdBox_.mode_ == CommandBox.MODE_COMMAND) {
+                return (script_ == null || script_.Size() == 0) && state_ == STATE_COMMAND && !passageTurn_;
             }
             return true;
         }
         
         bool CheckFukidashiVisible() {
             if (Active() && noticeText_ == null) {
-                if (state_ == 0 || state_ == 1 || state_ == 2 || state_ == 3 ||
-                    state_ == 5) {
+                if (state_ == STATE_IDLE || state_ == STATE_COMMAND || state_ == STATE_UNIT_MOVED || state_ == 3 ||
+                    state_ == STATE_EVENT) {
                     return true;
                 }
             }
@@ -879,8 +879,7 @@ namespace form {
 
         public override void SetTouchValue(int type, int value) {
             if (cmdBox_.IsActive() && cmdBox_.IsVisible()) {
-                bool ok = cmdBox_.SetTouchValue(type, value);
-                if (ok) {
+                if (cmdBox_.SetTouchValue(type, value)) {
                     return;
                 }
             }
@@ -899,8 +898,8 @@ namespace form {
                 }
             }
 
-            // SCR_BATTLE touches drive the camera and are not passed on.
-            if (e.component.id == SCR_BATTLE) {
+            // Touches on the camera-drag area move the camera and are not passed on.
+            if (e.component.id == TOUCH_CAMERA) {
                 OnTouchCamera(e.type, e.component.value, e);
 
                 return false;
