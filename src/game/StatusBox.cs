@@ -150,12 +150,10 @@ namespace game
 			int height = GetHeight();
 			x += x_;
 			Fighter fighter = null;
-			Airplane airplane = null;
 			Character pilot = null;
 			if (unit_ != null)
 			{
 				fighter = unit_.fighter_;
-				airplane = fighter.airplane_;
 				pilot = fighter.pilot_;
 			}
 
@@ -196,7 +194,7 @@ namespace game
 					int f = effFrame_;
 					// The lunch flash starts 31 frames in. Its length is 50, so f runs 0..18 and
 					// negative f draws nothing.
-					if (effType_ == 6)
+					if (effType_ == EFFTYPE_LUNCH)
 					{
 						f -= 31;
 					}
@@ -206,7 +204,7 @@ namespace game
 						// Full alpha for 10 frames, then a fade over 3.
 						if (f >= 10)
 						{
-							a = (int) Graph.Easing(255, 0, 3, f - 10, 0);
+							a = Graph.Easing(255, 0, 3, f - 10, Graph.LINEAR);
 						}
 						
 						g.SetColor(colors[0], colors[1], colors[2]);
@@ -218,13 +216,13 @@ namespace game
 							g.FillRect(x, y, width, height);
 							g.SetRenderMode();
 						}
-						else if (effType_ == 7)
+						else if (effType_ == EFFTYPE_SKILL)
 						{
 							// The skill flash holds 27 frames and fades in the last 3 of its 30.
 							a = 255;
 							if (f >= 27)
 							{
-								a = (int) Graph.Easing(255, 0, 3, f - 27, 0);
+								a = Graph.Easing(255, 0, 3, f - 27, Graph.LINEAR);
 							}
 							int al = (128 * a) / 255;
 							g.SetRenderMode(1, al, 255 - al);
@@ -314,10 +312,10 @@ namespace game
 					
 					// The ailment icon is suppressed for units that have left, being destroyed or
 					// absent.
-					int dmgType = fighter.GetBadEnchant();
+					int badSkillId = fighter.GetBadEnchant();
 					if (fighter.state_ == Fighter.STATE_ESCAPED || fighter.state_ == Fighter.STATE_ABSENCE || fighter.state_ == Fighter.STATE_COMPLETE_DESTRUCTION || fighter.state_ == Fighter.STATE_ESCAPING)
 					{
-						dmgType = - 1;
+						badSkillId = - 1;
 					}
 					
 					int baseX = x + 3, baseY = y + 3;
@@ -328,10 +326,10 @@ namespace game
 					apdat_.resField_.DrawSeb(g, baseX, baseY, 11);
 					// Clipped to the portrait frame until PopClip.
 					g.ClipRect(baseX, baseY, w, h, true);
-					if (dmgType != - 1)
+					if (badSkillId != - 1)
 					{
 						// 状態異常アイコン
-						apdat_.resCom_.DrawSeb(g, baseX + 1, baseY + 1, 70, apdat_.skillData_[dmgType].icon_);
+						apdat_.resCom_.DrawSeb(g, baseX + 1, baseY + 1, 70, apdat_.skillData_[badSkillId].icon_);
 					}
 					else
 					if (fighter.escort_)
@@ -366,11 +364,11 @@ namespace game
 						g.DrawString(pilot.omit_, ox, oy, 2);
 					}
 
-					if (fighter.state_ == 4)
+					if (fighter.state_ == Fighter.STATE_ESCAPING)
 					{
 					}
 					else
-					if (fighter.state_ == 5)
+					if (fighter.state_ == Fighter.STATE_ESCAPED)
 					{
 						g.SetColor(100, 200, 255);
 						g.DrawString("退却", x + (width / 2), oy + 27, 2);
@@ -380,7 +378,7 @@ namespace game
 					{
 						oy = y + 22;
 						
-						int description_height = 10;
+						int rowHeight = 10;
 						for (int i = 0; i < 3; i++)
 						{
 							
@@ -423,7 +421,7 @@ namespace game
 								apdat_.DrawNumImage(g, fontId, numPre, JMath.Abs(status_[n]), "", x + width - 11, oy, 0, 4);
 							}
 							else
-							if (n == 3)
+							if (n == STATUS_DURABILITY)
 							{
 								apdat_.DrawDurabilityGauge(g, x + width - 11, oy
 								                           , x + width - 11 - (x + 3)
@@ -431,7 +429,7 @@ namespace game
 								// The durability row is 6 px taller, and spacing for the remaining
 								// rows drops from 10 to 8.
 								oy += 6;
-								description_height = 8;
+								rowHeight = 8;
 							}
 							else
 							if (status_[n] != 0)
@@ -445,7 +443,7 @@ namespace game
 								}
 								apdat_.DrawNumImage(g, fontId, numPre, JMath.Abs(status_[n]), "", x + width - 11, oy, 0, 4);
 							}
-							oy += description_height;
+							oy += rowHeight;
 						}
 
 
@@ -464,7 +462,7 @@ namespace game
 							Vector vec = fighter.enchantTable_[i];
 							if (vec.Size() > 0)
 							{
-								int cx = 7;
+								int iconSize = 7;
 
 								int loopCount = 1;
 								int cofs = 0;
@@ -474,14 +472,14 @@ namespace game
 								if (vec.Size() >= 2)
 								{
 									loopCount = vec.Size() + 1;
-									cofs = - (((fighter.enchantTableFrame_ / 2) % (cx * vec.Size())));
+									cofs = - (((fighter.enchantTableFrame_ / 2) % (iconSize * vec.Size())));
 								}
 
 								for (int j = 0; j < loopCount; j++)
 								{
 									Fighter.Enchant enchant = (Fighter.Enchant) vec.ElementAt(j % vec.Size());
 									
-									apdat_.DrawEnchantMiniIcon(g, ox2 + cofs + j * cx, oy, enchant);
+									apdat_.DrawEnchantMiniIcon(g, ox2 + cofs + j * iconSize, oy, enchant);
 								}
 							}
 							oy += 7;
@@ -502,17 +500,16 @@ namespace game
 						{
 							// The sprite frame is level*2, blinking every 2 draws; for example,
 							// level 2 alternates frames 4 and 5.
-							int dxh = aura * 2 + ((draw_ / 2) % 2);
+							int auraFrame = aura * 2 + ((draw_ / 2) % 2);
 							apdat_.resField_.DrawSeb(g, x + 19
-							                         , y + 22, 55, dxh);
+							                         , y + 22, 55, auraFrame);
 						}
 					}
 				}
 
 				if (targetFrame >= 0)
 				{
-					int ti = 0;
-					apdat_.DrawTargetFrame(g, x, y, GetWidth(), GetHeight(), false, ti, true);
+					apdat_.DrawTargetFrame(g, x, y, GetWidth(), GetHeight(), false, 0, true);
 				}
             }
 			else if (layer == 2)
@@ -525,15 +522,15 @@ namespace game
 						form.FormManager fm = form.FormManager.GetInstance();
 						Form front = fm.GetForm(0);
 						bool enableChange = false;
-						// The revive button is shown only when the front form is 3 or 4 and its
-						// special button is enabled.
-						if (front.GetId() == 3)
+						// The revive button is shown only when the front form is the field or the
+						// battle and its special button is enabled.
+						if (front.GetId() == form.FieldForm.ID)
 						{
-							enableChange = ((form.FieldForm) (object) front).SpecialButtonEnable;
+							enableChange = ((form.FieldForm) front).SpecialButtonEnable;
 						}
-						if (front.GetId() == 4)
+						if (front.GetId() == form.BattleForm.ID)
 						{
-							enableChange = ((form.BattleForm) (object) front).SpecialButtonEnable;
+							enableChange = ((form.BattleForm) front).SpecialButtonEnable;
 						}
 						if (enableChange)
 						{
@@ -602,20 +599,20 @@ namespace game
 						int cy = y + GetHeight() / 2;
 						// The item icon eases in until frame 23, overlapping the start of sprite
 						// 154 at frame 20.
-						int loop = effFrame_ - 20;
-						if (loop < 3)
+						int flashFrame = effFrame_ - 20;
+						if (flashFrame < 3)
 						{
-							int loopa = Graph.Easing(0, 255, 5, effFrame_, 0);
-							g.SetRenderMode(1, loopa, 255 - loopa);
+							int alpha = Graph.Easing(0, 255, 5, effFrame_, Graph.LINEAR);
+							g.SetRenderMode(1, alpha, 255 - alpha);
 							
 							apdat_.resCom_.DrawSebAnchor(g, cx, cy + Graph.Easing(100, 0, 18, effFrame_, 80), 9, item.icon_, 34);
 							
 							g.SetRenderMode();
 						}
 							
-						if (loop >= 0 && loop < apdat_.resCom_.seb[154].GetMaxFrame())
+						if (flashFrame >= 0 && flashFrame < apdat_.resCom_.seb[154].GetMaxFrame())
 						{
-							apdat_.resCom_.DrawSeb(g, cx, cy, 154, loop);
+							apdat_.resCom_.DrawSeb(g, cx, cy, 154, flashFrame);
 						}
 					}
 					
@@ -691,7 +688,7 @@ namespace game
 					effect_.alive_ = false;
 				}
 				Viewport v = null;
-				if (form.FormManager.GetInstance().GetForm(0).GetId() == 4)
+				if (form.FormManager.GetInstance().GetForm(0).GetId() == form.BattleForm.ID)
 				{
 					v = apdat_.frmBattle_.commandView_[2];
 				}
@@ -729,7 +726,7 @@ namespace game
 			{
 				return 50;
 			}
-			if (effType_ == 7)
+			if (effType_ == EFFTYPE_SKILL)
 			{
 				return 30;
 			}
